@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace NorvaVia.IO.COFE.SevenZip
+{
+    static class c3FakeDirListHelper
+    {
+        /// <summary>
+        /// Rewrites a path and every entry that starts with it to the new prefix, e.g. "a\b\c"
+        /// renamed from "a\b" to "x" becomes "x\c".
+        /// </summary>
+        public static void Rename(this List<string> c3FakeDirList, string fromPath, string toPath)
+        {
+            // Iterates backwards so RemoveAt does not shift unvisited entries; appended entries
+            // lie past i and are not revisited.
+            for (int i = c3FakeDirList.Count - 1; i >= 0; i--)
+            {
+                string itemPath = c3FakeDirList[i];
+                // Culture-sensitive prefix test, so "ab" also matches fromPath "a" and is renamed
+                // to toPath + "b".
+                if (itemPath.IndexOf(fromPath) == 0)
+                {
+                    string newPath = itemPath.Equals(fromPath, StringComparison.InvariantCultureIgnoreCase) ? toPath : toPath + itemPath.Substring(fromPath.Length);
+                    c3FakeDirList.RemoveAt(i);                
+                    c3FakeDirList.Add(newPath);
+                }
+            }
+        }
+        /// <summary>
+        /// Removes deletePath and every entry starting with it, which includes sibling names
+        /// sharing the prefix.
+        /// </summary>
+        public static void Delete(this List<string> c3FakeDirList, string deletePath)
+        {
+            for (int i = c3FakeDirList.Count - 1; i >= 0; i--)
+            {
+                string itemPath = c3FakeDirList[i];                
+                if (itemPath.IndexOf(deletePath) == 0)
+                {                                        
+                    c3FakeDirList.RemoveAt(i);      
+                }
+            }
+        }
+
+        /// <summary>
+        /// Skips duplicates using exact, case-sensitive comparison.
+        /// </summary>
+        public static void Add(this List<string> c3FakeDirList, string addPath)
+        {
+            if (!c3FakeDirList.Contains(addPath))
+                c3FakeDirList.Add(addPath);
+        }
+    }
+}
