@@ -1,0 +1,20 @@
+// Replacement for System.IO.Tools.IOTools of the shell library DirectoryInfoEx: the members called.
+using System.Text.RegularExpressions;
+
+namespace System.IO.Tools
+{
+    public static class IOTools
+    {
+        /// <summary>True when the name matches one of the masks ("*.txt;*.doc", ',' or ';' separated, * and ?).</summary>
+        public static bool MatchFileMasks(string fileName, string fileMasks)
+        {
+            foreach (string mask in fileMasks.Split(new char[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string pattern = "^" + Regex.Escape(mask.Trim()).Replace("\\*", ".*").Replace("\\?", ".") + "$";
+                if (Regex.IsMatch(fileName, pattern, RegexOptions.IgnoreCase))
+                    return true;
+            }
+            return false;
+        }
+    }
+}
