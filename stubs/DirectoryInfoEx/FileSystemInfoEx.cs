@@ -28,7 +28,7 @@ namespace System.IO
         {
             get
             {
-                string parent = Path.GetDirectoryName(FullName.TrimEnd(Path.DirectorySeparatorChar));
+                string parent = Path.GetDirectoryName(FullName);
                 return string.IsNullOrEmpty(parent) ? null : new DirectoryInfoEx(parent);
             }
         }
