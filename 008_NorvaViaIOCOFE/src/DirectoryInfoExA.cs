@@ -65,6 +65,11 @@ namespace NorvaVia.IO.COFE
             return EnumerateFileSystemInfos(searchPattern, searchOption).OfType<IDirectoryInfoExA>();
         }
 
+        public IDirectoryInfoExA Root
+        {
+            get { return COFETools.getDirectoryRoot(this, true); }
+        }
+
         public IFileSystemInfoExA this[string name]
         {
             get { return FromStringIterate(this, name); }

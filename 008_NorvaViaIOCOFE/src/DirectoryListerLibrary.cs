@@ -27,6 +27,15 @@ namespace NorvaVia.IO.COFE
         void SetPosition(IFileSystemInfoExA item, int position);
     }
 
+    public static class DirectoryListerExtension
+    {
+        /// <summary>Expands a whole folder (an archive) to its temp path.</summary>
+        public static void ExpandAll(this IDirectoryLister lister, IVirtualDirectoryInfoExA dir)
+        {
+            lister.Expand(dir);
+        }
+    }
+
     public static class DirectoryListerLibrary
     {
         static List<IDirectoryLister> _listers = new List<IDirectoryLister>();

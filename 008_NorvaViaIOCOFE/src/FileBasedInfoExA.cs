@@ -7,7 +7,6 @@ using ShellDll;
 using System.Runtime.Serialization;
 using System.Security;
 using SevenZip;
-using SevenZip.Sdk;
 
 namespace NorvaVia.IO.COFE
 {

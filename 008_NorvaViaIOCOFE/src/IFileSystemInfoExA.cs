@@ -37,6 +37,8 @@ namespace NorvaVia.IO.COFE
         IEnumerable<IDirectoryInfoExA> EnumerateDirectories(string searchPattern, SearchOptionEx searchOption = SearchOptionEx.TopDirectoryOnly);
         IEnumerable<IFileSystemInfoExA> EnumerateFileSystemInfos(string searchPattern, SearchOptionEx searchOption = SearchOptionEx.TopDirectoryOnly);
         FileSystemInfoExA[] GetFileSystemInfos();
+        /// <summary>The folder at the top of this one's tree.</summary>
+        IDirectoryInfoExA Root { get; }
         IFileSystemInfoExA this[string name] { get; }
     }
 

@@ -175,6 +175,8 @@ namespace NorvaVia.IO.COFE
             }
         }
 
+        IDirectoryInfoExA IDirectoryInfoExA.Root { get { return Root; } }
+
         public FileSystemInfoExA[] GetFileSystemInfos()
         {
             return directoryLister.List(this, false).ToArray();
@@ -237,6 +239,7 @@ namespace NorvaVia.IO.COFE
         { return dir.EnumerateFiles(searchPattern, searchOption); }
         public IEnumerable<IDirectoryInfoExA> EnumerateDirectories(string searchPattern, SearchOptionEx searchOption = SearchOptionEx.TopDirectoryOnly)
         { return dir.EnumerateDirectories(searchPattern, searchOption); }
+        public IDirectoryInfoExA Root { get { return dir.Root; } }
         public IFileSystemInfoExA this[string name] { get { return dir[name]; } }
         public IDirectoryInfoExA CreateDirectory(string name) { return dir.CreateDirectory(name); }
         public IVirtualDirectoryInfoExA CreateVirtualDirectory(string name, string format) { return dir.CreateVirtualDirectory(name, format); }

@@ -1,6 +1,5 @@
 using System.IO;
 using SevenZip;
-using NorvaVia.IO.PIDL;
 namespace NorvaVia.IO.COFE.SevenZip
 {
     public sealed class SevenZipDirectoryInfoExA : FileBasedDirectoryInfoExA

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using SevenZip;
-using NorvaVia.IO.PIDL;
 namespace NorvaVia.IO.COFE.SevenZip
 {
     public sealed class SevenZipFileInfoExA : FileBasedFileInfoExA
@@ -25,7 +24,7 @@ namespace NorvaVia.IO.COFE.SevenZip
         /// Resolves parseName through its parent folder. If the entry is not found, this gives an
         /// empty file backed by TempPath instead of throwing.
         /// </summary>
-        public SevenZipFileInfoExA(string parseName) : base(ArchiveDirectoryInfoExA.constructParent(parseName), ArchiveDirectoryInfoExA.getFileName(parseName))
+        public SevenZipFileInfoExA(string parseName) : base(SevenZipDirectoryInfoExA.constructParent(parseName), SevenZipDirectoryInfoExA.getFileName(parseName))
         {            
             IDirectoryInfoExA dirInfo = SevenZipDirectoryInfoExA.constructParent(parseName);
             
@@ -78,7 +77,7 @@ namespace NorvaVia.IO.COFE.SevenZip
         internal SevenZipFileInfoExA(string parseName, string relativePath, DateTime fileTime, uint length,
             uint crc, bool encrypted) : base(parseName, relativePath)
         {
-            init(new FBFileData(fileTime, length, crc, encrypted));
+            init(new FBFileData(fileTime, length, crc.ConvertToHex(), encrypted));
         }
 
         public SevenZipFileInfoExA(System.Runtime.Serialization.SerializationInfo info,
