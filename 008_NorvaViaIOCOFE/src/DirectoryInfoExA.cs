@@ -70,9 +70,10 @@ namespace NorvaVia.IO.COFE
             get { return COFETools.getDirectoryRoot(this, true); }
         }
 
+        /// <summary>The entry of that name (or relative path) in this folder, null when there is none.</summary>
         public IFileSystemInfoExA this[string name]
         {
-            get { return FromStringIterate(this, name); }
+            get { try { return FromStringIterate(this, name); } catch (FileNotFoundException) { return null; } }
         }
 
         public IDirectoryInfoExA CreateDirectory(string name)

@@ -197,7 +197,10 @@ namespace NorvaVia.IO.COFE
             return EnumerateFileSystemInfos(searchPattern, searchOption).OfType<IDirectoryInfoExA>();
         }
 
-        public IFileSystemInfoExA this[string name] { get { return FromStringIterate(this, name); } }
+        public IFileSystemInfoExA this[string name]
+        {
+            get { try { return FromStringIterate(this, name); } catch (FileNotFoundException) { return null; } }
+        }
 
         public IDirectoryInfoExA CreateDirectory(string name)
         {
