@@ -8,8 +8,6 @@ namespace NorvaVia.IO.COFE {
         Zip,
     }
 
-    public enum BookmarkCommandType { Remove=0, OpenDirectory, NewFolder }
-
     /// <summary>
     /// Values 0 to 3 are fixed explicitly; later members follow in order, so inserting one
     /// renumbers the rest.

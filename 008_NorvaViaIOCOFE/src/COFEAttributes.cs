@@ -14,5 +14,8 @@ namespace NorvaVia.IO.COFE
         SubEntriesCanChange = 0x0002,
         LinkCollections = 0x0004,
         CustomSortMethod = 0x0008,
+        Modifiable = SubEntriesCanChange,
+        RequiresTempPath = LinkCollections,
+        WritableContent = CustomSortMethod,
     }
 }

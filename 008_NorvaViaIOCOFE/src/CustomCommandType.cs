@@ -11,5 +11,7 @@ namespace NorvaVia.IO.COFE
         ctToolbar = 0x00000002,
         ctContextMenu = 0x00000004,
         ctOrganizeMenu = 0x00000008,
+        SelectionItemsMainMenu = ctToolbar,
+        SelectionItemsContextMenu = ctContextMenu,
     }
 }

@@ -9,6 +9,6 @@ namespace NorvaVia.IO.COFE
     public interface ICustomCommandProviderExA
     {
         CustomCommandExA[] QueryCustomCommand(IFileSystemInfoExA[] items, out bool customMenuOnly, out string[] disabledItems);
-        CustomCommandWork[] QueryCustomCommand(IWork work);
+        Command.CustomCommandWork[] QueryCustomCommand(IWork work);
     }
 }

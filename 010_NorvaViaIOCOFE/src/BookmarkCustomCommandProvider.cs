@@ -38,8 +38,8 @@ namespace NorvaVia.IO.COFE {
             return commands.ToArray();
         }
 
-        public CustomCommandWork[] QueryCustomCommand(IWork work) {
-            return new CustomCommandWork[]{ };
+        public Command.CustomCommandWork[] QueryCustomCommand(IWork work) {
+            return new Command.CustomCommandWork[]{ };
         }
 
         public static BookmarkCustomCommandProvider Instance = new BookmarkCustomCommandProvider();

@@ -4,6 +4,7 @@ using System.Text;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.IO.Tools;
 using System.Reflection;
 using NorvaVia.IO;
 
@@ -70,6 +71,16 @@ namespace NorvaVia.IO.COFE
         { get { return _specialIcon; } }
 
         IInternalDirectoryInfoExA _parent;
+        protected override IDirectoryInfoExA initParent()
+        { return _parent; }
+
+        /// <summary>The bookmarks root.</summary>
+        public static BookmarkInfoExA RootDirectory
+        { get { return new BookmarkInfoExA(); } }
+
+        /// <summary>The bookmark entry at name, a path inside the bookmarks root ("Folder\Label").</summary>
+        public static IDirectoryInfoExA NewDirectoryMapping(string name)
+        { return FileSystemInfoExA.FromStringParse(PathEx.Combine(BookmarkDirectoryLister.RootDirectoryName, name)) as IDirectoryInfoExA; }
     }
     [Serializable]
     public abstract class BookmarkBase : System.Runtime.Serialization.ISerializable
@@ -389,8 +400,8 @@ namespace NorvaVia.IO.COFE
         #region Helper
 
         /// <summary>
-        /// Strips the bookmark root's parse name and surrounding backslashes to get a path relative
-        /// to the root. A result of "" means the root itself.
+        /// Strips the bookmark root's parse name and surrounding separators to get a path relative
+        /// to the root, with backslashes. A result of "" means the root itself.
         /// </summary>
         string parseNameToBookmarkName(string parseName)
         {
@@ -398,7 +409,7 @@ namespace NorvaVia.IO.COFE
             if (parseName.StartsWith(path))
             {
                 string str = parseName.Substring(path.Length);
-                return str.Trim(new char[] { '\\' });
+                return str.Trim(new char[] { '\\', '/' }).Replace('/', '\\');
             }
             return parseName;
 
@@ -649,6 +660,7 @@ namespace NorvaVia.IO.COFE
 
         public FileSystemInfoExA[] AppendItems(DirectoryInfoExA parent)
         {
+            if (parent.Equals(RootParent)) return new FileSystemInfoExA[] { new BookmarkInfoExA() };
             return new FileSystemInfoExA[] { };
         }
         #region Position
@@ -765,11 +777,11 @@ namespace NorvaVia.IO.COFE
 		public void ChangePosition(int fromPos, int toPos)
 		{
 
-            // Only a target above zero moves the item, so a move to the first position is ignored.
+            // A negative target moves nothing.
             // When moving down, the target is reduced by one because the removal has already
             // shifted later items up. For example, with five items, moving index 1 to 4 removes it
             // and inserts it at index 3.
-            if (toPos > 0)
+            if (toPos >= 0)
             { 
                 // fromPos comes from GetPosition and is -1 when the label is not found, so this
                 // indexer throws for an unknown item.

@@ -1,4 +1,5 @@
 // Replacement for System.IO.Tools.IOTools of the shell library DirectoryInfoEx: the members called.
+using System.Reflection;
 using System.Text.RegularExpressions;
 
 namespace System.IO.Tools
@@ -15,6 +16,12 @@ namespace System.IO.Tools
                     return true;
             }
             return false;
+        }
+
+        /// <summary>The resource embedded in assembly under the name "libraryName.fileName"; null when there is none.</summary>
+        public static Stream LoadEmbeddedResource(Assembly assembly, string libraryName, string fileName)
+        {
+            return assembly.GetManifestResourceStream(libraryName + "." + fileName);
         }
     }
 }

@@ -1,4 +1,3 @@
-using NorvaVia.IO.PIDL;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
