@@ -1,15 +1,10 @@
 using System;
 using System.Windows.Data;
 using System.IO;
-using Microsoft.WindowsAPICodePack.Shell;
 using System.IO.Tools;
 using NorvaVia.IO.COFE;
-using NorvaVia.IO.COFE.Compression;
-using NorvaVia.IO.COFE.Layout;
-using NorvaVia.IO.COFE.RandomAccess;
 using NorvaVia.IO.COFE.UserControls.Model;
 using NorvaVia.IO.COFE.UserControls;
-using PIDL;
 namespace NorvaVia.IO.COFE.UserControls
 {   
     [ValueConversion(typeof(IFileSystemInfoExA), typeof(string))]

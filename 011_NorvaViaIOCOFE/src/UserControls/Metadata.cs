@@ -1,6 +1,3 @@
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
-using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.Search.Interop;
 using System.Data.OleDb;
 
 namespace NorvaVia.IO.COFE.UserControls

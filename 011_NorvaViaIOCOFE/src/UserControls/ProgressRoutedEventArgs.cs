@@ -1,0 +1,55 @@
+using System;
+using System.IO.Tools;
+using System.Windows;
+
+namespace NorvaVia.IO.COFE.UserControls
+{
+    public delegate void ProgressRoutedEventHandler(object sender, ProgressRoutedEventArgs e);
+
+    /// <summary>
+    /// One progress report of an operation (ID). It is a plain EventArgs, so the view models that
+    /// group the reports load without WPF (under Mono too); WPF routes a report as ProgressEvent,
+    /// carried by a RoutedProgressEventArgs, and each handler receives the report itself.
+    /// </summary>
+    public class ProgressRoutedEventArgs : EventArgs
+    {
+        public static RoutedEvent ProgressEvent { get { return RoutedProgressEventArgs.ProgressEvent; } }
+
+        public ProgressRoutedEventArgs(uint id, string text, WorkType work, WorkStatusType workStatus, WorkResultType workResult)
+        {
+            ID = id;
+            Text = text;
+            Work = work;
+            WorkStatus = workStatus;
+            WorkResult = workResult;
+        }
+
+        public uint ID { get; private set; }
+        public string Text { get; private set; }
+        public WorkType Work { get; private set; }
+        public WorkStatusType WorkStatus { get; private set; }
+        public WorkResultType WorkResult { get; private set; }
+    }
+
+    /// <summary>
+    /// A progress report raised on an element (UIElement.RaiseEvent); it bubbles to the handlers
+    /// of ProgressRoutedEventArgs.ProgressEvent.
+    /// </summary>
+    public class RoutedProgressEventArgs : RoutedEventArgs
+    {
+        internal static readonly RoutedEvent ProgressEvent = EventManager.RegisterRoutedEvent("Progress",
+            RoutingStrategy.Bubble, typeof(ProgressRoutedEventHandler), typeof(RoutedProgressEventArgs));
+
+        public RoutedProgressEventArgs(ProgressRoutedEventArgs progress) : base(ProgressEvent)
+        {
+            Progress = progress;
+        }
+
+        public ProgressRoutedEventArgs Progress { get; private set; }
+
+        protected override void InvokeEventHandler(Delegate genericHandler, object genericTarget)
+        {
+            ((ProgressRoutedEventHandler)genericHandler)(genericTarget, Progress);
+        }
+    }
+}
