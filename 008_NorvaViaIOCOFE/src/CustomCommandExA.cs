@@ -24,6 +24,10 @@ namespace NorvaVia.IO.COFE
             Icon = icon; Caption = caption;
             Hint = hint; ExecuteAction = executeAction;
         }
+        public CustomCommandExA(NorvaVia.IO.COFE.Command.CommandInfo commandInfo, Action<IFileSystemInfoExA[]> executeAction)
+            : this(commandInfo.GetIcon(), commandInfo.Caption, commandInfo.Hint, executeAction)
+        {
+        }
         public CustomCommandExA(Bitmap icon, string caption, string hint, Action<IFileSystemInfoExA[]> executeAction, CustomCommandType commandType)
         {
             CommandType = commandType;
