@@ -57,6 +57,7 @@ namespace System.IO
         }
 
         public DirectoryInfoEx(string path) : base(new DirectoryInfo(path)) { }
+        public DirectoryInfoEx(Environment.SpecialFolder folder) : this(Environment.GetFolderPath(folder)) { }
 
         DirectoryInfo dir { get { return (DirectoryInfo)info; } }
 
