@@ -61,5 +61,7 @@ namespace System.IO.Tools
         event WorkProgressEventHandler WorkProgress;
         event WorkMessageEventHandler WorkMessage;
         event WorkFinishedEventHandler WorkFinished;
+        /// <summary>Runs the work on the calling thread (WorkSpawner.Start gives it its own), raising its events.</summary>
+        void Start();
     }
 }
