@@ -4,20 +4,6 @@ using System.Windows.Forms;
 
 namespace System.IO.Tools
 {
-    /// <summary>A window showing the progress of a work.</summary>
-    public interface ICustomProgressDialog
-    {
-        string Title { get; set; }
-        string Header { get; set; }
-        string Message { get; set; }
-        string SubMessage { get; set; }
-        string Source { get; set; }
-        string Target { get; set; }
-        int TotalItems { get; set; }
-        int ItemsCompleted { get; set; }
-        void ShowWindow();
-    }
-
     /// <summary>A prompt for one line of text (a password when masked).</summary>
     public interface ICustomInputDialog
     {

@@ -2,7 +2,6 @@ using System;
 using NorvaVia.IO.COFE.Work;
 using NorvaVia.IO.COFE.SevenZip.Work;
 using NorvaVia.IO.COFE.Command;
-using System.IO.COFE;
 using System.IO.Tools;
 
 namespace NorvaVia.IO.COFE.SevenZip

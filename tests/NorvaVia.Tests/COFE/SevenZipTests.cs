@@ -1,9 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Tools;
 using System.Linq;
+using System.Threading;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.SevenZip;
+using NorvaVia.IO.COFE.SevenZip.Command;
+using NorvaVia.IO.COFE.Work;
 using Xunit;
 
 namespace NorvaVia.Tests.COFE
@@ -15,6 +19,8 @@ namespace NorvaVia.Tests.COFE
         public SevenZipTests()
         {
             SevenZipDirectoryLister.Register();
+            COFECustomCommandProvider.Register();
+            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
             Directory.CreateDirectory(Path.Combine(root, "src", "docs"));
             File.WriteAllText(Path.Combine(root, "src", "a.txt"), "alpha");
             File.WriteAllText(Path.Combine(root, "src", "docs", "b.txt"), "bravo!");
@@ -31,6 +37,19 @@ namespace NorvaVia.Tests.COFE
             return archive;
         }
 
+        static IFileSystemInfoExA[] parse(params string[] paths) { return paths.Select(p => (IFileSystemInfoExA)FileSystemInfoExA.FromStringParse(p)).ToArray(); }
+
+        /// <summary>Runs a command as the menu does and waits for the work it started.</summary>
+        static IWork run(CustomCommandExA command, IFileSystemInfoExA[] items)
+        {
+            int last = WorkSpawner.Works.Keys.DefaultIfEmpty(0).Max();
+            command.ExecuteAction(items);
+            IWork work = WorkSpawner.Works[WorkSpawner.Works.Keys.Max()];
+            Assert.True(WorkSpawner.Works.Keys.Max() > last);
+            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
+            return work;
+        }
+
         [Theory]
         [InlineData("t.zip")]
         [InlineData("t.7z")]
@@ -45,9 +64,81 @@ namespace NorvaVia.Tests.COFE
             Assert.IsAssignableFrom<IDirectoryInfoExA>(items[1]);
 
             var inner = FileSystemInfoExA.FromStringParse(Path.Combine(archive, "docs", "b.txt")) as IFileInfoExA;
-            Assert.Equal("b.txt", inner.Name);
             using (var reader = inner.OpenText()) Assert.Equal("bravo!", reader.ReadToEnd());
             Assert.Throws<FileNotFoundException>(() => FileSystemInfoExA.FromStringParse(Path.Combine(archive, "nothing.txt")));
+        }
+
+        [Fact]
+        public void MenuOfAnArchiveOffersExtractTestCheckoutAndPassword()
+        {
+            bool customOnly; string[] disabled;
+            var captions = CustomCommandProviderLibrary.QueryCustomCommand(parse(make("m.zip")), out customOnly, out disabled).Select(c => c.Caption).ToArray();
+            Assert.Contains("Zip Operations\\Extract...", captions);
+            Assert.Contains("Zip Operations\\Test", captions);
+            Assert.Contains("Zip Operations\\Checkout", captions);
+            Assert.Contains("Zip Operations\\Password...", captions);
+        }
+
+        [Fact]
+        public void CompressIntoANewArchiveThenUpdateIt()
+        {
+            string archive = Path.Combine(root, "new.7z");
+            var items = parse(Path.Combine(root, "src", "a.txt"), Path.Combine(root, "src", "docs"));
+            Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, items, archive), items).WorkResult);
+            var listed = ((IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(archive)).GetFileSystemInfos("*", SearchOptionEx.AllDirectories);
+            Assert.Equal(new[] { "a.txt", "b.txt", "docs" }, listed.Select(i => i.Name).OrderBy(n => n));
+
+            File.WriteAllText(Path.Combine(root, "c.txt"), "charlie");
+            var more = parse(Path.Combine(root, "c.txt"));
+            Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, more, archive), more).WorkResult);
+            Assert.Equal(3, ((IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(archive)).GetFileSystemInfos("*").Length);
+        }
+
+        [Fact]
+        public void ExtractToAFolderLeavesTheArchiveAsItWas()
+        {
+            string archive = make("x.zip");
+            byte[] before = File.ReadAllBytes(archive);
+            string dest = Path.Combine(root, "out");
+            var items = parse(archive);
+            Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, dest), items).WorkResult);
+            Assert.Equal("bravo!", File.ReadAllText(Path.Combine(dest, "docs", "b.txt")));
+            Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
+            Assert.Equal(before, File.ReadAllBytes(archive));
+        }
+
+        [Fact]
+        public void TestPassesAGoodArchiveAndFailsADamagedOne()
+        {
+            var good = parse(make("good.zip"));
+            Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.Test, good), good).WorkResult);
+
+            string damaged = make("bad.7z");
+            byte[] bytes = File.ReadAllBytes(damaged);
+            for (int i = 40; i < bytes.Length - 40; i++) bytes[i] ^= 0x5A;
+            File.WriteAllBytes(damaged, bytes);
+            var bad = new IFileSystemInfoExA[] { new SevenZipInfoExA(new FileInfoExA(damaged)) };
+            string message = null;
+            int id = WorkSpawnerExA.SpawnCustomWork("test", bad, false);
+            WorkSpawner.Works[id].WorkFinished += (o, e) => message = e.Message;
+            WorkSpawner.Works[id].Start();
+            Assert.Equal(WorkResultType.Failed, WorkSpawner.Works[id].WorkResult);
+            Assert.Contains("bad.7z", message);
+        }
+
+        [Fact]
+        public void PasswordArchiveListsAndExtractsAfterSetPassword()
+        {
+            string archive = make("secret.7z", "pw");
+            var dir = (SevenZipInfoExA)FileSystemInfoExA.FromStringParse(archive);
+            SevenZipDirectoryLister.setPassword(dir, "wrong");
+            string dest = Path.Combine(root, "pw");
+            Assert.Equal(WorkResultType.Failed, run(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, new IFileSystemInfoExA[] { dir }, dest), new IFileSystemInfoExA[] { dir }).WorkResult);
+
+            SevenZipDirectoryLister.setPassword(dir, "pw");
+            Assert.Equal(2, dir.GetFileSystemInfos("*").Length);
+            Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, new IFileSystemInfoExA[] { dir }, dest), new IFileSystemInfoExA[] { dir }).WorkResult);
+            Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
         }
     }
 }

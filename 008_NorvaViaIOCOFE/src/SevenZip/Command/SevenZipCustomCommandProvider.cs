@@ -160,6 +160,6 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
             return ll.ToArray();
         }
 
-        public CustomCommandWork[] QueryCustomCommand(IWork work) { return new CustomCommandWork[0]; }
+        public NorvaVia.IO.COFE.Command.CustomCommandWork[] QueryCustomCommand(IWork work) { return new NorvaVia.IO.COFE.Command.CustomCommandWork[0]; }
     }
 }
