@@ -70,9 +70,9 @@ namespace MediaPlayer
             // This runs in the Startup event, before the StartupUri window is created. So the
             // archive lister is registered before the breadcrumb lists anything.
             if (useSevenzip)
-                SevenZipDirectoryLister.Register(false, false);
+                SevenZipDirectoryLister.Register();
             else
-                ArchiveDirectoryLister.Register(false, false);
+                ArchiveDirectoryLister.Register();
             // open at startup if something is there
             if (e.Args.Length == 1)
             {

@@ -16,6 +16,8 @@ using System.Windows.Threading;
 
 namespace NorvaVia.IO.COFE.UserControls.ViewModel
 {
+    // BasicMediaPlayer's media-type logic lives in a type without WPF, so this view model loads without PresentationFramework.
+    using BasicMediaPlayer = NorvaVia.UserControls.MediaTypeInfo;
     /// <summary>
     /// View model for a file-preview pane. It shows a thumbnail or icon, or plays video and audio
     /// through the player. Assigning Source drives all other state.
