@@ -34,7 +34,9 @@ namespace NorvaVia.UserControls
 
         public static void OnSourceChanged(object sender, DependencyPropertyChangedEventArgs args)
         {
-            ((BasicMediaPlayer)sender).play();
+            // Played after the template's MediaElement has taken the new source.
+            BasicMediaPlayer player = (BasicMediaPlayer)sender;
+            player.Dispatcher.BeginInvoke(new Action(player.play));
         }
 
         // A new playable source starts playing.

@@ -40,7 +40,7 @@ namespace NorvaVia.IO.COFE.UserControls
             List<ExAViewModel> files = new List<ExAViewModel>();
             if (dir != null)
                 foreach (IFileInfoExA file in dir.EnumerateFiles("*"))
-                    if (MediaTypeInfo.GetMediaType(file.FullName) > MediaTypeInfo.MediaType.OTHERFILE)
+                    if (MediaTypeInfo.GetMediaType(file.FullName) != MediaTypeInfo.MediaType.UNKNOWN)
                         files.Add(new ExAViewModel(new FileModel(file)));
             return files;
         }
