@@ -108,6 +108,16 @@ namespace NorvaVia.Tests.COFE
         }
 
         [Fact]
+        public void CheckoutExtractsIntoANewTempFolder()
+        {
+            var items = parse(make("co.zip"));
+            var work = (IExAWork)run(SevenZipCommands.GetCommand(SevenZipCommandType.Checkout, items), items);
+            Assert.Equal(WorkResultType.Successful, work.WorkResult);
+            Assert.StartsWith(COFETools.RootTempPath, work.Target.FullName);
+            Assert.Equal("alpha", File.ReadAllText(Path.Combine(work.Target.FullName, "a.txt")));
+        }
+
+        [Fact]
         public void TestPassesAGoodArchiveAndFailsADamagedOne()
         {
             var good = parse(make("good.zip"));
