@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using NorvaVia.IO.COFE;
+using NorvaVia.IO.COFE.UserControls.Model;
+using NorvaVia.IO.COFE.UserControls.ViewModel;
+using NorvaVia.UserControls;
+using Xunit;
+
+namespace NorvaVia.Tests.UserControls
+{
+    public class ExplorerTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "explr" + Guid.NewGuid().ToString("N"));
+
+        public ExplorerTests()
+        {
+            foreach (string name in new[] { "b", "b/c", "d" })
+                Directory.CreateDirectory(Path.Combine(root, name));
+            File.WriteAllText(Path.Combine(root, "a10.txt"), "x");
+            File.WriteAllText(Path.Combine(root, "a2.txt"), "x");
+        }
+
+        public void Dispose() { Directory.Delete(root, true); }
+
+        IDirectoryInfoExA Dir(string name) { return (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(Path.Combine(root, name)); }
+
+        [Fact]
+        public void FileListFiltersSortsAndOpensAFolder()
+        {
+            var list = new FileListViewModel() { CurrentDirectory = Dir("") };
+            Assert.Equal(new[] { "b", "d", "a2.txt", "a10.txt" }, list.Items.Select(m => m.Name).ToArray());
+            list.EntryFilter = EntryType.Directory;
+            Assert.Equal(new[] { "b", "d" }, list.Items.Select(m => m.Name).ToArray());
+
+            list.Open(list.Items[0]);
+            Assert.Equal(Dir("b"), list.CurrentDirectory);
+            Assert.Equal("c", list.Items.Single().Name);
+        }
+
+        [Fact]
+        public void NavigatorHistoryBackForwardUp()
+        {
+            var nav = new NavigatorViewModel();
+            nav.CurrentDirectory = Dir("b");
+            nav.CurrentDirectory = Dir("d");
+            nav.GoBack();
+            Assert.Equal(Dir("b"), nav.CurrentDirectory);
+            Assert.True(nav.CanGoForward);
+            nav.GoForward();
+            Assert.Equal(Dir("d"), nav.CurrentDirectory);
+            nav.GoUp();
+            Assert.Equal(Dir(""), nav.CurrentDirectory);
+            Assert.False(nav.CanGoForward);
+            nav.GoBack();
+            Assert.Equal(Dir("d"), nav.CurrentDirectory);
+        }
+
+        [Fact]
+        public void ToolbarListsTheToolbarCommandsOfTheBookmarksFolder()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(COFE.BookmarkTests).TypeHandle);
+            var bookmarks = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse("Bookmarks");
+            var toolbar = new ToolbarViewModel();
+            toolbar.Update(bookmarks, new IFileSystemInfoExA[0], true, new CommandItemViewModel[0], d => d is BookmarkInfoExA);
+            Assert.Equal(BookmarkCommands.getCommand(BookmarkCommandType.NewFolder, false).Caption, toolbar.Items.Single().HeaderText);
+            Assert.True(toolbar.IsBookmarked);
+
+            toolbar.Update(bookmarks, new IFileSystemInfoExA[0], false, new CommandItemViewModel[0], null);
+            Assert.Empty(toolbar.Items);
+        }
+
+        [Fact]
+        public void OpenWithListsTheHandlersEntries()
+        {
+            EventHandler<QueryOpenWithInfoEventArgs> handler = (s, e) =>
+            {
+                if (e.FileInfo.Name.EndsWith(".txt"))
+                    e.ReturnList.Add(new OpenWithInfo() { Description = "Editor", OpenCommand = "editor" });
+            };
+            OpenWithViewModel.OnQueryOpenWithInfo += handler;
+            try
+            {
+                var file = (IFileInfoExA)FileSystemInfoExA.FromStringParse(Path.Combine(root, "a2.txt"));
+                Assert.Equal("Editor", new OpenWithViewModel(file).Items.Single().Description);
+            }
+            finally { OpenWithViewModel.OnQueryOpenWithInfo -= handler; }
+        }
+    }
+}
