@@ -48,19 +48,14 @@ namespace NorvaVia.Tests.UserControls
             Assert.Equal(new ExAModel[] { a10, a2, b }, list);
         }
 
-        [Theory]
-        [InlineData(SortCriteria.Name)]
-        [InlineData(SortCriteria.Type)]
-        [InlineData(SortCriteria.Path)]
-        [InlineData(SortCriteria.Label)]
-        [InlineData(SortCriteria.Size)]
-        [InlineData(SortCriteria.CreationTime)]
-        [InlineData(SortCriteria.LastWriteTime)]
-        [InlineData(SortCriteria.LastAccessTime)]
-        public void EachCriterionOrdersBothWays(SortCriteria criteria)
+        [Fact]
+        public void EachCriterionOrdersBothWays()
         {
-            Assert.True(new ExAModelComparer(criteria).Compare(a2, a10) < 0);
-            Assert.True(new ExAModelComparer(criteria, SortDirectionType.Descending).Compare(a2, a10) > 0);
+            foreach (SortCriteria criteria in Enum.GetValues(typeof(SortCriteria)))
+            {
+                Assert.True(new ExAModelComparer(criteria).Compare(a2, a10) < 0, criteria.ToString());
+                Assert.True(new ExAModelComparer(criteria, SortDirectionType.Descending).Compare(a2, a10) > 0, criteria.ToString());
+            }
         }
 
         [Fact]
