@@ -45,6 +45,19 @@ namespace NorvaVia.IO.COFE
             return dir;
         }
 
+        /// <summary>Asks whether to delete count items.</summary>
+        public static bool CustomDeleteDialog(int count)
+        {
+            return System.Windows.Forms.MessageBox.Show(string.Format("Delete {0} item(s)?", count), "Delete",
+                System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes;
+        }
+
+        /// <summary>Expands a virtual entry to its temp path, so that it has a file on disk.</summary>
+        public static void CreateTemporaryItem(IVirtualFileSystemInfoExA item)
+        {
+            if (!item.IsExpanded) item.expandSelf();
+        }
+
         public static string FormatString(string mask, IFileSystemInfoExA[] items)
         {
             return COFEWorkTools.FormatCaption(mask, items);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Tools;
 using System.Windows.Forms;
-using NorvaVia.IO.PIDL;
+using System.IO;
 using System.Drawing;
 using System.Diagnostics;
 using SearchOption = System.IO.SearchOption;

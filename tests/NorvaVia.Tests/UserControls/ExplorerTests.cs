@@ -72,6 +72,21 @@ namespace NorvaVia.Tests.UserControls
         }
 
         [Fact]
+        public void ToolbarListsTheArchiveCommandsOfASelectedArchive()
+        {
+            NorvaVia.IO.COFE.SevenZip.SevenZipDirectoryLister.Register();
+            COFECustomCommandProvider.Register();
+            string zip = Path.Combine(root, "z.zip");
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("7z", "a -bd \"" + zip + "\" \"" + Path.Combine(root, "a2.txt") + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+            { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+            var dir = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(root);
+            var toolbar = new ToolbarViewModel();
+            toolbar.Update(dir, new IFileSystemInfoExA[] { FileSystemInfoExA.FromStringParse(zip) }, true, new CommandItemViewModel[0], null);
+            Assert.Contains(toolbar.Items, i => i.HeaderText.EndsWith("Test"));
+            Assert.Contains(toolbar.Items, i => i.HeaderText.EndsWith("Checkout"));
+        }
+
+        [Fact]
         public void OpenWithListsTheHandlersEntries()
         {
             EventHandler<QueryOpenWithInfoEventArgs> handler = (s, e) =>

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using NorvaVia.IO.COFE.Tools;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -55,7 +57,43 @@ namespace NorvaVia.IO.COFE.UserControls
             };
             _listView.MouseDoubleClick += (o, e) => openSelected();
             _listView.KeyDown += (o, e) => { if (e.Key == Key.Return) openSelected(); };
+            _listView.MouseRightButtonUp += (o, e) => showContextMenu(PointToScreen(e.GetPosition(this)));
         }
+
+        /// <summary>
+        /// The menu of the selection (or of the current folder): the custom commands, "open",
+        /// "delete" and, for one file, its Open with entries.
+        /// </summary>
+        void showContextMenu(Point pt)
+        {
+            List<IFileSystemInfoExA> items = new List<IFileSystemInfoExA>(SelectedEntries);
+            if (items.Count == 0 && RootModel.CurrentDirectory != null) items.Add(RootModel.CurrentDirectory);
+            if (items.Count == 0) return;
+            OpenWithViewModel openWith = (items.Count == 1 && items[0] is IFileInfoExA) ? new OpenWithViewModel((IFileInfoExA)items[0]) : null;
+            ContextMenuWrapperExA wrapper = new ContextMenuWrapperExA();
+            wrapper.OnQueryMenuItems = (s, e) =>
+            {
+                if (openWith != null)
+                    e.ExtraMenuItems = openWith.Items.Select(i => OpenWithCaption + "\\" + i.Description).ToArray();
+            };
+            wrapper.OnBeforeInvokeCommand = (s, e) =>
+            {
+                if (e.Command == "open" && _listView.SelectedItem is ExAModel)
+                {
+                    RootModel.Open((ExAModel)_listView.SelectedItem);
+                    e.ContinueInvoke = false;
+                }
+                else if (openWith != null && e.Command.StartsWith(OpenWithCaption + "\\"))
+                {
+                    openWith.Open(openWith.Items.First(i => OpenWithCaption + "\\" + i.Description == e.Command));
+                    e.ContinueInvoke = false;
+                }
+            };
+            if (wrapper.Popup(items.ToArray(), new System.Drawing.Point((int)pt.X, (int)pt.Y)) == "delete")
+                RootModel.Refresh();
+        }
+
+        const string OpenWithCaption = "Open with";
 
         void openSelected()
         {
