@@ -28,7 +28,7 @@ namespace NorvaVia.IO.COFE.Dialogs
             return new ProgressDialog() { UIScale = GetUIScaleFunc() };
         }
 
-        public System.IO.Tools.ICustomFolderBrowserDialog NewFolderBrowserDialog()
+        public ICustomFolderBrowserDialog NewFolderBrowserDialog()
         {
             return new COFEFolderBrowserDialog() { UIScale = GetUIScaleFunc() };
             

@@ -1,6 +1,7 @@
 using Cinch;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 
 namespace NorvaVia.IO.COFE.Dialogs.ViewModel
 {
@@ -24,9 +25,9 @@ namespace NorvaVia.IO.COFE.Dialogs.ViewModel
         {
             if (CurrentDirectory == null) return;
             if (SelectedEntries != null && SelectedEntries.Count == 1)
-                _currentDirectoryString = SelectedEntries[0].Label;
+                _currentDirectoryString = SelectedEntries[0].ParseName;
             else
-                _currentDirectoryString = CurrentDirectory.Label;
+                _currentDirectoryString = CurrentDirectory.ParseName;
             NotifyPropertyChanged(currentDirectoryStringChangeArgs);
         }
 
@@ -50,7 +51,9 @@ namespace NorvaVia.IO.COFE.Dialogs.ViewModel
                 // Text that does not parse to a directory leaves CurrentDirectory as it was.
                 // Raising the notice makes the bound box reread the old string, which undoes the
                 // typed text.
-                IDirectoryInfoExA v = FileSystemInfoExA.FromStringParse(value) as IDirectoryInfoExA;
+                IDirectoryInfoExA v = null;
+                try { v = FileSystemInfoExA.FromStringParse(value) as IDirectoryInfoExA; }
+                catch (FileNotFoundException) { }
                 if (v != null) CurrentDirectory = v;
                 else
                     //set back
