@@ -145,9 +145,9 @@ namespace NorvaVia.IO.COFE
             return cmd.ToArray();
         }
 
-        public CustomCommandWork[] QueryCustomCommand(IWork work)
+        public Command.CustomCommandWork[] QueryCustomCommand(IWork work)
         {
-            return new CustomCommandWork[0];
+            return new Command.CustomCommandWork[0];
         }
 
         #endregion

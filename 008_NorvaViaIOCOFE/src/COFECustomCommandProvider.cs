@@ -11,6 +11,8 @@ namespace NorvaVia.IO.COFE
         {
             if (DirectoryListerLibrary.Listers.Contains(SevenZipDirectoryLister.Instance))
                 CustomCommandProviderLibrary.Register(SevenZipCustomCommandProvider.Instance);
+            if (DirectoryListerLibrary.Listers.Contains(ArchiveDirectoryLister.Instance))
+                CustomCommandProviderLibrary.Register(ArchiveCustomCommandProvider.Instance);
         }
     }
 }

@@ -35,7 +35,8 @@ namespace NorvaVia.IO.COFE
         protected override void DoWork()
         {
             if (!(Destination is FileBasedInfoExA) &&
-                !(Destination is FileBasedDirectoryInfoExA)
+                !(Destination is FileBasedDirectoryInfoExA) &&
+                !(COFETools.getDirectoryRoot(Destination, true) is IFileBasedFS)
                 )
                 throw new ArgumentException("Destination is not Archive/ArchiveDirectory!");
 
@@ -56,9 +57,9 @@ namespace NorvaVia.IO.COFE
 
         protected virtual void checkOverwrite()
         {
-            FileBasedInfoExA root;
+            IDirectoryInfoExA root;
 
-            root = COFETools.getDirectoryRoot(Destination, true) as FileBasedInfoExA;
+            root = COFETools.getDirectoryRoot(Destination, true);
 
             // This hash is computed but never read.
             int hash = root.GetHashCode();
@@ -71,7 +72,7 @@ namespace NorvaVia.IO.COFE
                 // searchPath is built but never used in this method.
                 var searchPath = (entry is FileInfoEx) ? entry.FullName : PathEx.Combine(entry.FullName, "*");
                 
-                IFileSystemInfoEx item = Destination[relativePath];
+                IFileSystemInfoExA item = Destination[relativePath];
                 if (item != null)
                 {
 

@@ -35,8 +35,8 @@ namespace NorvaVia.IO.COFE
             IVirtualDirectoryInfoExA sourceVDir = SourceEntry as IVirtualDirectoryInfoExA;
             ArchiveInfoExA archive = COFETools.getDirectoryRoot(sourceVDir, true) as ArchiveInfoExA;
 
-            // Without a custom base, items are extracted next to the source's temporary path.
-            if (!_customBaseDir) _baseDir = new DirectoryInfoEx(Path.GetDirectoryName(sourceVDir.TempPath));
+            // Without a custom base, items are extracted (with their paths) into the archive's temporary path.
+            if (!_customBaseDir) _baseDir = new DirectoryInfoEx(archive.TempPath);
 
             dirCount = 0; fileCount = 0;
             List<FileSystemInfoEx> discoveredItems = new List<FileSystemInfoEx>();

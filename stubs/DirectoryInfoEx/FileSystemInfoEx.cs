@@ -23,6 +23,8 @@ namespace System.IO
         public DateTime LastAccessTime { get { return info.LastAccessTime; } }
         public PIDL PIDL { get { return new PIDL(FullName); } }
         public PIDL PIDLRel { get { return new PIDL(Name); } }
+        /// <summary>Whether the entry is on the file system (not a shell-only item): here every entry is.</summary>
+        public bool IsFileSystem { get { return true; } }
 
         public DirectoryInfoEx Parent
         {

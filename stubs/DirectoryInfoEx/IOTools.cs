@@ -18,6 +18,12 @@ namespace System.IO.Tools
             return false;
         }
 
+        /// <summary>The entry's path below baseDirectory ("C:\a\b\c.txt" below "C:\a" gives "b\c.txt").</summary>
+        public static string GetRelativePath(FileSystemInfoEx entry, DirectoryInfoEx baseDirectory)
+        {
+            return entry.FullName.Substring(baseDirectory.FullName.TrimEnd('\\', '/').Length).TrimStart('\\', '/');
+        }
+
         /// <summary>The resource embedded in assembly under the name "libraryName.fileName"; null when there is none.</summary>
         public static Stream LoadEmbeddedResource(Assembly assembly, string libraryName, string fileName)
         {
