@@ -30,6 +30,8 @@ namespace Explorer
             CustomCommandExA command = null;
             if (DirectoryListerLibrary.Listers.OfType<SevenZipDirectoryLister>().Any())
                 command = SevenZipCommands.GetCommand((SevenZipCommandType)Enum.Parse(typeof(SevenZipCommandType), name), items, specialDir);
+            else if (DirectoryListerLibrary.Listers.OfType<ArchiveDirectoryLister>().Any())
+                command = ArchiveCommands.GetCommand((ArchiveCommandType)Enum.Parse(typeof(ArchiveCommandType), name), items, specialDir);
             if (command == null) return false;
             command.ExecuteAction(items);
             return true;
