@@ -7,6 +7,7 @@ using System.IO.Tools;
 using System.Windows;
 using System.Windows.Threading;
 using NorvaVia.UserControls;
+using NorvaVia.IO.COFE;
 
 namespace Explorer
 {

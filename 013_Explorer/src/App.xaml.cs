@@ -77,7 +77,7 @@ namespace Explorer
                 NewMainWindow(FileSystemInfoExA.FromStringParse(safeArgs[0]) as IDirectoryInfoExA, true);
             else if (!CommandLineParser.Parse(new List<string>(safeArgs).ToArray()))
             {
-                for (int i = 1; i < safeArgs.Count; i++)
+                for (int i = 0; i < safeArgs.Count; i++)
                 {
                     // Arguments that do not resolve to a directory are ignored. Each one that does
                     // opens a window, or activates an existing window already showing it.
@@ -149,7 +149,7 @@ namespace Explorer
 
             //Initialize command line parser
             if (!CommandLineParser.Parse(e.Args))
-                App.NewMainWindow();
+                App.NewMainWindow(e.Args.Length == 1 ? FileSystemInfoExA.FromStringParse(e.Args[0]) as IDirectoryInfoExA : null, false);
         }
         #region Static Methods
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.SevenZip;

@@ -8,6 +8,7 @@ using NorvaVia.IO.COFE.Command;
 using NorvaVia.Translation;
 using System.Diagnostics;
 using System.Drawing;
+using CustomCommandWork = NorvaVia.IO.COFE.Command.CustomCommandWork;
 
 
 namespace Explorer
@@ -73,12 +74,12 @@ namespace Explorer
             if (items.Length == 1)
             {
                 if (items[0] == null) return new CustomCommandExA[0];
-                // Only directories without the COFE Archive attribute qualify, and only while the
+                // Only directories that are not archives (IFileBasedFS) qualify, and only while the
                 // player exists.
-                if (items[0] is IDirectoryInfoExA && _mediaExists && (items[0].COFEAttributes & CommonAttributes_COFE.Archive) == 0)
+                if (items[0] is IDirectoryInfoExA && _mediaExists && !(items[0] is IFileBasedFS))
                 {
                     commands.Add(new
-                        CustomCommandExA(icon, strBrowseMedia, "", browseMedia, CustomCommandType.File)
+                        CustomCommandExA(icon, strBrowseMedia, "", browseMedia, CustomCommandType.ctToolbar | CustomCommandType.ctContextMenu)
                         );
                 }
 

@@ -69,7 +69,7 @@ namespace Explorer
                                     OverwriteDialog overwrite = new OverwriteDialog();
                                     overwrite.SourceFile = ExToOverwriteInfo(args.SrcEntry);
                                     overwrite.DestinationFile = ExToOverwriteInfo(args.DestEntry);
-                                    overwrite.IsFolder = args.SrcEntry is IDirectoryInfoExA;
+                                    overwrite.IsFolder = args.SrcEntry is DirectoryInfoEx;
                                     // A null dialog result counts as accepted. Only an explicit
                                     // false sets Cancel.
                                     if (overwrite.ShowDialog() ?? true)

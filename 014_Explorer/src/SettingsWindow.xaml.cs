@@ -31,7 +31,7 @@ namespace Explorer
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            NorvaVia.IO.COFE.IO.Util.UserOpenWithInfoHandler<NorvaVia.IO.COFE.IFileInfoExA, NorvaVia.IO.COFE.IDirectoryInfoExA, NorvaVia.IO.COFE.IFileSystemInfoExA>.Save();
+            UserOpenWithInfoHandler.Save();
             Tools.LoggerHelper.UpdateLogFactory();
             base.OnClosing(e);
         }

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Configuration;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Tools;
+using System.Linq;
+using System.Threading;
+using Explorer;
+using Explorer.Tools;
+using NorvaVia.IO.COFE;
+using NorvaVia.IO.COFE.SevenZip;
+using NorvaVia.IO.COFE.UserControls.ViewModel;
+using NorvaVia.IO.COFE.Work;
+using Xunit;
+
+namespace NorvaVia.Tests.ExplorerApp
+{
+    /// <summary>The parts of the NorvaVia program that load without WPF.</summary>
+    public class ExplorerAppTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "ex" + Guid.NewGuid().ToString("N"));
+
+        public ExplorerAppTests() { Directory.CreateDirectory(root); }
+        public void Dispose() { Directory.Delete(root, true); }
+
+        [Fact]
+        public void ACommandLineNamingTestRunsTheTestWorkOnTheArchive()
+        {
+            SevenZipDirectoryLister.Register();
+            COFECustomCommandProvider.Register();
+            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
+            File.WriteAllText(Path.Combine(root, "a.txt"), "alpha");
+            string archive = Path.Combine(root, "t.zip");
+            using (var p = Process.Start(new ProcessStartInfo("7z", "a -bd -y t.zip a.txt") { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true }))
+            { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+
+            int[] before = WorkSpawner.Works.Keys.ToArray();
+            Assert.True(CommandLineParser.Parse(new[] { "test", archive }));
+            IWork work = WorkSpawner.Works.Where(w => !before.Contains(w.Key)).Select(w => w.Value).OfType<IExAWork>()
+                .Single(w => w.Source.Any(s => s.ParseName == archive));
+            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
+            Assert.Equal(WorkResultType.Successful, work.WorkResult);
+
+            Assert.False(CommandLineParser.Parse(new[] { root, archive }));
+        }
+
+        [Fact]
+        public void OpenWithEntriesAreSavedLoadedAndOfferedForMatchingFiles()
+        {
+            // In a domain of its own: the list's file lies in Constants.CofeDir, which other tests set.
+            AppDomain domain = AppDomain.CreateDomain("openwith", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("root", root);
+                domain.DoCallBack(OpenWith.Run);
+                Assert.Equal(new[] { "*.txt;*.log", "*.doc" }, (string[])domain.GetData("loaded"));
+                Assert.Equal(new[] { "New Item" }, (string[])domain.GetData("offered"));
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        static class OpenWith
+        {
+            public static void Run()
+            {
+                string dir = (string)AppDomain.CurrentDomain.GetData("root");
+                Constants.CofeDir = dir;
+                UserOpenWithInfoHandler.AddNew("*.txt;*.log");
+                UserOpenWithInfoHandler.AddNew("*.doc");
+                UserOpenWithInfoHandler.Save();
+                UserOpenWithInfoHandler.UserOpenWithInfoList = new ObservableCollection<UserOpenWithInfo>();
+                UserOpenWithInfoHandler.Load();
+                AppDomain.CurrentDomain.SetData("loaded", UserOpenWithInfoHandler.UserOpenWithInfoList.Select(i => i.AppliedExtensions).ToArray());
+
+                UserOpenWithInfoHandler.Remove(UserOpenWithInfoHandler.UserOpenWithInfoList[1]);
+                File.WriteAllText(Path.Combine(dir, "b.doc"), "");
+                File.WriteAllText(Path.Combine(dir, "a.LOG"), "");
+                AppDomain.CurrentDomain.SetData("offered", new[] { "b.doc", "a.LOG" }
+                    .SelectMany(f => new OpenWithViewModel((IFileInfoExA)FileSystemInfoExA.FromStringParse(Path.Combine(dir, f))).Items)
+                    .Select(i => i.Description).ToArray());
+            }
+        }
+
+        [Fact]
+        public void LoggerHelperTakesTheFileLoggerInTheExpandedFolderOrTheNullLogger()
+        {
+            var settings = (ApplicationSettingsBase)typeof(LoggerHelper).Assembly.GetType("NorvaVia.Properties.Settings").GetProperty("Default").GetValue(null);
+            Environment.SetEnvironmentVariable("NORVAVIA_TEST_LOGS", root);
+            settings["EnableLogger"] = true;
+            settings["LoggerDirectory"] = Path.Combine("%NORVAVIA_TEST_LOGS%", "Log");
+            settings["LoggerFileName"] = "job{0:yyyy}.txt";
+            LoggerHelper.UpdateLogFactory();
+            var logger = (FileWorkLogger)WorkSpawnerExA.WorkLoggerFactory.CreateWorkLogger(null);
+            Assert.Equal(Path.Combine(root, "Log", "job" + DateTime.Now.Year + ".txt"), logger.LogFileName);
+            Assert.True(Directory.Exists(Path.Combine(root, "Log")));
+
+            settings["EnableLogger"] = false;
+            LoggerHelper.UpdateLogFactory();
+            Assert.IsType<NullWorkLoggerFactory>(WorkSpawnerExA.WorkLoggerFactory);
+        }
+    }
+}
