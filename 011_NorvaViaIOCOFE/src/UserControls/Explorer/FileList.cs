@@ -29,6 +29,19 @@ namespace NorvaVia.IO.COFE.UserControls
         {
             this.DataContext = RootModel = new FileListViewModel();
             SelectedEntries = new List<IFileSystemInfoExA>();
+            Loaded += (o, e) => FileSystemWatcherLibrary.Changed += onChanged;
+            Unloaded += (o, e) => FileSystemWatcherLibrary.Changed -= onChanged;
+        }
+
+        /// <summary>A change the listers report in the current directory (or of it) lists it again.</summary>
+        void onChanged(object sender, FileSystemChangedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                IDirectoryInfoExA current = RootModel.CurrentDirectory;
+                if (current != null && e.Entry != null && (current.Equals(e.Entry) || current.Equals(e.Entry.Parent)))
+                    RootModel.Refresh();
+            }));
         }
 
         public FileListViewModel RootModel { get; private set; }
