@@ -44,7 +44,7 @@ namespace System.IO
     {
         public enum DirectoryTypeEnum
         {
-            Normal, RegularDirectory, Directory, Root, Desktop, Special, Virtual, Archive, Library, Collection,
+            RegularDirectory, Directory, Root, Desktop, Special, Virtual, Archive, Library, Collection,
             ParentLinkCollection, WebFolder, Workstation, DownloadsDirectory, MusicDirectory, PicturesDirectory, VideosDirectory
         }
 
@@ -72,7 +72,6 @@ namespace System.IO
             }
         }
 
-        public void Create() { dir.Create(); }
         public DirectoryInfoEx CreateSubdirectory(string name) { return new DirectoryInfoEx(dir.CreateSubdirectory(name).FullName); }
         public override void Delete() { dir.Delete(true); }
 
@@ -93,8 +92,6 @@ namespace System.IO
         public DirectoryInfoEx Directory { get { return Parent; } }
         public override void Delete() { file.Delete(); }
         public FileStreamEx Open(FileMode mode, FileAccess access) { return new FileStreamEx(FullName, mode, access); }
-        public FileInfoEx CopyTo(string destFileName, bool overwrite) { return new FileInfoEx(file.CopyTo(destFileName, overwrite).FullName); }
-        public void MoveTo(string destFileName) { file.MoveTo(destFileName); }
     }
 
     public class FileStreamEx : FileStream

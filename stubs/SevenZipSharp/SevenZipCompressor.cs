@@ -29,26 +29,10 @@ namespace SevenZip
         public CompressionMode CompressionMode { get; set; }
         public CompressionLevel CompressionLevel { get; set; }
 
-        /// <summary>Each file goes to the archive root under its name; a folder brings its tree.</summary>
-        public void CompressFiles(string archiveName, params string[] fileFullNames)
-        {
-            CompressFilesEncrypted(archiveName, "", fileFullNames);
-        }
-
-        public void CompressFilesEncrypted(string archiveName, string password, params string[] fileFullNames)
-        {
-            compress(null, archiveName, password, fileFullNames.Select(f => Path.GetFullPath(f)));
-        }
-
         /// <summary>
         /// Adds each file (value) under its path inside the archive (key, like "dir/sub/f.txt"); a
         /// folder as value gives an empty folder entry.
         /// </summary>
-        public void CompressFileDictionary(Dictionary<string, string> fileDictionary, string archiveName)
-        {
-            CompressFileDictionary(fileDictionary, archiveName, "");
-        }
-
         public void CompressFileDictionary(Dictionary<string, string> fileDictionary, string archiveName, string password)
         {
             // The files are staged under their inner paths and added from the staging folder, so

@@ -55,12 +55,6 @@ namespace SevenZip
             extract(null, "x", "-o" + Path.GetFullPath(directory), fileNames);
         }
 
-        /// <summary>Writes the content of one entry to stream.</summary>
-        public void ExtractFile(string fileName, Stream stream)
-        {
-            extract(stream, "x", "-so", new string[] { fileName });
-        }
-
         /// <summary>Tests the archive (`7z t`): false when it can't be opened or any entry fails.</summary>
         public bool Check()
         {
