@@ -21,7 +21,7 @@ namespace NorvaVia.IO.COFE
         {
             IVirtualFileSystemInfoExA vparent = parent as IVirtualFileSystemInfoExA;
             Parent = parent;
-            init(parent.ParseName.TrimEnd('\\', '/') == "" ? name : Path.Combine(parent.ParseName, name),
+            init(Path.Combine(parent.ParseName, name),
                 (vparent != null && !string.IsNullOrEmpty(vparent.RelativePath)) ? Path.Combine(vparent.RelativePath, name) : name, isDirectory);
         }
 
