@@ -5,6 +5,7 @@ using System.Linq;
 using Cake3;
 using SevenZip;
 using NorvaVia.IO.COFE.SevenZip;
+using static NorvaVia.IO.COFE.SevenZip.SevenZipDirectoryLister;
 
 namespace NorvaVia.IO.COFE
 {
@@ -17,7 +18,6 @@ namespace NorvaVia.IO.COFE
     {
         public static ArchiveDirectoryLister Instance = new ArchiveDirectoryLister();
 
-        static readonly string[] readableTypes = { "7z", "zip", "rar", "tar", "gz", "tgz", "bz2", "xz", "cab", "iso", "jar", "arj", "lzh", "z" };
         static Dictionary<string, Cakdir3> cakdirs = new Dictionary<string, Cakdir3>(StringComparer.InvariantCultureIgnoreCase);
         /// <summary>The write time and length of each archive file when its Cakdir3 last listed it.</summary>
         static Dictionary<Cakdir3, Tuple<DateTime, long>> listed = new Dictionary<Cakdir3, Tuple<DateTime, long>>();
@@ -35,8 +35,6 @@ namespace NorvaVia.IO.COFE
         }
 
         #region Statics
-        internal static bool IsArchive(string name) { return readableTypes.Contains(PathEx.GetExtension(name).TrimStart('.').ToLowerInvariant()); }
-
         /// <summary>The Cakdir3 of the archive's file, made once.</summary>
         public Cakdir3 getCakdir(ArchiveInfoExA archive)
         {
@@ -80,13 +78,6 @@ namespace NorvaVia.IO.COFE
                 }
                 return cakdir.Archive_Contents;
             }
-        }
-
-        static string normalize(string path) { return path.Replace('/', '\\').Trim('\\'); }
-
-        static bool isUnder(string entryPath, string folder)
-        {
-            return folder == "" || entryPath.StartsWith(folder + "\\", StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>Adds a file or folder on disk under archiveFolder, its path inside taken below baseFolder.</summary>
@@ -179,7 +170,7 @@ namespace NorvaVia.IO.COFE
             if (type != "zip" && type != "7z") return null;
             if (!dir.EndsWith("." + type, StringComparison.InvariantCultureIgnoreCase)) dir += "." + type;
             string path = Path.Combine(parent.FullName, dir);
-            if (!File.Exists(path)) SevenZipDirectoryLister.writeEmptyArchive(path);
+            if (!File.Exists(path)) writeEmptyArchive(path);
             return new ArchiveInfoExA(new FileInfoExA(path));
         }
 
@@ -193,7 +184,7 @@ namespace NorvaVia.IO.COFE
             for (int i = 0; i < contents.Count; i++)
             {
                 string entry = normalize(contents[i].fileName);
-                if (string.Equals(entry, path, StringComparison.InvariantCultureIgnoreCase) || isUnder(entry, path))
+                if (isAtOrUnder(entry, path))
                     names[i] = newPath + entry.Substring(path.Length);
             }
             modify(archive, names);
@@ -223,7 +214,7 @@ namespace NorvaVia.IO.COFE
             List<ContentType> contents = contentsOf(archive);
             Dictionary<int, string> names = new Dictionary<int, string>();
             for (int i = 0; i < contents.Count; i++)
-                if (string.Equals(normalize(contents[i].fileName), path, StringComparison.InvariantCultureIgnoreCase) || isUnder(normalize(contents[i].fileName), path))
+                if (isAtOrUnder(normalize(contents[i].fileName), path))
                     names[i] = null;
             modify(archive, names);
             if (raiseAlert)
@@ -233,20 +224,11 @@ namespace NorvaVia.IO.COFE
         /// <summary>An archive file's path, or a path inside one, parses to its entry; other paths give null.</summary>
         public FileSystemInfoExA ParseDisplayName(string displayName)
         {
-            string prefix = displayName.TrimEnd('\\');
-            while (prefix.Length > 0)
-            {
-                if (IsArchive(prefix) && File.Exists(prefix))
-                {
-                    ArchiveInfoExA archive = new ArchiveInfoExA(new FileInfoExA(prefix));
-                    string rest = displayName.Substring(prefix.Length).Trim('\\');
-                    return rest == "" ? archive : FileSystemInfoExA.FromStringIterate(archive, rest);
-                }
-                string parent = PathEx.GetDirectoryName(prefix);
-                if (parent == prefix) break;
-                prefix = parent;
-            }
-            return null;
+            string prefix = archivePrefix(displayName);
+            if (prefix == null) return null;
+            ArchiveInfoExA archive = new ArchiveInfoExA(new FileInfoExA(prefix));
+            string rest = displayName.Substring(prefix.Length).Trim('\\');
+            return rest == "" ? archive : FileSystemInfoExA.FromStringIterate(archive, rest);
         }
 
         public FileSystemInfoExA ConvertItem(FileSystemInfoExA item)
