@@ -11,48 +11,18 @@ using Xunit;
 namespace NorvaVia.Tests.Cake3
 {
     /// <summary>The Cake3 back-end as the program runs it with UseSevenZip False: its lister, commands and works.</summary>
-    public class ArchiveTests : IDisposable
+    public class ArchiveTests : ArchiveTestBase
     {
-        readonly string root = Path.Combine(Path.GetTempPath(), "c3" + Guid.NewGuid().ToString("N"));
-
         public ArchiveTests()
         {
             ArchiveDirectoryLister.Register();
             COFECustomCommandProvider.Register();
-            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
-            Directory.CreateDirectory(Path.Combine(root, "src", "docs"));
-            File.WriteAllText(Path.Combine(root, "src", "a.txt"), "alpha");
-            File.WriteAllText(Path.Combine(root, "src", "docs", "b.txt"), "bravo!");
         }
-
-        public void Dispose() { Directory.Delete(root, true); }
-
-        string make(string name)
-        {
-            string archive = Path.Combine(root, name);
-            var info = new ProcessStartInfo("7z", "a -bd -y \"" + archive + "\" a.txt docs")
-            { WorkingDirectory = Path.Combine(root, "src"), UseShellExecute = false, RedirectStandardOutput = true };
-            using (var p = Process.Start(info)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
-            return archive;
-        }
-
-        static IFileSystemInfoExA[] parse(params string[] paths) { return paths.Select(p => (IFileSystemInfoExA)FileSystemInfoExA.FromStringParse(p)).ToArray(); }
 
         static CustomCommandExA menu(IFileSystemInfoExA[] items, string caption)
         {
             bool customOnly; string[] disabled;
             return CustomCommandProviderLibrary.QueryCustomCommand(items, out customOnly, out disabled).Single(c => c.Caption == caption);
-        }
-
-        /// <summary>Runs a command as the menu does and waits for the work it started.</summary>
-        static IWork run(CustomCommandExA command, IFileSystemInfoExA[] items)
-        {
-            int last = WorkSpawner.Works.Keys.DefaultIfEmpty(0).Max();
-            command.ExecuteAction(items);
-            Assert.True(WorkSpawner.Works.Keys.Max() > last);
-            IWork work = WorkSpawner.Works[WorkSpawner.Works.Keys.Max()];
-            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
-            return work;
         }
 
         [Theory]

@@ -12,42 +12,12 @@ using Xunit;
 
 namespace NorvaVia.Tests.COFE
 {
-    public class SevenZipTests : IDisposable
+    public class SevenZipTests : ArchiveTestBase
     {
-        readonly string root = Path.Combine(Path.GetTempPath(), "sz" + Guid.NewGuid().ToString("N"));
-
         public SevenZipTests()
         {
             SevenZipDirectoryLister.Register();
             COFECustomCommandProvider.Register();
-            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
-            Directory.CreateDirectory(Path.Combine(root, "src", "docs"));
-            File.WriteAllText(Path.Combine(root, "src", "a.txt"), "alpha");
-            File.WriteAllText(Path.Combine(root, "src", "docs", "b.txt"), "bravo!");
-        }
-
-        public void Dispose() { Directory.Delete(root, true); }
-
-        string make(string name, string password = null)
-        {
-            string archive = Path.Combine(root, name);
-            var info = new ProcessStartInfo("7z", "a -bd -y " + (password != null ? "-p" + password + " " : "") + "\"" + archive + "\" a.txt docs")
-            { WorkingDirectory = Path.Combine(root, "src"), UseShellExecute = false, RedirectStandardOutput = true };
-            using (var p = Process.Start(info)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
-            return archive;
-        }
-
-        static IFileSystemInfoExA[] parse(params string[] paths) { return paths.Select(p => (IFileSystemInfoExA)FileSystemInfoExA.FromStringParse(p)).ToArray(); }
-
-        /// <summary>Runs a command as the menu does and waits for the work it started.</summary>
-        static IWork run(CustomCommandExA command, IFileSystemInfoExA[] items)
-        {
-            int last = WorkSpawner.Works.Keys.DefaultIfEmpty(0).Max();
-            command.ExecuteAction(items);
-            IWork work = WorkSpawner.Works[WorkSpawner.Works.Keys.Max()];
-            Assert.True(WorkSpawner.Works.Keys.Max() > last);
-            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
-            return work;
         }
 
         [Theory]

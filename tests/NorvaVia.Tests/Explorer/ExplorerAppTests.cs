@@ -17,29 +17,16 @@ using Xunit;
 namespace NorvaVia.Tests.ExplorerApp
 {
     /// <summary>The parts of the NorvaVia program that load without WPF.</summary>
-    public class ExplorerAppTests : IDisposable
+    public class ExplorerAppTests : ArchiveTestBase
     {
-        readonly string root = Path.Combine(Path.GetTempPath(), "ex" + Guid.NewGuid().ToString("N"));
-
-        public ExplorerAppTests() { Directory.CreateDirectory(root); }
-        public void Dispose() { Directory.Delete(root, true); }
-
         [Fact]
         public void ACommandLineNamingTestRunsTheTestWorkOnTheArchive()
         {
             SevenZipDirectoryLister.Register();
             COFECustomCommandProvider.Register();
-            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
-            File.WriteAllText(Path.Combine(root, "a.txt"), "alpha");
-            string archive = Path.Combine(root, "t.zip");
-            using (var p = Process.Start(new ProcessStartInfo("7z", "a -bd -y t.zip a.txt") { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true }))
-            { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
-
-            int[] before = WorkSpawner.Works.Keys.ToArray();
-            Assert.True(CommandLineParser.Parse(new[] { "test", archive }));
-            IWork work = WorkSpawner.Works.Where(w => !before.Contains(w.Key)).Select(w => w.Value).OfType<IExAWork>()
-                .Single(w => w.Source.Any(s => s.ParseName == archive));
-            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
+            string archive = make("t.zip");
+            IWork work = runAndWait(() => Assert.True(CommandLineParser.Parse(new[] { "test", archive })));
+            Assert.Equal(archive, ((IExAWork)work).Source.Single().ParseName);
             Assert.Equal(WorkResultType.Successful, work.WorkResult);
 
             Assert.False(CommandLineParser.Parse(new[] { root, archive }));

@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Tools;
+using System.Linq;
+using System.Threading;
+using NorvaVia.IO.COFE;
+using NorvaVia.IO.COFE.Work;
+using Xunit;
+
+namespace NorvaVia.Tests
+{
+    /// <summary>
+    /// A folder src (a.txt, docs\b.txt) under a new temp root, archives of it made with `7z`, and
+    /// commands run as the menu runs them, waiting for the work they start. Shared by the tests of
+    /// both archive back-ends.
+    /// </summary>
+    public abstract class ArchiveTestBase : IDisposable
+    {
+        protected readonly string root = Path.Combine(Path.GetTempPath(), "arc" + Guid.NewGuid().ToString("N"));
+
+        protected ArchiveTestBase()
+        {
+            WorkSpawnerExA.WorkLoggerFactory = new NullWorkLoggerFactory();
+            Directory.CreateDirectory(Path.Combine(root, "src", "docs"));
+            File.WriteAllText(Path.Combine(root, "src", "a.txt"), "alpha");
+            File.WriteAllText(Path.Combine(root, "src", "docs", "b.txt"), "bravo!");
+        }
+
+        public void Dispose() { Directory.Delete(root, true); }
+
+        protected string make(string name, string password = null)
+        {
+            string archive = Path.Combine(root, name);
+            var info = new ProcessStartInfo("7z", "a -bd -y " + (password != null ? "-p" + password + " " : "") + "\"" + archive + "\" a.txt docs")
+            { WorkingDirectory = Path.Combine(root, "src"), UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = Process.Start(info)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+            return archive;
+        }
+
+        protected static IFileSystemInfoExA[] parse(params string[] paths) { return paths.Select(p => (IFileSystemInfoExA)FileSystemInfoExA.FromStringParse(p)).ToArray(); }
+
+        /// <summary>Runs a command as the menu does and waits for the work it started.</summary>
+        protected static IWork run(CustomCommandExA command, IFileSystemInfoExA[] items)
+        {
+            return runAndWait(() => command.ExecuteAction(items));
+        }
+
+        /// <summary>Runs start, which must spawn a work, and waits for that work to end.</summary>
+        protected static IWork runAndWait(Action start)
+        {
+            int last = WorkSpawner.Works.Keys.DefaultIfEmpty(0).Max();
+            start();
+            Assert.True(WorkSpawner.Works.Keys.Max() > last);
+            IWork work = WorkSpawner.Works[WorkSpawner.Works.Keys.Max()];
+            for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
+            return work;
+        }
+    }
+}
