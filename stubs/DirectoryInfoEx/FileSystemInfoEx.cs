@@ -48,14 +48,12 @@ namespace System.IO
             ParentLinkCollection, WebFolder, Workstation, DownloadsDirectory, MusicDirectory, PicturesDirectory, VideosDirectory
         }
 
+        /// <summary>The user's Desktop folder, made once if it is missing.</summary>
+        static readonly string desktopPath = System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop)).FullName;
+
         public static DirectoryInfoEx DesktopDirectory
         {
-            get
-            {
-                string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                System.IO.Directory.CreateDirectory(desktop);
-                return new DirectoryInfoEx(desktop);
-            }
+            get { return new DirectoryInfoEx(desktopPath); }
         }
 
         public DirectoryInfoEx(string path) : base(new DirectoryInfo(path)) { }
@@ -67,7 +65,7 @@ namespace System.IO
         {
             get
             {
-                if (FullName == DesktopDirectory.FullName) return DirectoryTypeEnum.Desktop;
+                if (FullName == desktopPath) return DirectoryTypeEnum.Desktop;
                 return dir.Parent == null ? DirectoryTypeEnum.Root : DirectoryTypeEnum.RegularDirectory;
             }
         }
