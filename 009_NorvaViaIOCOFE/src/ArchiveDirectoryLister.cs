@@ -101,38 +101,14 @@ namespace NorvaVia.IO.COFE
         #region IDirectoryLister Members
         public IEnumerable<FileSystemInfoExA> List(IVirtualDirectoryInfoExA parent, bool refresh)
         {
-            string folder = normalize(parent.RelativePath);
-            List<string> folders = new List<string>();
-            List<FileSystemInfoExA> items = new List<FileSystemInfoExA>();
-            foreach (ContentType ct in contentsOf(CAKETools.getArchiveRoot(parent)))
-            {
-                string path = normalize(ct.fileName);
-                if (!isUnder(path, folder)) continue;
-                string rest = folder == "" ? path : path.Substring(folder.Length + 1);
-                int idx = rest.IndexOf('\\');
-                // An entry deeper down shows its first folder, whether or not the archive lists that folder.
-                string name = idx < 0 ? rest : rest.Substring(0, idx);
-                if (idx >= 0 || ct.folder)
-                {
-                    if (!folders.Contains(name, StringComparer.InvariantCultureIgnoreCase))
-                    {
-                        folders.Add(name);
-                        items.Add(new ArchiveDirectoryInfoExA(parent, name));
-                    }
-                }
-                else
-                    items.Add(new ArchiveFileInfoExA(parent, ct));
-            }
-            return items;
+            return listFolder(contentsOf(CAKETools.getArchiveRoot(parent)), ct => ct.fileName, ct => ct.folder, parent.RelativePath,
+                name => new ArchiveDirectoryInfoExA(parent, name), ct => new ArchiveFileInfoExA(parent, ct));
         }
 
         public bool Exists(IVirtualFileSystemInfoExA item)
         {
             ArchiveInfoExA archive = CAKETools.getArchiveRoot(item);
-            if (!archive.RootFile.Exists) return false;
-            string path = normalize(item.RelativePath);
-            return path == "" || contentsOf(archive).Any(ct => string.Equals(normalize(ct.fileName), path, StringComparison.InvariantCultureIgnoreCase) ?
-                (item is IDirectoryInfoExA) == ct.folder : (item is IDirectoryInfoExA) && isUnder(normalize(ct.fileName), path));
+            return archive.RootFile.Exists && entryExists(contentsOf(archive), ct => ct.fileName, ct => ct.folder, item);
         }
 
         /// <summary>Extracts the entry (a folder with its tree, the archive with all) so that it lies at its TempPath.</summary>
