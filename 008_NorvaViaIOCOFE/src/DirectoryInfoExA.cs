@@ -43,7 +43,7 @@ namespace NorvaVia.IO.COFE
             List<FileSystemInfoExA> items = new List<FileSystemInfoExA>();
             foreach (FileSystemInfoEx item in dir.EnumerateFileSystemInfos("*"))
             {
-                FileSystemInfoExA entry = (item is DirectoryInfoEx) ? (FileSystemInfoExA)new DirectoryInfoExA((DirectoryInfoEx)item) : new FileInfoExA((FileInfoEx)item);
+                FileSystemInfoExA entry = wrap(item);
                 items.Add(DirectoryListerLibrary.ConvertItem(entry) ?? entry);
             }
             items.AddRange(DirectoryListerLibrary.AppendItems(this));

@@ -64,6 +64,12 @@ namespace NorvaVia.IO.COFE
         public override int GetHashCode() { return NormalizePath(ParseName).ToLowerInvariant().GetHashCode(); }
         public override string ToString() { return ParseName; }
 
+        /// <summary>The COFE entry of a folder or file on disk.</summary>
+        internal static FileSystemInfoExA wrap(FileSystemInfoEx item)
+        {
+            return (item is DirectoryInfoEx) ? (FileSystemInfoExA)new DirectoryInfoExA((DirectoryInfoEx)item) : new FileInfoExA((FileInfoEx)item);
+        }
+
         internal static string NormalizePath(string path)
         {
             return path == null ? null : path.Replace('/', '\\').TrimEnd('\\');

@@ -187,12 +187,7 @@ namespace NorvaVia.IO.COFE
 
         protected OverwriteMode AskOverwrite(FileSystemInfoEx src, IFileSystemInfoExA dest)
         {
-            return AskOverwrite(wrap(src), dest);
-        }
-
-        internal static IFileSystemInfoExA wrap(FileSystemInfoEx entry)
-        {
-            return entry is DirectoryInfoEx ? (IFileSystemInfoExA)new DirectoryInfoExA((DirectoryInfoEx)entry) : new FileInfoExA((FileInfoEx)entry);
+            return AskOverwrite(FileSystemInfoExA.wrap(src), dest);
         }
 
         OverwriteMode answer(bool overwrite, bool applyToAll, bool cancel)

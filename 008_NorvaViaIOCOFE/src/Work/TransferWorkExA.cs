@@ -53,7 +53,7 @@ namespace NorvaVia.IO.COFE
                     // An archive gives its contents; a folder inside one comes with its own name.
                     IDirectoryInfoExA toDir = (item is IFileBasedFS) ? Target : Target.CreateDirectory(item.Name);
                     foreach (FileSystemInfoEx entry in discover.DiscoveredEntries)
-                        put(wrap(entry), toDir, true);
+                        put(FileSystemInfoExA.wrap(entry), toDir, true);
                 }
                 if (discover != null) discover.Cleanup();
                 ReportProgress(Source.Length, i + 1, item.ParseName);
