@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NorvaVia.IO.COFE
 {
@@ -54,22 +55,12 @@ namespace NorvaVia.IO.COFE
 
         internal static FileSystemInfoExA ParseDisplayName(string displayName)
         {
-            foreach (IDirectoryLister lister in Listers)
-            {
-                FileSystemInfoExA item = lister.ParseDisplayName(displayName);
-                if (item != null) return item;
-            }
-            return null;
+            return Listers.Select(l => l.ParseDisplayName(displayName)).FirstOrDefault(i => i != null);
         }
 
         internal static FileSystemInfoExA ConvertItem(FileSystemInfoExA item)
         {
-            foreach (IDirectoryLister lister in Listers)
-            {
-                FileSystemInfoExA converted = lister.ConvertItem(item);
-                if (converted != null) return converted;
-            }
-            return null;
+            return Listers.Select(l => l.ConvertItem(item)).FirstOrDefault(i => i != null);
         }
 
         internal static IEnumerable<FileSystemInfoExA> AppendItems(DirectoryInfoExA parent)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO.Tools;
 using NorvaVia.IO.COFE.Work;
 
@@ -69,15 +70,8 @@ namespace NorvaVia.IO.COFE
         /// <summary>The work a provider makes for this name ("test"); NotSupportedException when none does.</summary>
         public static int SpawnCustomWork(string workName, IFileSystemInfoExA[] items, bool createLogger)
         {
-            return spawn(id =>
-            {
-                foreach (ICustomWorkProviderExA provider in providers)
-                {
-                    IExAWork work = provider.QueryCustomWork(id, workName, items);
-                    if (work != null) return work;
-                }
-                throw new NotSupportedException(workName);
-            }, createLogger);
+            return spawn(id => providers.Select(p => p.QueryCustomWork(id, workName, items)).FirstOrDefault(w => w != null)
+                ?? throw new NotSupportedException(workName), createLogger);
         }
 
         static int spawn(Func<int, IWork> newWork, bool createLogger)
@@ -92,22 +86,12 @@ namespace NorvaVia.IO.COFE
 
         internal static IDiscoverWork QueryDiscoverWork(IFileSystemInfoExA source)
         {
-            foreach (ICustomWorkProviderExA provider in providers)
-            {
-                IDiscoverWork work = provider.QueryDiscoverWork(source);
-                if (work != null) return work;
-            }
-            return null;
+            return providers.Select(p => p.QueryDiscoverWork(source)).FirstOrDefault(w => w != null);
         }
 
         internal static ITransferWork QueryTransferWork(IDirectoryInfoExA dest, TransferMode transferMode)
         {
-            foreach (ICustomWorkProviderExA provider in providers)
-            {
-                ITransferWork work = provider.QueryTransferWork(dest, transferMode);
-                if (work != null) return work;
-            }
-            return null;
+            return providers.Select(p => p.QueryTransferWork(dest, transferMode)).FirstOrDefault(w => w != null);
         }
 
         internal static void OnWorkOverwrite(object sender, WorkOverwriteEventArgsExA args)
