@@ -130,8 +130,7 @@ namespace NorvaVia.IO.COFE
                 string path = Path.Combine(dir.FullName, name);
                 return File.Exists(path) ? new FileInfoExA(path) : Directory.Exists(path) ? (IFileSystemInfoExA)new DirectoryInfoExA(path) : null;
             }
-            try { return dir[name]; }
-            catch (FileNotFoundException) { return null; }
+            return dir[name];
         }
     }
 }
