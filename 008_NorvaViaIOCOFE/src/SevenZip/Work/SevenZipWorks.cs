@@ -72,10 +72,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Work
                     continue;
                 CheckCancel();
                 if (Aborted) return;
-                files.Add(Path.Combine(folder, relativePath), entry.FullName);
-                if (entry is DirectoryInfoEx)
-                    foreach (string sub in Directory.GetFileSystemEntries(entry.FullName, "*", SearchOption.AllDirectories))
-                        files.Add(Path.Combine(Path.Combine(folder, relativePath), sub.Substring(entry.FullName.Length).Trim(Path.DirectorySeparatorChar)), sub);
+                SevenZipDirectoryLister.addTree(files, Path.Combine(folder, relativePath), entry.FullName);
                 ReportProgress(SourceEntries.Length, i + 1, entry.FullName);
             }
             if (files.Count > 0)
