@@ -58,6 +58,22 @@ namespace NorvaVia.Tests.UserControls
         }
 
         [Fact]
+        public void BreadcrumbSegmentListsItsSubfoldersAndAPickSelectsOne()
+        {
+            var crumb = new BreadcrumbViewModel() { RootDirectory = Dir(""), SelectedDirectory = Dir("b") };
+            Assert.Equal(new[] { "b", "d" }, crumb.Items[0].SubDirectories.Select(n => n.Directory.Name).OrderBy(n => n).ToArray());
+            Assert.Equal("c", crumb.Items[1].SubDirectories.Single().EmbeddedModel.Label);
+
+            // A pick runs Breadcrumb.SelectCommand with the subfolder as parameter; the control hands the
+            // view model's SelectedDirectory change on to its own, which MediaPlayer's MediaBrowser binds.
+            string changed = null;
+            crumb.PropertyChanged += (o, e) => changed = changed ?? e.PropertyName;
+            crumb.SelectedDirectory = crumb.Items[1].SubDirectories.Single().Directory;
+            Assert.Equal("SelectedDirectory", changed);
+            Assert.Equal(new[] { Dir(""), Dir("b"), Dir("b/c") }, crumb.Items.Select(n => n.Directory).ToArray());
+        }
+
+        [Fact]
         public void ToolbarListsTheToolbarCommandsOfTheBookmarksFolder()
         {
             RuntimeHelpers.RunClassConstructor(typeof(COFE.BookmarkTests).TypeHandle);

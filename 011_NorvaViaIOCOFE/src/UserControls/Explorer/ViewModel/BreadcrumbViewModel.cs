@@ -6,8 +6,9 @@ using Cinch;
 namespace NorvaVia.IO.COFE.UserControls.ViewModel
 {
     /// <summary>
-    /// The path bar: Items are the folders from RootDirectory down to SelectedDirectory; a typed
-    /// path that parses to a folder becomes SelectedDirectory.
+    /// The path bar: Items are the folders from RootDirectory down to SelectedDirectory, each an
+    /// expanded node whose SubDirectories its drop-down offers (a pick runs Breadcrumb.SelectCommand;
+    /// the nodes have no tree); a typed path that parses to a folder becomes SelectedDirectory.
     /// </summary>
     public class BreadcrumbViewModel : RootModelBase
     {
@@ -38,14 +39,14 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
             }
         }
 
-        public IDirectoryInfoExA[] Items
+        public DirectoryNodeViewModel[] Items
         {
             get
             {
-                List<IDirectoryInfoExA> items = new List<IDirectoryInfoExA>();
+                List<DirectoryNodeViewModel> items = new List<DirectoryNodeViewModel>();
                 for (IDirectoryInfoExA dir = _selectedDirectory; dir != null; dir = dir.Parent)
                 {
-                    items.Insert(0, dir);
+                    items.Insert(0, new DirectoryNodeViewModel(null, dir) { IsExpanded = true });
                     if (dir.Equals(RootDirectory)) break;
                 }
                 return items.ToArray();
