@@ -52,10 +52,10 @@ namespace NorvaVia.IO.COFE
                 System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes;
         }
 
-        /// <summary>Expands a virtual entry to its temp path, so that it has a file on disk.</summary>
+        /// <summary>Expands a virtual entry to its temp path, so that it has a file on disk; an archive has its own file already.</summary>
         public static void CreateTemporaryItem(IVirtualFileSystemInfoExA item)
         {
-            if (!item.IsExpanded) item.expandSelf();
+            if (!item.IsExpanded && !(item is IFileBasedFS)) item.expandSelf();
         }
 
         public static string FormatString(string mask, IFileSystemInfoExA[] items)

@@ -150,6 +150,8 @@ namespace NorvaVia.IO.COFE
             {
                 // Only a successful add marks the archive root as changed.
                 root.AlertModified(ModiifiedAction.maChanged);
+                SevenZip.SevenZipDirectoryLister.removeExpanded(root);
+                TransferWorkExA.removeSources(TransferMode, srcList);
                 ReportMessage("Success.");
             }
             else

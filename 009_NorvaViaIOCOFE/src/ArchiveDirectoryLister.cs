@@ -88,6 +88,7 @@ namespace NorvaVia.IO.COFE
                 getCakdir(archive).ExtractOptions.password, true) { baseFolder = baseFolder };
             run(cakdir, c => c.Add(normalize(archiveFolder)));
             archive.RootFile.Refresh();
+            removeExpanded(archive);
         }
 
         /// <summary>Renames (or, for null, deletes) entries given by their index in the listing.</summary>
@@ -95,6 +96,7 @@ namespace NorvaVia.IO.COFE
         {
             new SevenZipCompressor().ModifyArchive(archive.RootFile.FullName, names);
             archive.RootFile.Refresh();
+            removeExpanded(archive);
         }
         #endregion
 

@@ -94,6 +94,12 @@ namespace NorvaVia.Tests.Cake3
         }
 
         [Fact]
+        public void ReadAfterAReplaceGivesTheNewContent() { readAfterAReplaceGivesTheNewContent(); }
+
+        [Fact]
+        public void MoveIntoAnArchiveRemovesTheSources() { moveIntoAnArchiveRemovesTheSources(); }
+
+        [Fact]
         public void CheckoutExtractsIntoANewTempFolder()
         {
             var items = parse(make("co.zip"));

@@ -56,5 +56,40 @@ namespace NorvaVia.Tests
             for (int i = 0; i < 300 && (work.WorkStatus == WorkStatusType.Ready || work.WorkStatus == WorkStatusType.Working); i++) Thread.Sleep(100);
             return work;
         }
+
+        /// <summary>The text of a file entry, read as the program reads it (through its lister).</summary>
+        protected static string read(string path)
+        {
+            using (var reader = ((IFileInfoExA)FileSystemInfoExA.FromStringParse(path)).OpenText()) return reader.ReadToEnd();
+        }
+
+        /// <summary>Copies or moves entries into the folder (an archive, a folder in one) with the program's works, and waits.</summary>
+        protected static IWork transfer(bool move, string folder, params string[] items)
+        {
+            var dest = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(folder);
+            return runAndWait(() => WorkSpawner.Start(move ? WorkSpawnerExA.SpawnMoveWork(parse(items), dest, false) : WorkSpawnerExA.SpawnCopyWork(parse(items), dest, false)));
+        }
+
+        // Checks of both back-ends, each run by a test of each.
+
+        /// <summary>An entry read once (so expanded), then replaced through a copy work, reads its new content.</summary>
+        protected void readAfterAReplaceGivesTheNewContent()
+        {
+            string archive = make("ver.zip");
+            Assert.Equal("alpha", read(Path.Combine(archive, "a.txt")));
+            File.WriteAllText(Path.Combine(root, "a.txt"), "new alpha");
+            Assert.Equal(WorkResultType.Successful, transfer(false, archive, Path.Combine(root, "a.txt")).WorkResult);
+            Assert.Equal("new alpha", read(Path.Combine(archive, "a.txt")));
+        }
+
+        /// <summary>A folder on disk moved into an archive is there and gone from disk.</summary>
+        protected void moveIntoAnArchiveRemovesTheSources()
+        {
+            string archive = make("mv.7z");
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(root, "more")).FullName, "c.txt"), "charlie");
+            Assert.Equal(WorkResultType.Successful, transfer(true, archive, Path.Combine(root, "more")).WorkResult);
+            Assert.Equal("charlie", read(Path.Combine(archive, "more", "c.txt")));
+            Assert.False(Directory.Exists(Path.Combine(root, "more")));
+        }
     }
 }

@@ -30,6 +30,14 @@ namespace NorvaVia.IO.COFE
 
         protected override void DoWork()
         {
+            // As the shell refuses: no folder goes into itself or one of its own subfolders.
+            IFileSystemInfoExA outer = Source.FirstOrDefault(item => item is IDirectoryInfoExA &&
+                SevenZip.SevenZipDirectoryLister.isAtOrUnder(FileSystemInfoExA.NormalizePath(Target.ParseName), FileSystemInfoExA.NormalizePath(item.ParseName)));
+            if (outer != null)
+            {
+                ReportFailed(outer.ParseName + ": the destination folder is the folder itself or inside it.");
+                return;
+            }
             ITransferWork transfer = WorkSpawnerExA.QueryTransferWork(Target, _mode);
             List<FileSystemInfoEx> plainEntries = new List<FileSystemInfoEx>();
             for (int i = 0; i < Source.Length; i++)
@@ -95,6 +103,13 @@ namespace NorvaVia.IO.COFE
                 COFETools.Copy(item, toDir, true);
                 if (removeSource) item.Delete();
             }
+        }
+
+        /// <summary>A move removes its sources (files, folder trees on disk) once a transfer work put them into the archive.</summary>
+        internal static void removeSources(TransferMode mode, IEnumerable<FileSystemInfoEx> sources)
+        {
+            if (mode == TransferMode.Move)
+                foreach (FileSystemInfoEx source in sources.ToArray()) source.Delete();
         }
 
         /// <summary>Runs a provider's work inside this one, passing on its reports and its end.</summary>

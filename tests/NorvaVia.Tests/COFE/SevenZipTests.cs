@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.IO.Tools;
 using System.Linq;
@@ -7,6 +8,7 @@ using System.Threading;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.SevenZip;
 using NorvaVia.IO.COFE.SevenZip.Command;
+using NorvaVia.IO.COFE.Tools;
 using NorvaVia.IO.COFE.Work;
 using Xunit;
 
@@ -119,6 +121,40 @@ namespace NorvaVia.Tests.COFE
             Assert.Equal(2, dir.GetFileSystemInfos("*").Length);
             Assert.Equal(WorkResultType.Successful, run(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, new IFileSystemInfoExA[] { dir }, dest), new IFileSystemInfoExA[] { dir }).WorkResult);
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
+        }
+
+        [Fact]
+        public void AReadWithTheWrongPasswordLeavesNoFileForLaterReads()
+        {
+            string archive = make("secret.zip", "pw");
+            Assert.Throws<global::SevenZip.ExtractionFailedException>(() => read(Path.Combine(archive, "a.txt")));
+            SevenZipDirectoryLister.setPassword((SevenZipInfoExA)FileSystemInfoExA.FromStringParse(archive), "pw");
+            Assert.Equal("alpha", read(Path.Combine(archive, "a.txt")));
+        }
+
+        [Fact]
+        public void ReadAfterAReplaceGivesTheNewContent() { readAfterAReplaceGivesTheNewContent(); }
+
+        [Fact]
+        public void MoveIntoAnArchiveRemovesTheSources() { moveIntoAnArchiveRemovesTheSources(); }
+
+        [Fact]
+        public void FolderCopiedFromOneArchiveIntoAnotherKeepsItsName()
+        {
+            string from = make("pack.zip");
+            ((IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(root)).CreateVirtualDirectory("pack", "7z");
+            Assert.Equal(WorkResultType.Successful, transfer(false, Path.Combine(root, "pack.7z"), Path.Combine(from, "docs")).WorkResult);
+            Assert.Equal("bravo!", read(Path.Combine(root, "pack.7z", "docs", "b.txt")));
+        }
+
+        [Fact]
+        public void MenuOfAnArchiveFileDoesNotExtractIt()
+        {
+            var items = parse(make("menu.zip"));
+            // Thrown as the menu is built, so that it is not shown.
+            var menu = new ContextMenuWrapperExA() { OnQueryMenuItems = (s, e) => { throw new OperationCanceledException(); } };
+            Assert.Throws<OperationCanceledException>(() => menu.Popup(items, Point.Empty));
+            Assert.False(((IVirtualFileSystemInfoExA)items[0]).IsExpanded);
         }
     }
 }

@@ -99,6 +99,16 @@ namespace NorvaVia.Tests.COFE
         }
 
         [Fact]
+        public void MovingAFolderIntoItsOwnSubfolderFailsAndTouchesNothing()
+        {
+            WorkFinishedEventArgs finished = run(WorkSpawnerExA.SpawnMoveWork(new[] { entry("src") }, (IDirectoryInfoExA)entry("src", "sub"), true));
+            Assert.Equal(WorkResultType.Failed, finished.Result);
+            Assert.Contains(entry("src").ParseName, finished.Message);
+            Assert.Equal(new[] { Path.Combine(root, "src", "sub", "b.txt") }, Directory.GetFileSystemEntries(Path.Combine(root, "src", "sub")));
+            Assert.Equal("new a", read("src", "a.txt"));
+        }
+
+        [Fact]
         public void MissingSourceFailsWithItsMessage()
         {
             IFileSystemInfoExA file = entry("src", "a.txt");

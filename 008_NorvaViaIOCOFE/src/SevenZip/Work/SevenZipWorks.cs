@@ -34,9 +34,11 @@ namespace NorvaVia.IO.COFE.SevenZip.Work
                 if (relativePath == "") extractor.ExtractArchive(_tempPath);
                 else extractor.ExtractFiles(_tempPath, relativePath);
             }
-            DiscoveredEntriesBaseDirectory = new DirectoryInfoEx(Path.Combine(_tempPath, relativePath.Replace('\\', Path.DirectorySeparatorChar)));
-            Directory.CreateDirectory(DiscoveredEntriesBaseDirectory.FullName);
-            DiscoveredEntries = DiscoveredEntriesBaseDirectory.EnumerateFileSystemInfos("*").ToArray();
+            DirectoryInfoEx folder = new DirectoryInfoEx(Path.Combine(_tempPath, relativePath.Replace('\\', Path.DirectorySeparatorChar)));
+            Directory.CreateDirectory(folder.FullName);
+            // A folder's entries are taken below its parent, so that they keep the folder's name.
+            DiscoveredEntriesBaseDirectory = relativePath == "" ? folder : new DirectoryInfoEx(Path.GetDirectoryName(folder.FullName));
+            DiscoveredEntries = folder.EnumerateFileSystemInfos("*").ToArray();
             ReportCompleted();
         }
 
@@ -77,6 +79,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Work
             }
             if (files.Count > 0)
                 SevenZipDirectoryLister.Instance.putFiles(archive, files);
+            TransferWorkExA.removeSources(TransferMode, SourceEntries.Where(entry => files.ContainsValue(entry.FullName)));
             ReportCompleted();
         }
     }
