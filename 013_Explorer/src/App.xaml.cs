@@ -147,9 +147,19 @@ namespace Explorer
             //Registered work dialog handlers
             WorkOverwriteHandler.RegisterEvents();
 
-            //Initialize command line parser
+            //Initialize command line parser: a command line's run ends once its works have finished, not when
+            //one of its dialogs closes; then at once, or, while progress dialogs show results, with the last
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            CommandLineParser.WorksFinished += (o, a) => Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (Windows.Count == 0) Shutdown();
+                else ShutdownMode = ShutdownMode.OnLastWindowClose;
+            }));
             if (!CommandLineParser.Parse(e.Args))
+            {
+                ShutdownMode = ShutdownMode.OnLastWindowClose;
                 App.NewMainWindow(e.Args.Length == 1 ? FileSystemInfoExA.FromStringParse(e.Args[0]) as IDirectoryInfoExA : null, false);
+            }
         }
         #region Static Methods
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.IO.Tools;
 using System.Linq;
+using System.Threading;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.SevenZip;
 using NorvaVia.IO.COFE.SevenZip.Command;
@@ -15,6 +17,13 @@ namespace Explorer
     public static class CommandLineParser
     {
         static readonly string[] commands = { "Compress", "Decompress", "DecompressSpecialDir", "Test", "Checkout" };
+        static int running;
+
+        /// <summary>
+        /// Raised once the works of the command lines run so far have all finished (from the thread
+        /// of the last one; at once when a command started none).
+        /// </summary>
+        public static event EventHandler WorksFinished;
 
         /// <summary>
         /// True when the line names a command, which is then run on the paths after it through the
@@ -34,8 +43,30 @@ namespace Explorer
             else if (DirectoryListerLibrary.Listers.OfType<ArchiveDirectoryLister>().Any())
                 command = ArchiveCommands.GetCommand((ArchiveCommandType)Enum.Parse(typeof(ArchiveCommandType), name), items, specialDir);
             if (command == null) return false;
-            command.ExecuteAction(items);
+            // Each work the command spawns shows in a progress dialog (its result too) and is counted until it finishes.
+            Interlocked.Increment(ref running);
+            try
+            {
+                WorkSpawnerExA.WatchSpawn(() => command.ExecuteAction(items), work =>
+                {
+                    Interlocked.Increment(ref running);
+                    ICustomProgressDialog dialog = DialogFactoryLibrary.NewProgressDialog();
+                    if (dialog != null && work is ExAWorkBase)
+                    {
+                        ((ExAWorkBase)work).ProgressDialog = dialog;
+                        dialog.ShowWindow();
+                    }
+                    work.WorkFinished += (o, e) => finished();
+                });
+            }
+            finally { finished(); }
             return true;
+        }
+
+        static void finished()
+        {
+            EventHandler handler = WorksFinished;
+            if (Interlocked.Decrement(ref running) == 0 && handler != null) handler(null, EventArgs.Empty);
         }
     }
 }

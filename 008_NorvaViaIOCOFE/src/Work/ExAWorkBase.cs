@@ -204,7 +204,7 @@ namespace NorvaVia.IO.COFE
         #endregion
 
         #region Progress dialog
-        /// <summary>A progress window to fill in: setting it ties the work's reports to it.</summary>
+        /// <summary>A progress window to fill in: setting it ties the work's reports, and its result, to it.</summary>
         public ICustomProgressDialog ProgressDialog
         {
             get { return _progressDialog; }
@@ -226,6 +226,7 @@ namespace NorvaVia.IO.COFE
                 if (!string.IsNullOrEmpty(e.File)) dialog.Source = e.File;
             };
             WorkMessage += (o, e) => { dialog.SubMessage = e.Message; };
+            WorkFinished += (o, e) => { dialog.Message = e.Result + " " + e.Message; };
         }
         #endregion
     }

@@ -37,6 +37,8 @@ namespace NorvaVia.IO.COFE
     public static class WorkSpawnerExA
     {
         static List<ICustomWorkProviderExA> _providers = new List<ICustomWorkProviderExA>();
+        [ThreadStatic]
+        static Action<IWork> _spawned;
 
         /// <summary>Makes the logger of each work spawned with createLogger.</summary>
         public static IWorkLoggerFactory WorkLoggerFactory = new DefaultWorkLoggerFactory();
@@ -80,8 +82,21 @@ namespace NorvaVia.IO.COFE
             {
                 IWork work = newWork(id);
                 if (createLogger) work.Logger = WorkLoggerFactory.CreateWorkLogger(work);
+                if (_spawned != null) _spawned(work);
                 return work;
             });
+        }
+
+        /// <summary>
+        /// Runs command; each work it spawns (on this thread) is handed to spawned before anything
+        /// can start it, so handlers attached there miss none of its events.
+        /// </summary>
+        public static void WatchSpawn(Action command, Action<IWork> spawned)
+        {
+            Action<IWork> outer = _spawned;
+            _spawned = spawned;
+            try { command(); }
+            finally { _spawned = outer; }
         }
 
         internal static IDiscoverWork QueryDiscoverWork(IFileSystemInfoExA source)

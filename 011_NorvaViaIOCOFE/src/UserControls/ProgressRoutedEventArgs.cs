@@ -29,6 +29,22 @@ namespace NorvaVia.IO.COFE.UserControls
         public WorkType Work { get; private set; }
         public WorkStatusType WorkStatus { get; private set; }
         public WorkResultType WorkResult { get; private set; }
+
+        /// <summary>
+        /// Runs command (a command of the window); each work it spawns reports to handler, from the
+        /// work's thread, its start (its title), progress, messages and end (with its result).
+        /// </summary>
+        public static void ReportWorks(Action command, ProgressRoutedEventHandler handler)
+        {
+            WorkSpawnerExA.WatchSpawn(command, work =>
+            {
+                Action<string> report = text => handler(work, new ProgressRoutedEventArgs((uint)work.ID, text, work.WorkType, work.WorkStatus, work.WorkResult));
+                work.WorkStart += (o, e) => report(work.Title);
+                work.WorkProgress += (o, e) => report(e.Completed + "/" + e.Total + " " + e.File);
+                work.WorkMessage += (o, e) => report(e.Message);
+                work.WorkFinished += (o, e) => report(e.Result + " " + e.Message);
+            });
+        }
     }
 
     /// <summary>
@@ -46,6 +62,12 @@ namespace NorvaVia.IO.COFE.UserControls
         }
 
         public ProgressRoutedEventArgs Progress { get; private set; }
+
+        /// <summary>A handler raising each report on element, on the element's (UI) thread.</summary>
+        public static ProgressRoutedEventHandler RaiseOn(UIElement element)
+        {
+            return (o, e) => element.Dispatcher.BeginInvoke(new Action(() => element.RaiseEvent(new RoutedProgressEventArgs(e))));
+        }
 
         protected override void InvokeEventHandler(Delegate genericHandler, object genericTarget)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Configuration;
 using System.Diagnostics;
@@ -10,6 +11,7 @@ using Explorer;
 using Explorer.Tools;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.SevenZip;
+using NorvaVia.IO.COFE.UserControls;
 using NorvaVia.IO.COFE.UserControls.ViewModel;
 using NorvaVia.IO.COFE.Work;
 using Xunit;
@@ -19,17 +21,70 @@ namespace NorvaVia.Tests.ExplorerApp
     /// <summary>The parts of the NorvaVia program that load without WPF.</summary>
     public class ExplorerAppTests : ArchiveTestBase
     {
+        /// <summary>The program's dialog factory, whose progress dialog records what it is shown.</summary>
+        class Dialogs : ICustomDialogFactory, ICustomProgressDialog
+        {
+            public string Title { get; set; }
+            public string Header { get; set; }
+            public string Message { get; set; }
+            public string SubMessage { get; set; }
+            public string Source { get; set; }
+            public string Target { get; set; }
+            public int TotalItems { get; set; }
+            public int ItemsCompleted { get; set; }
+            public bool Shown;
+            public void ShowWindow() { Shown = true; }
+            public ICustomProgressDialog NewProgressDialog() { return this; }
+            public ICustomFolderBrowserDialog NewFolderBrowserDialog() { return null; }
+            public ICustomInputDialog NewInputDialog() { return null; }
+        }
+
         [Fact]
-        public void ACommandLineNamingTestRunsTheTestWorkOnTheArchive()
+        public void ACommandLineNamingTestRunsTheTestWorkInAProgressDialogAndEndsOnceItFinished()
         {
             SevenZipDirectoryLister.Register();
             COFECustomCommandProvider.Register();
             string archive = make("t.zip");
-            IWork work = runAndWait(() => Assert.True(CommandLineParser.Parse(new[] { "test", archive })));
-            Assert.Equal(archive, ((IExAWork)work).Source.Single().ParseName);
-            Assert.Equal(WorkResultType.Successful, work.WorkResult);
+            var dialog = new Dialogs();
+            var ended = new ManualResetEvent(false);
+            WorkStatusType statusAtEnd = WorkStatusType.Ready;
+            EventHandler end = (o, e) => { statusAtEnd = WorkSpawner.Works[WorkSpawner.Works.Keys.Max()].WorkStatus; ended.Set(); };
+            DialogFactoryLibrary.Register(dialog);
+            CommandLineParser.WorksFinished += end;
+            try
+            {
+                IWork work = runAndWait(() => Assert.True(CommandLineParser.Parse(new[] { "test", archive })));
+                Assert.Equal(archive, ((IExAWork)work).Source.Single().ParseName);
+                Assert.True(ended.WaitOne(20000));
+                Assert.Equal(WorkStatusType.Completed, statusAtEnd);
+                Assert.True(dialog.Shown);
+                Assert.Equal(work.Title, dialog.Title);
+                Assert.StartsWith("Successful", dialog.Message);
+            }
+            finally { DialogFactoryLibrary.Register(null); CommandLineParser.WorksFinished -= end; }
 
             Assert.False(CommandLineParser.Parse(new[] { root, archive }));
+        }
+
+        [Fact]
+        public void AWorkRunFromTheWindowsToolbarReachesTheStatusbarWithItsResult()
+        {
+            SevenZipDirectoryLister.Register();
+            COFECustomCommandProvider.Register();
+            string archive = make("t.zip");
+            var reports = new ConcurrentQueue<ProgressRoutedEventArgs>();
+            var done = new ManualResetEvent(false);
+            var toolbar = new ToolbarViewModel() { ProgressEventHandler = (o, e) => { reports.Enqueue(e); if (e.WorkStatus == WorkStatusType.Completed) done.Set(); } };
+            toolbar.Update(null, parse(archive), true, new CommandItemViewModel[0], null);
+            toolbar.Items.Single(i => i.HeaderText.EndsWith("Test")).Command.Execute(null);
+            Assert.True(done.WaitOne(20000));
+
+            // The status bar's handler, on the window's thread, adds each report to its progress tree.
+            var statusbar = new ProgressTreeViewModel();
+            foreach (ProgressRoutedEventArgs report in reports) statusbar.AddProgress(report);
+            ProgressListViewModel work = statusbar.ProgressLists.Single();
+            Assert.Equal(WorkSpawner.Works[(int)work.ID].Title, work.Text);
+            Assert.Equal(WorkResultType.Successful, work.WorkResult);
         }
 
         [Fact]

@@ -21,8 +21,12 @@ namespace NorvaVia.Dialogs
             };
         }
 
-        public OverwriteInfo SourceFile { get; set; }
-        public OverwriteInfo DestinationFile { get; set; }
+        // Dependency properties: the bindings show the values set after construction.
+        public static readonly DependencyProperty SourceFileProperty = DependencyProperty.Register("SourceFile", typeof(OverwriteInfo), typeof(OverwriteDialog));
+        public static readonly DependencyProperty DestinationFileProperty = DependencyProperty.Register("DestinationFile", typeof(OverwriteInfo), typeof(OverwriteDialog));
+
+        public OverwriteInfo SourceFile { get { return (OverwriteInfo)GetValue(SourceFileProperty); } set { SetValue(SourceFileProperty, value); } }
+        public OverwriteInfo DestinationFile { get { return (OverwriteInfo)GetValue(DestinationFileProperty); } set { SetValue(DestinationFileProperty, value); } }
         public bool IsFolder { get; set; }
         public bool Overwrite { get; set; }
         public bool ApplyAll { get; set; }

@@ -75,7 +75,8 @@ namespace NorvaVia.IO.COFE.UserControls
 
         /// <summary>
         /// The menu of the selection (or of the current folder): the custom commands, "open",
-        /// "delete" and, for one file, its Open with entries.
+        /// "delete" and, for one file, its Open with entries; the works a command spawns report
+        /// their progress (ProgressEvent) from here.
         /// </summary>
         void showContextMenu(Point pt)
         {
@@ -102,7 +103,10 @@ namespace NorvaVia.IO.COFE.UserControls
                     e.ContinueInvoke = false;
                 }
             };
-            if (wrapper.Popup(items.ToArray(), new System.Drawing.Point((int)pt.X, (int)pt.Y)) == "delete")
+            string verb = null;
+            ProgressRoutedEventArgs.ReportWorks(() => verb = wrapper.Popup(items.ToArray(), new System.Drawing.Point((int)pt.X, (int)pt.Y)),
+                RoutedProgressEventArgs.RaiseOn(this));
+            if (verb == "delete")
                 RootModel.Refresh();
         }
 

@@ -48,7 +48,7 @@ namespace NorvaVia.IO.COFE.UserControls
 
         public Toolbar()
         {
-            this.DataContext = RootModel = new ToolbarViewModel();
+            this.DataContext = RootModel = new ToolbarViewModel() { ProgressEventHandler = RoutedProgressEventArgs.RaiseOn(this) };
         }
 
         public ToolbarViewModel RootModel { get; private set; }

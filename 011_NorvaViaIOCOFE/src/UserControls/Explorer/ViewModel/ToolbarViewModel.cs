@@ -40,7 +40,9 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
 
         public event EventHandler CanExecuteChanged { add { } remove { } }
         public bool CanExecute(object parameter) { return IsEnabled && CustomCommand.ExecuteAction != null; }
-        public void Execute(object parameter) { CustomCommand.ExecuteAction(_items); }
+        /// <summary>Takes the progress of the works the command spawns.</summary>
+        public ProgressRoutedEventHandler ProgressEventHandler { get; set; }
+        public void Execute(object parameter) { ProgressRoutedEventArgs.ReportWorks(() => CustomCommand.ExecuteAction(_items), ProgressEventHandler); }
     }
 
     /// <summary>
@@ -62,6 +64,8 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
         }
 
         public ObservableCollection<CommandItemViewModel> Items { get; private set; }
+        /// <summary>Takes the progress of the works the custom commands spawn.</summary>
+        public ProgressRoutedEventHandler ProgressEventHandler;
         public IDirectoryInfoExA CurrentDirectory { get; private set; }
         public bool IsBookmarked { get { return _isBookmarked; } }
 
@@ -80,7 +84,7 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
                 string[] disabledItems;
                 foreach (CustomCommandExA command in CustomCommandProviderLibrary.QueryCustomCommand(items, out customMenuOnly, out disabledItems))
                     if ((command.CommandType & CustomCommandType.ctToolbar) != 0)
-                        Items.Add(new CustomCommandItemViewModel(command, items) { IsEnabled = Array.IndexOf(disabledItems, command.Caption) < 0 });
+                        Items.Add(new CustomCommandItemViewModel(command, items) { IsEnabled = Array.IndexOf(disabledItems, command.Caption) < 0, ProgressEventHandler = ProgressEventHandler });
             }
             _isBookmarked = currentDirectory != null && isBookmarked != null && isBookmarked(currentDirectory);
             NotifyPropertyChanged(currentDirectoryChangeArgs);
