@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using NorvaVia.IO.COFE;
+using NorvaVia.Translation;
 
 namespace Explorer
 {
@@ -27,10 +28,10 @@ namespace Explorer
             string name = nameBox.Text.Trim();
             if (name == "") return;
             BookmarkInfoExA root = BookmarkDirectoryInfoExA.RootDirectory;
-            // Put files the link under the directory's label; another name is given by a rename.
-            string path = root.directoryLister.Put(root, _dir, true);
-            if (path != null && name != _dir.Label)
-                root.directoryLister.Rename((IVirtualFileSystemInfoExA)FileSystemInfoExA.FromStringParse(path), name);
+            // Put files a link under the label of the entry it is given, and keeps a bookmark already
+            // of that label: the directory goes in under the typed name, and a taken name adds nothing.
+            root.directoryLister.Put(root, new RedirectDirectoryInfoExA(root, _dir, name), true);
+            if (!BookmarkDirectoryLister.IsBookmarked(_dir)) { MessageBox.Show(string.Format(Texts.strCreationFailed, name), Title); return; }
             UserText = name;
             DialogResult = true;
         }

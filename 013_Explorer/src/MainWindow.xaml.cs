@@ -163,9 +163,11 @@ namespace Explorer
 
             SimpleRoutedCommand ToggleBookmarkCommand = new SimpleRoutedCommand(ExplorerCommands.ToggleBookmark)
             {
-                CanExecuteDelegate = delegate(object x) { return x is IDirectoryInfoExA && !(x is BookmarkDirectoryInfoExA); },
+                // The key gesture gives no parameter: it acts on the current folder, as the toolbar's toggle.
+                CanExecuteDelegate = delegate(object x) { x = x ?? explr.CurrentDirectory; return x is IDirectoryInfoExA && !(x is BookmarkDirectoryInfoExA); },
                 ExecuteDelegate = delegate(object x)
                 {
+                    x = x ?? explr.CurrentDirectory;
                     Action<IDirectoryInfoExA> newEntryHandler = delegate(IDirectoryInfoExA newEntry)
                         {
                             this.explr.DirectoryTree.RootModel.SelectedDirectory = newEntry;

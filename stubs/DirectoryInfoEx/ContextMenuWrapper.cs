@@ -91,7 +91,9 @@ namespace System.IO.Tools
             if (chosen == null) return null;
             InvokeCommandEventArgs invoke = new InvokeCommandEventArgs(chosen, "", 0) { ContinueInvoke = true };
             if (OnBeforeInvokeCommand != null) OnBeforeInvokeCommand(this, invoke);
-            if (invoke.ContinueInvoke && verbs.Contains(chosen))
+            // The shell's delete asks first, so does this one.
+            if (invoke.ContinueInvoke && verbs.Contains(chosen) && (chosen == "open" || MessageBox.Show("Delete " + string.Join(", ", items.Select(i => i.Name)) + "?",
+                "Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes))
                 foreach (FileSystemInfoEx item in items)
                     if (chosen == "open") Process.Start(item.FullName);
                     else item.Delete();

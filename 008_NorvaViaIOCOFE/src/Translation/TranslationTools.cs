@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 
@@ -16,6 +17,8 @@ namespace NorvaVia.Translation
     {
         private static string languageDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages");
         private static Dictionary<string, XElement> strings = new Dictionary<string, XElement>();
+        // The built-in English strings of Texts, from which each load starts.
+        private static Dictionary<FieldInfo, string> english = typeof(Texts).GetFields(BindingFlags.Public | BindingFlags.Static).ToDictionary(f => f, f => (string)f.GetValue(null));
 
         /// <summary>
         /// Loads the language of the current culture, else defaultLanguage.
@@ -40,7 +43,7 @@ namespace NorvaVia.Translation
 
             foreach (FieldInfo field in typeof(Texts).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
-                string value = (string)field.GetValue(null);
+                string value = english[field];
                 TranslateString(field.Name, "Text", ref value);
                 field.SetValue(null, value);
             }

@@ -126,9 +126,9 @@ namespace NorvaVia.IO.COFE.UserControls
 
         void newFolder()
         {
-            string name = "New Folder";
+            string name = Translation.Texts.strNewFolder;
             for (int i = 2; CurrentDirectory[name] != null; i++)
-                name = "New Folder (" + i + ")";
+                name = Translation.Texts.strNewFolder + " (" + i + ")";
             CurrentDirectory.CreateDirectory(name);
             FileList.RootModel.Refresh();
         }

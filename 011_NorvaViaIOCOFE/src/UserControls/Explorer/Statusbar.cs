@@ -33,7 +33,7 @@ namespace NorvaVia.IO.COFE.UserControls
         public void Update(int count, IList<IFileSystemInfoExA> selection)
         {
             Items.Clear();
-            Items.Add(new StatusbarItemViewModel(count + " items"));
+            Items.Add(new StatusbarItemViewModel(string.Format(Translation.Texts.strItems, count)));
             if (selection.Count > 0)
                 Items.Add(new StatusbarItemViewModel("Selected", selection.Count));
             if (selection.Count == 1 && selection[0] is IFileInfoExA)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Input;
 using Cinch;
 
@@ -83,7 +84,8 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
                 bool customMenuOnly;
                 string[] disabledItems;
                 foreach (CustomCommandExA command in CustomCommandProviderLibrary.QueryCustomCommand(items, out customMenuOnly, out disabledItems))
-                    if ((command.CommandType & CustomCommandType.ctToolbar) != 0)
+                    // A caption ending in "---" is a separator of the context menu, not a button.
+                    if ((command.CommandType & CustomCommandType.ctToolbar) != 0 && command.Caption.Split('\\').Last() != "---")
                         Items.Add(new CustomCommandItemViewModel(command, items) { IsEnabled = Array.IndexOf(disabledItems, command.Caption) < 0, ProgressEventHandler = ProgressEventHandler });
             }
             _isBookmarked = currentDirectory != null && isBookmarked != null && isBookmarked(currentDirectory);
