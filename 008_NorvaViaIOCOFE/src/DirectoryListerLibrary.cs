@@ -17,15 +17,12 @@ namespace NorvaVia.IO.COFE
         void Rename(IVirtualFileSystemInfoExA item, string newName);
         string Put(IVirtualDirectoryInfoExA dir, IFileSystemInfoExA item, bool raiseAlert);
         void Delete(IVirtualFileSystemInfoExA item, bool raiseAlert);
-        void Delete(IFileSystemInfoExA item, bool raiseAlert);
         /// <summary>The entry of a path this lister serves, else null.</summary>
         FileSystemInfoExA ParseDisplayName(string displayName);
         /// <summary>The lister's view of a file-system entry (an archive file as a folder), else null.</summary>
         FileSystemInfoExA ConvertItem(FileSystemInfoExA item);
         /// <summary>Entries this lister adds to a file-system folder (its root under the Desktop).</summary>
         FileSystemInfoExA[] AppendItems(DirectoryInfoExA parent);
-        int GetPosition(IFileSystemInfoExA item);
-        void SetPosition(IFileSystemInfoExA item, int position);
     }
 
     public static class DirectoryListerExtension

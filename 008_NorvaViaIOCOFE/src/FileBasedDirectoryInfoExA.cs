@@ -89,7 +89,6 @@ namespace NorvaVia.IO.COFE
         public FileBasedInfoExA RootArchive { get { return FileBasedInfoExA.getRootArchive(this); } }
         public long Length { get { return _data.Length; } }
         public string CRC { get { return _data.CRC; } }
-        public bool Encrypted { get { return _data.Encrypted; } }
 
         protected override FileAttributes getAttributes()
         {

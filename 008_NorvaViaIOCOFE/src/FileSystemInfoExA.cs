@@ -42,8 +42,6 @@ namespace NorvaVia.IO.COFE
         public DateTime CreationTime { get { return getCreationTime(); } }
         public DateTime LastWriteTime { get { return getLastWriteTime(); } }
         public DateTime LastAccessTime { get { return getLastAccessTime(); } }
-        public PIDL PIDL { get { return getPIDL(); } }
-        public PIDL PIDLRel { get { return getPIDLRel(); } }
 
         public IDirectoryInfoExA Parent
         {

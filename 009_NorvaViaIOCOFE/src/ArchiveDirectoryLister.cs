@@ -5,7 +5,6 @@ using System.Linq;
 using Cake3;
 using SevenZip;
 using NorvaVia.IO.COFE.SevenZip;
-using static NorvaVia.IO.COFE.SevenZip.SevenZipDirectoryLister;
 
 namespace NorvaVia.IO.COFE
 {
@@ -86,9 +85,9 @@ namespace NorvaVia.IO.COFE
             Cakdir3 cakdir = new Cakdir3(archive.RootFile.FullName);
             cakdir.AddOptions = new AddOptions(cakdir.ArchiveName, new string[] { file }, 5, AddOptions.folderMode.fmCompress,
                 getCakdir(archive).ExtractOptions.password, true) { baseFolder = baseFolder };
-            run(cakdir, c => c.Add(normalize(archiveFolder)));
+            run(cakdir, c => c.Add(SevenZipDirectoryLister.normalize(archiveFolder)));
             archive.RootFile.Refresh();
-            removeExpanded(archive);
+            SevenZipDirectoryLister.removeExpanded(archive);
         }
 
         /// <summary>Renames (or, for null, deletes) entries given by their index in the listing.</summary>
@@ -96,28 +95,28 @@ namespace NorvaVia.IO.COFE
         {
             new SevenZipCompressor().ModifyArchive(archive.RootFile.FullName, names);
             archive.RootFile.Refresh();
-            removeExpanded(archive);
+            SevenZipDirectoryLister.removeExpanded(archive);
         }
         #endregion
 
         #region IDirectoryLister Members
         public IEnumerable<FileSystemInfoExA> List(IVirtualDirectoryInfoExA parent, bool refresh)
         {
-            return listFolder(contentsOf(CAKETools.getArchiveRoot(parent)), ct => ct.fileName, ct => ct.folder, parent.RelativePath,
+            return SevenZipDirectoryLister.listFolder(contentsOf(CAKETools.getArchiveRoot(parent)), ct => ct.fileName, ct => ct.folder, parent.RelativePath,
                 name => new ArchiveDirectoryInfoExA(parent, name), ct => new ArchiveFileInfoExA(parent, ct));
         }
 
         public bool Exists(IVirtualFileSystemInfoExA item)
         {
             ArchiveInfoExA archive = CAKETools.getArchiveRoot(item);
-            return archive.RootFile.Exists && entryExists(contentsOf(archive), ct => ct.fileName, ct => ct.folder, item);
+            return archive.RootFile.Exists && SevenZipDirectoryLister.entryExists(contentsOf(archive), ct => ct.fileName, ct => ct.folder, item);
         }
 
         /// <summary>Extracts the entry (a folder with its tree, the archive with all) so that it lies at its TempPath.</summary>
         public void Expand(IVirtualFileSystemInfoExA item)
         {
             ArchiveInfoExA archive = CAKETools.getArchiveRoot(item);
-            string path = normalize(item.RelativePath);
+            string path = SevenZipDirectoryLister.normalize(item.RelativePath);
             Cakdir3 cakdir = new Cakdir3(archive.RootFile.FullName);
             cakdir.ExtractOptions = new ExtractOptions(cakdir.ArchiveName, archive.TempPath, new string[] { path == "" ? "*" : path }, true, true)
                 { password = getCakdir(archive).ExtractOptions.password };
@@ -148,21 +147,21 @@ namespace NorvaVia.IO.COFE
             if (type != "zip" && type != "7z") return null;
             if (!dir.EndsWith("." + type, StringComparison.InvariantCultureIgnoreCase)) dir += "." + type;
             string path = Path.Combine(parent.FullName, dir);
-            if (!File.Exists(path)) writeEmptyArchive(path);
+            if (!File.Exists(path)) SevenZipDirectoryLister.writeEmptyArchive(path);
             return new ArchiveInfoExA(new FileInfoExA(path));
         }
 
         public void Rename(IVirtualFileSystemInfoExA item, string newName)
         {
             ArchiveInfoExA archive = CAKETools.getArchiveRoot(item);
-            string path = normalize(item.RelativePath);
-            string newPath = normalize(Path.Combine(PathEx.GetDirectoryName(path), newName));
+            string path = SevenZipDirectoryLister.normalize(item.RelativePath);
+            string newPath = SevenZipDirectoryLister.normalize(Path.Combine(PathEx.GetDirectoryName(path), newName));
             List<ContentType> contents = contentsOf(archive);
             Dictionary<int, string> names = new Dictionary<int, string>();
             for (int i = 0; i < contents.Count; i++)
             {
-                string entry = normalize(contents[i].fileName);
-                if (isAtOrUnder(entry, path))
+                string entry = SevenZipDirectoryLister.normalize(contents[i].fileName);
+                if (SevenZipDirectoryLister.isAtOrUnder(entry, path))
                     names[i] = newPath + entry.Substring(path.Length);
             }
             modify(archive, names);
@@ -182,17 +181,12 @@ namespace NorvaVia.IO.COFE
 
         public void Delete(IVirtualFileSystemInfoExA item, bool raiseAlert)
         {
-            Delete((IFileSystemInfoExA)item, raiseAlert);
-        }
-
-        public void Delete(IFileSystemInfoExA item, bool raiseAlert)
-        {
-            ArchiveInfoExA archive = CAKETools.getArchiveRoot((IVirtualFileSystemInfoExA)item);
-            string path = normalize(((IVirtualFileSystemInfoExA)item).RelativePath);
+            ArchiveInfoExA archive = CAKETools.getArchiveRoot(item);
+            string path = SevenZipDirectoryLister.normalize(item.RelativePath);
             List<ContentType> contents = contentsOf(archive);
             Dictionary<int, string> names = new Dictionary<int, string>();
             for (int i = 0; i < contents.Count; i++)
-                if (isAtOrUnder(normalize(contents[i].fileName), path))
+                if (SevenZipDirectoryLister.isAtOrUnder(SevenZipDirectoryLister.normalize(contents[i].fileName), path))
                     names[i] = null;
             modify(archive, names);
             if (raiseAlert)
@@ -202,7 +196,7 @@ namespace NorvaVia.IO.COFE
         /// <summary>An archive file's path, or a path inside one, parses to its entry; other paths give null.</summary>
         public FileSystemInfoExA ParseDisplayName(string displayName)
         {
-            string prefix = archivePrefix(displayName);
+            string prefix = SevenZipDirectoryLister.archivePrefix(displayName);
             if (prefix == null) return null;
             ArchiveInfoExA archive = new ArchiveInfoExA(new FileInfoExA(prefix));
             string rest = displayName.Substring(prefix.Length).Trim('\\');
@@ -211,16 +205,13 @@ namespace NorvaVia.IO.COFE
 
         public FileSystemInfoExA ConvertItem(FileSystemInfoExA item)
         {
-            return (item is FileInfoExA && IsArchive(item.Name)) ? new ArchiveInfoExA((FileInfoExA)item) : null;
+            return (item is FileInfoExA && SevenZipDirectoryLister.IsArchive(item.Name)) ? new ArchiveInfoExA((FileInfoExA)item) : null;
         }
 
         public FileSystemInfoExA[] AppendItems(DirectoryInfoExA parent)
         {
             return new FileSystemInfoExA[] { };
         }
-
-        public int GetPosition(IFileSystemInfoExA item) { return -1; }
-        public void SetPosition(IFileSystemInfoExA item, int position) { }
         #endregion
     }
 }

@@ -7,12 +7,10 @@ namespace NorvaVia.IO.COFE
     /// <summary>Helpers of the Cake3 archive family: its roots, its writable types, selections of its entries.</summary>
     public static class CAKETools
     {
-        static readonly string[] writableTypes = { "7z", "zip", "tar" };
-
         /// <summary>Whether entries can be added to, renamed in or deleted from an archive of this name's type.</summary>
         public static bool CanChange(string archiveName)
         {
-            return writableTypes.Contains(PathEx.GetExtension(archiveName).TrimStart('.').ToLowerInvariant());
+            return SevenZip.SevenZipDirectoryLister.IsArchiveWritable(archiveName);
         }
 
         /// <summary>The archive an entry (or a folder inside it, or the archive itself) belongs to.</summary>

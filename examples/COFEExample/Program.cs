@@ -6,7 +6,7 @@ using NorvaVia.IO.COFE.SevenZip;
 using NorvaVia.IO.COFE.SevenZip.Command;
 
 // Usage: COFEExample.exe <folder> — lists the folder and each archive in it, then compresses the
-// folder's first file into <folder>\example.7z and extracts that archive into <folder>\example.
+// folder's files into <folder>\example.7z and extracts that archive into <folder>\example.
 class Program
 {
     static void Main(string[] args)

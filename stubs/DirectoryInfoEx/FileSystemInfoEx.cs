@@ -1,5 +1,6 @@
 // Replacement for the shell library DirectoryInfoEx (FileSystemInfoEx, DirectoryInfoEx, FileInfoEx,
-// FileStreamEx): the members the code calls, over plain System.IO folders and files.
+// FileStreamEx, FileEx, PathEx, Helper, and ShellDll.PIDL): the members the code calls, over plain
+// System.IO folders and files.
 using System.Collections.Generic;
 using ShellDll;
 
@@ -15,9 +16,8 @@ namespace System.IO
         public virtual string Label { get { return Name; } }
         public string FullName { get { return info.FullName; } }
         public string ParseName { get { return info.FullName; } }
-        public string Extension { get { return info.Extension; } }
         public bool Exists { get { info.Refresh(); return info.Exists; } }
-        public FileAttributes Attributes { get { return info.Attributes; } set { info.Attributes = value; } }
+        public FileAttributes Attributes { get { return info.Attributes; } }
         public DateTime CreationTime { get { return info.CreationTime; } }
         public DateTime LastWriteTime { get { return info.LastWriteTime; } }
         public DateTime LastAccessTime { get { return info.LastAccessTime; } }
@@ -37,7 +37,6 @@ namespace System.IO
 
         public void Refresh() { info.Refresh(); }
         public abstract void Delete();
-        public override string ToString() { return FullName; }
     }
 
     public class DirectoryInfoEx : FileSystemInfoEx
@@ -166,11 +165,9 @@ namespace System.IO
 
 namespace ShellDll
 {
-    /// <summary>Replacement for the shell item id list: here it only carries the path it stands for.</summary>
+    /// <summary>Replacement for the shell item id list: here it carries nothing.</summary>
     public class PIDL
     {
-        public string Path { get; private set; }
-        public PIDL(string path) { Path = path; }
-        public override string ToString() { return Path; }
+        public PIDL(string path) { }
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace SevenZip
 {
-    public enum OutArchiveFormat { SevenZip, Zip, GZip, BZip2, Tar, XZ }
+    public enum OutArchiveFormat { SevenZip, Zip, Tar }
 
     /// <summary>Create replaces an existing archive; Append updates it.</summary>
     public enum CompressionMode { Create, Append }
@@ -16,7 +16,7 @@ namespace SevenZip
 
     public class SevenZipCompressor
     {
-        private static readonly string[] formatSwitches = { "-t7z", "-tzip", "-tgzip", "-tbzip2", "-ttar", "-txz" };
+        private static readonly string[] formatSwitches = { "-t7z", "-tzip", "-ttar" };
 
         public SevenZipCompressor()
         {

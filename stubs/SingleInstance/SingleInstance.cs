@@ -27,9 +27,6 @@ namespace Microsoft.Shell
         private static TcpListener listener;
         private static string portFile;
 
-        /// <summary>The instance that gets the arguments; when null, the running WPF Application.</summary>
-        public static TApplication Receiver { get; set; }
-
         public static bool InitializeAsFirstInstance(string uniqueName)
         {
             string key = uniqueName + "_" + Environment.UserName;
@@ -102,10 +99,7 @@ namespace Microsoft.Shell
                         List<string> args = new List<string>();
                         for (int count = reader.ReadInt32(); count > 0; count--)
                             args.Add(reader.ReadString());
-                        if (Receiver != null)
-                            Receiver.SignalExternalCommandLineArgs(args);
-                        else
-                            SignalWpfApplication(args);
+                        SignalWpfApplication(args);
                     }
             }
             catch (SocketException)

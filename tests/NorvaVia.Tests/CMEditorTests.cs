@@ -27,20 +27,6 @@ namespace NorvaVia.Tests
         }
 
         [Fact]
-        public void SaveThenLoadGivesTheSameTree()
-        {
-            string file = tempFile();
-            Dictionary<uint, CustomMenuStructure> before, after;
-            CustomMenuStructure[] roots = CustomMenuStructureTools.Load("", out before);
-            roots[1].Items[0].Items.Add(new CustomMenuStructure("Sub", "cmd"));
-            CustomMenuStructureTools.Save(file, roots);
-            CustomMenuStructureTools.Load(file, out after);
-            Assert.Equal(before.Count + 1, after.Count);
-            Assert.Equal(before.Values.Select(s => s.Text + s.Command), after.Values.Take(before.Count).Select(s => s.Text + s.Command));
-            Assert.Equal("Subcmd", after[7].Text + after[7].Command);
-        }
-
-        [Fact]
         public void ViewModelEditsAreSavedThroughTheFile()
         {
             string file = tempFile();

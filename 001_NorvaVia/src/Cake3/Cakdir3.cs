@@ -209,9 +209,6 @@ namespace Cake3
             {
                 case ".zip": return OutArchiveFormat.Zip;
                 case ".tar": return OutArchiveFormat.Tar;
-                case ".gz": return OutArchiveFormat.GZip;
-                case ".bz2": return OutArchiveFormat.BZip2;
-                case ".xz": return OutArchiveFormat.XZ;
                 default: return OutArchiveFormat.SevenZip;
             }
         }

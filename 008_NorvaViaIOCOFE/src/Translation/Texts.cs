@@ -23,7 +23,6 @@ namespace NorvaVia.Translation
         public static string strNotFound = "{0} not found.";
         public static string strOpenInExplorer = "Open in Explorer";
         public static string strOpenInExplorerHiint = "Open the folder in Explorer";
-        public static string strOpenItem = "Open {0}";
         public static string strOperationMask = "{0} Operations";
         public static string strRemove = "Remove";
         public static string strRemoveBookmarkHint = "Remove the bookmark";

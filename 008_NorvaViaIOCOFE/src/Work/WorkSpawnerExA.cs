@@ -72,8 +72,12 @@ namespace NorvaVia.IO.COFE
         /// <summary>The work a provider makes for this name ("test"); NotSupportedException when none does.</summary>
         public static int SpawnCustomWork(string workName, IFileSystemInfoExA[] items, bool createLogger)
         {
-            return spawn(id => providers.Select(p => p.QueryCustomWork(id, workName, items)).FirstOrDefault(w => w != null)
-                ?? throw new NotSupportedException(workName), createLogger);
+            return spawn(id =>
+            {
+                IWork work = providers.Select(p => p.QueryCustomWork(id, workName, items)).FirstOrDefault(w => w != null);
+                if (work == null) throw new NotSupportedException(workName);
+                return work;
+            }, createLogger);
         }
 
         static int spawn(Func<int, IWork> newWork, bool createLogger)

@@ -59,7 +59,7 @@ namespace NorvaVia.Tests.COFE
         public void NewFolderMoveRenameAndReorder()
         {
             var root = Root;
-            IDirectoryLister lister = root.directoryLister;
+            var lister = (BookmarkDirectoryLister)root.directoryLister;
             var folder = (BookmarkDirectoryInfoExA)root.CreateDirectory("Folder");
             lister.Put(root, Target("one"), true);
             lister.Put(folder, FileSystemInfoExA.FromStringParse(@"Bookmarks\one"), true);

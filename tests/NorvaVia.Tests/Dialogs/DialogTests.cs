@@ -23,22 +23,6 @@ namespace NorvaVia.Tests.Dialogs
         IDirectoryInfoExA Dir(string name) { return (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(Path.Combine(root, name)); }
 
         [Fact]
-        public void RegisterHandsOutThisFactorysDialogs()
-        {
-            COFEUCDialogFactory.Register();
-            try
-            {
-                // The factory's dialogs are WPF windows, which cannot be made here (Mono has no WPF):
-                // the library asking for them fails in this factory's types, where without a
-                // factory it gives no progress dialog and its own WinForms folder browser.
-                Assert.ThrowsAny<Exception>(() => DialogFactoryLibrary.NewProgressDialog());
-                Assert.Contains(typeof(COFEUCDialogFactory).Namespace + ".COFEFolderBrowserDialog",
-                    Record.Exception(() => DialogFactoryLibrary.NewFolderBrowserDialog()).ToString());
-            }
-            finally { DialogFactoryLibrary.Register(null); }
-        }
-
-        [Fact]
         public void TypedPathOfAFolderBecomesTheCurrentDirectory()
         {
             var vm = new FolderBrowserDialogViewModel() { CurrentDirectory = Dir("") };

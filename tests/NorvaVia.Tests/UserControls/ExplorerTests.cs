@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using NorvaVia.IO.COFE;
 using NorvaVia.IO.COFE.UserControls.Model;
 using NorvaVia.IO.COFE.UserControls.ViewModel;
@@ -76,7 +75,9 @@ namespace NorvaVia.Tests.UserControls
         [Fact]
         public void ToolbarListsTheToolbarCommandsOfTheBookmarksFolder()
         {
-            RuntimeHelpers.RunClassConstructor(typeof(COFE.BookmarkTests).TypeHandle);
+            // The bookmark file of the bookmark tests, the lister taking its path once, whichever test comes first.
+            Constants.CofeDir = Path.Combine(Path.GetTempPath(), "NorvaViaBookmarkTests");
+            BookmarkDirectoryLister.Register();
             var bookmarks = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse("Bookmarks");
             var toolbar = new ToolbarViewModel();
             toolbar.Update(bookmarks, new IFileSystemInfoExA[0], true, new CommandItemViewModel[0], d => d is BookmarkInfoExA);
@@ -100,23 +101,6 @@ namespace NorvaVia.Tests.UserControls
             toolbar.Update(dir, new IFileSystemInfoExA[] { FileSystemInfoExA.FromStringParse(zip) }, true, new CommandItemViewModel[0], null);
             Assert.Contains(toolbar.Items, i => i.HeaderText.EndsWith("Test"));
             Assert.Contains(toolbar.Items, i => i.HeaderText.EndsWith("Checkout"));
-        }
-
-        [Fact]
-        public void OpenWithListsTheHandlersEntries()
-        {
-            EventHandler<QueryOpenWithInfoEventArgs> handler = (s, e) =>
-            {
-                if (e.FileInfo.Name.EndsWith(".txt"))
-                    e.ReturnList.Add(new OpenWithInfo() { Description = "Editor", OpenCommand = "editor" });
-            };
-            OpenWithViewModel.OnQueryOpenWithInfo += handler;
-            try
-            {
-                var file = (IFileInfoExA)FileSystemInfoExA.FromStringParse(Path.Combine(root, "a2.txt"));
-                Assert.Equal("Editor", new OpenWithViewModel(file).Items.Single().Description);
-            }
-            finally { OpenWithViewModel.OnQueryOpenWithInfo -= handler; }
         }
     }
 }

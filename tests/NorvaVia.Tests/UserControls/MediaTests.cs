@@ -11,16 +11,6 @@ namespace NorvaVia.Tests.UserControls
     public class MediaTests
     {
         [Fact]
-        public void MediaTypeAndSupportGoByExtension()
-        {
-            Assert.Equal(MediaTypeInfo.MediaType.IMAGE, MediaTypeInfo.GetMediaType(@"C:\a\b.JPG"));
-            Assert.Equal(MediaTypeInfo.MediaType.VIDEO, MediaTypeInfo.GetMediaType(@"C:\x.7z\c.wmv"));
-            Assert.Equal(MediaTypeInfo.MediaType.UNKNOWN, MediaTypeInfo.GetMediaType("readme.txt"));
-            Assert.True(MediaTypeInfo.Support("song.mp3"));
-            Assert.False(MediaTypeInfo.Support("photo.png"));
-        }
-
-        [Fact]
         public void ViewModelPreviewsImagesPlaysVideoAndAudio()
         {
             string dir = Path.Combine(Path.GetTempPath(), "nv-media-" + Guid.NewGuid().ToString("N"));

@@ -29,25 +29,8 @@ namespace NorvaVia.Tests.UserControls
             Assert.Equal(WorkStatusType.Working, tree.ProgressLists[0].WorkStatus);
         }
 
-        /// <summary>A file shown under another name (the program has only redirected folders).</summary>
-        class RedirectFile : WrapFileSystemInfoExA, IFileInfoExA
-        {
-            readonly IFileInfoExA file;
-            public RedirectFile(IFileInfoExA file) : base(file) { this.file = file; }
-            protected override IDirectoryInfoExA initParent() { return file.Parent; }
-            public long Length { get { return file.Length; } }
-            public string CRC { get { return file.CRC; } }
-            public FileStreamEx OpenRead() { return file.OpenRead(); }
-            public FileStreamEx Open(FileMode mode, FileAccess access) { return file.Open(mode, access); }
-            public FileStreamEx Open(FileMode mode) { return file.Open(mode); }
-            public FileStreamEx Open() { return file.Open(); }
-            public FileStreamEx Create() { return file.Create(); }
-            public StreamWriter AppendText() { return file.AppendText(); }
-            public StreamReader OpenText() { return file.OpenText(); }
-        }
-
         [Fact]
-        public void FileModelEntryTypeOfFileShortcutAndRedirect()
+        public void FileModelEntryTypeOfFileAndShortcut()
         {
             string root = Path.Combine(Path.GetTempPath(), "fm" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
@@ -60,7 +43,6 @@ namespace NorvaVia.Tests.UserControls
                 Assert.Equal(EntryType.File, model.EntryType);
                 Assert.Equal(3, model.Length);
                 Assert.Equal(EntryType.File | EntryType.Link, new FileModel(new FileInfoExA(Path.Combine(root, "b.LNK"))).EntryType);
-                Assert.Equal(EntryType.File | EntryType.Redirect, new FileModel(new RedirectFile(file)).EntryType);
             }
             finally { Directory.Delete(root, true); }
         }

@@ -28,8 +28,8 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
         }
 
         public ObservableCollection<ExAModel> Items { get; private set; }
-        public ExAComparer.SortCriteria SortBy { get; set; }
-        public ExAComparer.SortDirectionType SortDirection { get; set; }
+        public ExAComparer.SortCriteria SortBy { get; }
+        public ExAComparer.SortDirectionType SortDirection { get; }
 
         public IDirectoryInfoExA CurrentDirectory
         {
