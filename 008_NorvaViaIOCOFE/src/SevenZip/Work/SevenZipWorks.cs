@@ -65,6 +65,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Work
             Title = "Add to " + archive.Label;
             ReportStart();
             Dictionary<string, string> files = new Dictionary<string, string>();
+            List<FileSystemInfoEx> put = new List<FileSystemInfoEx>();
             for (int i = 0; i < SourceEntries.Length; i++)
             {
                 FileSystemInfoEx entry = SourceEntries[i];
@@ -75,11 +76,12 @@ namespace NorvaVia.IO.COFE.SevenZip.Work
                 CheckCancel();
                 if (Aborted) return;
                 SevenZipDirectoryLister.addTree(files, Path.Combine(folder, relativePath), entry.FullName);
+                put.Add(entry);
                 ReportProgress(SourceEntries.Length, i + 1, entry.FullName);
             }
             if (files.Count > 0)
                 SevenZipDirectoryLister.Instance.putFiles(archive, files);
-            TransferWorkExA.removeSources(TransferMode, SourceEntries.Where(entry => files.ContainsValue(entry.FullName)));
+            TransferWorkExA.removeSources(TransferMode, put);
             ReportCompleted();
         }
     }
