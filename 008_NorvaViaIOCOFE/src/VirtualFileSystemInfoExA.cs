@@ -89,7 +89,30 @@ namespace NorvaVia.IO.COFE
             }
         }
 
-        public bool IsExpanded { get { return _isDirectory ? Directory.Exists(TempPath) : File.Exists(TempPath); } }
+        public bool IsExpanded
+        {
+            get
+            {
+                dropCopiesOfAChangedArchive();
+                return _isDirectory ? Directory.Exists(TempPath) : File.Exists(TempPath);
+            }
+        }
+
+        /// <summary>
+        /// Removes the expanded copies of the archive this entry is in when the archive file's write time is not
+        /// the one kept beside them (as the listing cache does), so that they are extracted again from it.
+        /// </summary>
+        void dropCopiesOfAChangedArchive()
+        {
+            IFileBasedFS archive = COFETools.getDirectoryRoot(this, true) as IFileBasedFS;
+            if (archive == null) return;
+            string copies = ((IVirtualFileSystemInfoExA)archive).TempPath, stamp = copies + ".time";
+            string time = File.GetLastWriteTimeUtc(archive.RootFile.FullName).Ticks.ToString();
+            if (File.Exists(stamp) && File.ReadAllText(stamp) == time) return;
+            if (Directory.Exists(copies)) Directory.Delete(copies, true);
+            Directory.CreateDirectory(COFETools.RootTempPath);
+            File.WriteAllText(stamp, time);
+        }
 
         /// <summary>Extracts this entry to TempPath through its lister.</summary>
         public void expandSelf()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Tools;
@@ -98,6 +99,25 @@ namespace NorvaVia.Tests.Cake3
 
         [Fact]
         public void MoveIntoAnArchiveRemovesTheSources() { moveIntoAnArchiveRemovesTheSources(); }
+
+        [Fact]
+        public void CopyingAnArchiveFolderOutReportsProgressThatNeverPassesItsTotal()
+        {
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(root, "src", "docs", "more")).FullName, "c.txt"), "charlie");
+            string archive = make("pack.7z");
+            var dest = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(Directory.CreateDirectory(Path.Combine(root, "out")).FullName);
+            var reports = new List<WorkProgressEventArgs>();
+            IWork work = runAndWait(() =>
+            {
+                int id = WorkSpawnerExA.SpawnCopyWork(parse(Path.Combine(archive, "docs")), dest, false);
+                WorkSpawner.Works[id].WorkProgress += (o, e) => reports.Add(e);
+                WorkSpawner.Start(id);
+            });
+            Assert.Equal(WorkResultType.Successful, work.WorkResult);
+            Assert.Equal("charlie", File.ReadAllText(Path.Combine(root, "out", "docs", "more", "c.txt")));
+            Assert.NotEmpty(reports);
+            Assert.All(reports, e => Assert.InRange(e.Completed, 0, e.Total));
+        }
 
         [Fact]
         public void CheckoutExtractsIntoANewTempFolder()

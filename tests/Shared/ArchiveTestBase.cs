@@ -72,7 +72,10 @@ namespace NorvaVia.Tests
 
         // Checks of both back-ends, each run by a test of each.
 
-        /// <summary>An entry read once (so expanded), then replaced through a copy work, reads its new content.</summary>
+        /// <summary>
+        /// An entry read once (so expanded), then replaced through a copy work, reads its new content; so it does
+        /// after another program changed the archive.
+        /// </summary>
         protected void readAfterAReplaceGivesTheNewContent()
         {
             string archive = make("ver.zip");
@@ -80,6 +83,10 @@ namespace NorvaVia.Tests
             File.WriteAllText(Path.Combine(root, "a.txt"), "new alpha");
             Assert.Equal(WorkResultType.Successful, transfer(false, archive, Path.Combine(root, "a.txt")).WorkResult);
             Assert.Equal("new alpha", read(Path.Combine(archive, "a.txt")));
+
+            File.WriteAllText(Path.Combine(root, "src", "a.txt"), "alpha, version 2");
+            make("ver.zip");
+            Assert.Equal("alpha, version 2", read(Path.Combine(archive, "a.txt")));
         }
 
         /// <summary>A folder on disk moved into an archive is there and gone from disk.</summary>

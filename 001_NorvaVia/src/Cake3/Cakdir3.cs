@@ -86,7 +86,7 @@ namespace Cake3
 
         /// <summary>
         /// Extracts the entries matching ExtractOptions.extractItem into extractFolder: 7z extracts
-        /// them into a staging folder, then each is moved to its place (progress per entry).
+        /// them into a staging folder, then each is moved to its place (progress per file).
         /// </summary>
         public bool Extract()
         {
@@ -103,7 +103,7 @@ namespace Cake3
                         extractor.ExtractArchive(stage);
                     else if (items.Count > 0)
                         extractor.ExtractFiles(stage, items.Select(i => i.FileName).ToArray());
-                    int completed = 0;
+                    int files = items.Count(i => !i.IsDirectory), completed = 0;
                     foreach (ArchiveFileInfo item in items)
                     {
                         if (aborted)
@@ -124,7 +124,8 @@ namespace Cake3
                                 File.Delete(target);
                             File.Move(Path.Combine(stage, name), target);
                         }
-                        progress(item.FileName, items.Count, ++completed);
+                        if (!item.IsDirectory)
+                            progress(item.FileName, files, ++completed);
                     }
                 }
                 return true;
