@@ -106,10 +106,10 @@ namespace NorvaVia.IO.COFE
         {
             IFileBasedFS archive = COFETools.getDirectoryRoot(this, true) as IFileBasedFS;
             if (archive == null) return;
-            string copies = ((IVirtualFileSystemInfoExA)archive).TempPath, stamp = copies + ".time";
+            string stamp = ((IVirtualFileSystemInfoExA)archive).TempPath + ".time";
             string time = File.GetLastWriteTimeUtc(archive.RootFile.FullName).Ticks.ToString();
             if (File.Exists(stamp) && File.ReadAllText(stamp) == time) return;
-            if (Directory.Exists(copies)) Directory.Delete(copies, true);
+            SevenZip.SevenZipDirectoryLister.removeExpanded((IVirtualFileSystemInfoExA)archive);
             Directory.CreateDirectory(COFETools.RootTempPath);
             File.WriteAllText(stamp, time);
         }
