@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace RunAsAdmin
 {
@@ -12,17 +14,19 @@ namespace RunAsAdmin
             ProcessStartInfo i = new ProcessStartInfo();
             i.FileName = args[0];
 
-            // Arguments are joined with a trailing space and no quoting, so arguments containing
-            // spaces split apart.
+            // Each argument is quoted, backslashes before a quote or the closing quote doubled and
+            // a quote escaped, so an argument containing spaces stays one argument.
             for (int n=1; n<args.Length; n++)
-                i.Arguments += args[n] + " ";
+                i.Arguments += "\"" + Regex.Replace(Regex.Replace(args[n], @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\" ";
         
             // Verb "runas" only takes effect through the shell, so UseShellExecute must stay true
             // for the elevation prompt.
             i.UseShellExecute = true;
             i.Verb = "runas";
 
-            System.Diagnostics.Process.Start(i);
+            // A declined elevation prompt (ERROR_CANCELLED) starts nothing.
+            try { System.Diagnostics.Process.Start(i); }
+            catch (Win32Exception e) when (e.NativeErrorCode == 1223) { }
         }
     }
 }

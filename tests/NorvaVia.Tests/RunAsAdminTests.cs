@@ -25,13 +25,13 @@ namespace NorvaVia.Tests
             string dir = Path.Combine(Path.GetTempPath(), "runasadmin" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string script = Path.Combine(dir, "record.sh"), output = Path.Combine(dir, "args.txt");
-            File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + output + "\n");
+            File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + output + "\n");
             Process.Start("chmod", "+x " + script).WaitForExit();
 
-            Assert.Equal(0, Run(script, "one", "two"));
+            Assert.Equal(0, Run(script, "one", "\"two words\""));
             for (int i = 0; i < 100 && !File.Exists(output); i++) Thread.Sleep(100);
             Thread.Sleep(200);
-            Assert.Equal("one two", File.ReadAllText(output).Trim());
+            Assert.Equal(new[] { "one", "two words" }, File.ReadAllLines(output));
             Directory.Delete(dir, true);
         }
 

@@ -146,7 +146,7 @@ namespace NorvaVia.InstallBuilder
                          entry.Value_String = FileTools.ReadString(reader, 
                             entry.ValueLength-entry.KeyName.Length-1);
                          break;
-                        case 0x00001000: {    // REG_MULTI_SZ
+                        case 0x00010000: {    // REG_MULTI_SZ
                             ArrayList myMultiString = new ArrayList();
                             string value = FileTools.ReadString(reader);
                             while (value != "") {
@@ -185,9 +185,11 @@ namespace NorvaVia.InstallBuilder
                     case 0x00000000:    // REG_SZ                        
                      FileTools.WriteString(writer, entry.Value_String);                     
                      break;
-                    case 0x00001000: {    // REG_MULTI_SZ
+                    case 0x00010000: {    // REG_MULTI_SZ
                         for (int k=0;k<entry.Value_Multi_String.Length;k++)
                             FileTools.WriteString(writer, entry.Value_Multi_String[k]);
+                        // The empty string that the reader stops on.
+                        FileTools.WriteString(writer, "");
                     }
                     break;
                     case 0x00000001: // REG_BINARY

@@ -164,31 +164,25 @@ namespace NorvaVia.InstallBuilder
 		}
 
 		/// <summary>
-		/// Writes the first Length characters with no terminator; throws if value is shorter than
-		/// Length, and an empty value writes nothing.
+		/// Writes the first Length characters with no terminator; a shorter value, an empty one
+		/// included, is padded with NULs to Length.
 		/// </summary>
 		static public void WriteString(BinaryWriter writer,string value,int Length)
 		{
-			if (value != "")
+			string str = value.PadRight(Length, '\0').Substring(0 ,Length);
+			for(int i=0;i<str.Length;i++)
 			{
-				string str = value.Substring(0 ,Length);
-				for(int i=0;i<str.Length;i++)
-				{
-					writer.Write(str[i]);
-				}
+				writer.Write(str[i]);
 			}
 		}
 		
 		/// <summary>
 		/// Appends the NUL terminator that the reading overload stops on; an empty string writes
-		/// nothing, not even the terminator.
+		/// the terminator alone.
 		/// </summary>
 		static public void WriteString(BinaryWriter writer,string value)
 		{
-			if (value != "")
-			{
-				WriteString(writer,value+"\0",value.Length+1);
-			}
+			WriteString(writer,value+"\0",value.Length+1);
 		}
 
 		static public void WriteInt16(BinaryWriter writer,short value)

@@ -157,7 +157,7 @@ namespace NorvaVia.InstallBuilder
             }
             else
             {
-                value = "{pf}\\" + Data.AppName;
+                value = "{pf}\\" + Data.AppName.Value;
             }
             writer.WriteLine(string.Format("DefaultDirName={0}", value));
             writer.WriteLine("");
@@ -304,7 +304,7 @@ namespace NorvaVia.InstallBuilder
                             }
 
                             // Legacy Files
-                            Data.Files.AddFile(FDir, ref dfnm, FSrc, flags);
+                            Data.Files.AddFile(FDir, ref dfnm, f.FullName, flags);
 
                             // New Files
                             if (FDst != "")

@@ -68,8 +68,8 @@ namespace NorvaVia.InstallBuilder
 			{
 				case "DWORD"           : return  0x10001;
 				case "STRING"          : return  0x0000;
-				case "MULTI_SZ"        : return  0x1000;
-				case "MULTIPLESTRING"  : return  0x1000;
+				case "MULTI_SZ"        : return  0x10000;
+				case "MULTIPLESTRING"  : return  0x10000;
 				case "BINARY"          : return  0x0001;
 				// Unlike the other converters, an unrecognised type throws instead of defaulting.
 				default : throw new FormatException(value + " is not a valid data type. (dword, string, multiplestring and binary)");

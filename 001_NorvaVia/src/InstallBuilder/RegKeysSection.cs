@@ -72,7 +72,7 @@ namespace NorvaVia.InstallBuilder
                 case 0:
                     reg = new RegKeyEntry((short)(MaxID + 1), hiveid, key, value_string);
                     break;
-                case 4096:
+                case 65536:
                     reg = new RegKeyEntry((short)(MaxID + 1), hiveid, key, value_multi_string);
                     break;
                 case 1:

@@ -80,8 +80,7 @@ namespace NorvaVia.InstallBuilder
             WriteParam(writer, "OSVersionMax", Convert.ToString(Data.MaxMajorVersion) + "." + Convert.ToString(Data.MaxMinorVersion));
             WriteParam(writer, "BuildNumberMin", Convert.ToString(Data.MinBuild));
             WriteParam(writer, "BuildNumberMax", Convert.ToString(Data.MaxBuild));
-            // Provider and name are joined with a space, but reading back puts the whole string
-            // into AppName.
+            // Provider and name are joined with a space; reading splits them at the first space.
             WriteParam(writer, "AppName", Data.Provider.Value + " " + Data.AppName.Value);
             WriteParam(writer, "InstallDir", Data.InstallDir, "translation", "install");
             WriteParam(writer, "NumDirs", Convert.ToString(Data.Dirs.Count));
@@ -132,7 +131,9 @@ namespace NorvaVia.InstallBuilder
                             Data.MaxBuild = Convert.ToInt32(value);
                             break;
                         case "AppName":
-                            Data.AppName.Value = value;
+                            int space = value.IndexOf(' ');
+                            Data.Provider.Value = value.Substring(0, Math.Max(space, 0));
+                            Data.AppName.Value = value.Substring(space + 1);
                             break;
                         case "InstallDir":
                             Data.InstallDir = value;
@@ -326,6 +327,8 @@ namespace NorvaVia.InstallBuilder
                 for (int j = 0; j < Data.RegKeys.Count; j++)
                 {
                     RegKeyEntry k = this.Data.RegKeys.RegKey((short)j);
+                    // Only the values of this hive.
+                    if (k.HiveID != e.HiveID) continue;
                     switch (k.KeyDataType)
                     {
                         case (int)KeyDataType.REG_DWORD:

@@ -84,7 +84,8 @@ namespace Cake3.Ace
 
         /// <summary>
         /// Returns false if already open, and also if the library fails to initialise or cannot
-        /// read the archive header. archiveOpened is set only when both calls succeed.
+        /// read the archive header (the library is then released). archiveOpened is set only when
+        /// both calls succeed.
         /// </summary>
         public override bool Open()
         {
@@ -100,6 +101,7 @@ namespace Cake3.Ace
                     archiveOpened = true;
                     return true;
                 }
+                AceDllWrapped.AceWrap.AceDone();
             }
 
             return false;
@@ -122,7 +124,7 @@ namespace Cake3.Ace
         /// <summary>
         /// Without an OnItemList handler nothing could receive the entries, so listing is skipped
         /// and false is returned. Entries arrive through HandleStateStartFile. The mask argument is
-        /// not passed on, so every entry is listed.
+        /// not passed on, so every entry is listed. Returns the library's result.
         /// </summary>
         public override bool List(String mask)
         {
@@ -130,10 +132,7 @@ namespace Cake3.Ace
                 return false;
 
             arc = this;
-            // The result of the list call is ignored, so this method returns true even if the
-            // library reports a failure.
-            AceDllWrapped.AceWrap.CallAceList(archiveName, "*.*");
-            return true;
+            return AceDllWrapped.AceWrap.CallAceList(archiveName, "*.*");
         }
 
         /// <summary>
@@ -291,8 +290,9 @@ namespace Cake3.Ace
                     {
                         AceDllWrapped.sACEProgressDataStruc progressData = (AceDllWrapped.sACEProgressDataStruc)Marshal.PtrToStructure(progressStatus.ProgressData, typeof(AceDllWrapped.sACEProgressDataStruc));
                         // Percent of the total work so far, for example 512 of 2048 bytes gives
-                        // 25. Below, the cast to UInt16 truncates, so 99.9 becomes 99.
-                        float currentProgress = ((float)progressData.TotalProcessedSize / (float)progressData.TotalSize) * 100;
+                        // 25; a total of 0 gives 100. Below, the cast to UInt16 truncates, so 99.9
+                        // becomes 99.
+                        float currentProgress = progressData.TotalSize == 0 ? 100 : ((float)progressData.TotalProcessedSize / (float)progressData.TotalSize) * 100;
 
                         if (arc.OnProgress != null)
                             arc.OnProgress(arc, new ProgressEventArgs(arc, 100, (UInt16)currentProgress, processingFile));
