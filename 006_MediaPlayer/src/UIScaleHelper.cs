@@ -34,12 +34,12 @@ namespace MediaPlayer
 
         public static void ZoomIn()
         {
-            Settings.Default.UIScale += 0.1;
+            Zoom(100);
         }
 
         public static void ZoomOut()
         {
-            Settings.Default.UIScale -= 0.1;
+            Zoom(-100);
         }
 
         public static void ResetZoom()

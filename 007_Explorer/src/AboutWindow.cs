@@ -53,9 +53,9 @@ namespace Explorer
             // otherwise.
             e.Cancel = false;
 
-            // Absolute http links open in the external handler; the frame stays on its current
-            // page.
-            if ( e.Uri.IsAbsoluteUri && e.Uri.AbsoluteUri.StartsWith("http://") )
+            // Absolute http and https links open in the external handler; the frame stays on its
+            // current page.
+            if ( e.Uri.IsAbsoluteUri && (e.Uri.AbsoluteUri.StartsWith("http://") || e.Uri.AbsoluteUri.StartsWith("https://")) )
             {
                 e.Cancel = true;
                 Process.Start(e.Uri.AbsoluteUri);

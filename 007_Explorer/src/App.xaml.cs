@@ -80,9 +80,9 @@ namespace Explorer
             }
             else if (!CommandLineParser.Parse(new List<string>(strArgList).ToArray()))
             { //command line doesn't contain command. Each arg is a path to open.
-                // Index 0 was already removed above, so starting at 1 skips the first real
-                // argument here while the single-argument case above does open index 0.
-                for (int i = 1; i < strArgList.Count; i++)
+                // Index 0 was already removed above, so the loop starts at the first real
+                // argument, as the single-argument case above opens index 0.
+                for (int i = 0; i < strArgList.Count; i++)
                 {
                     NorvaVia.IO.COFE.IDirectoryInfoExA dir = NorvaVia.IO.COFE.FileSystemInfoExA.FromStringParse(strArgList[i]) as NorvaVia.IO.COFE.IDirectoryInfoExA;
                     if (dir != null) App.NewMainWindow(dir, true);

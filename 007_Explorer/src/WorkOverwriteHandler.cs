@@ -60,7 +60,7 @@ namespace Explorer
                     OverwriteDialog dialog = new OverwriteDialog();
                     dialog.SourceFile = ExToOverwriteInfo(args.SrcEntry);
                     dialog.DestinationFile = ExToOverwriteInfo(args.DestEntry);
-                    dialog.IsFolder = args.SrcEntry is NorvaVia.IO.COFE.IDirectoryInfoExA;
+                    dialog.IsFolder = args.SrcEntry is DirectoryInfoEx;
                     // A null result counts as acceptance. Only an explicit false cancels the work.
                     if (dialog.ShowDialog() ?? true)
                     {

@@ -319,15 +319,13 @@ namespace NorvaVia.IO.COFE
             {
                 try
                 {
-                    // The reader is closed only on success; an exception leaves it open until it
-                    // is collected.
+                    // The reader is closed once read, also when deserialization throws.
                     TextReader reader = new StreamReader(bookmarkPath);
                     System.Xml.Serialization.XmlSerializer deserializer = new System.Xml.Serialization.XmlSerializer(typeof(BookmarkRoot), new Type[] { typeof(BookmarkLink), typeof(BookmarkFolder), typeof(BookmarkBase) });
-                    XmlRoot = (BookmarkRoot)deserializer.Deserialize(reader);
+                    using (reader) XmlRoot = (BookmarkRoot)deserializer.Deserialize(reader);
                     // If deserialization throws, the catch resets XmlRoot, but AllBookmarkLinks
                     // keeps its previous (empty) contents.
                     AllBookmarkLinks = XmlRoot.GetAllBookmarkLinks();
-                    reader.Close();
                 }
                 catch
                 { XmlRoot = new BookmarkRoot(); }
@@ -349,8 +347,7 @@ namespace NorvaVia.IO.COFE
 
                 TextWriter writer = new StreamWriter(tempFile);
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(BookmarkRoot), new Type[] { typeof(BookmarkLink), typeof(BookmarkFolder), typeof(BookmarkBase) });
-                serializer.Serialize(writer, XmlRoot);
-                writer.Close();
+                using (writer) serializer.Serialize(writer, XmlRoot);
 
                 File.Copy(tempFile, bookmarkPath, true);
                 // The flat map is rebuilt after every successful save, so IsBookmarked reflects
@@ -406,7 +403,7 @@ namespace NorvaVia.IO.COFE
         string parseNameToBookmarkName(string parseName)
         {
             string path = (new BookmarkInfoExA()).ParseName;
-            if (parseName.StartsWith(path))
+            if (parseName.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
             {
                 string str = parseName.Substring(path.Length);
                 return str.Trim(new char[] { '\\', '/' }).Replace('/', '\\');
@@ -548,9 +545,9 @@ namespace NorvaVia.IO.COFE
             BookmarkFolder folder = parseNameToBookmark(parent.ParseName) as BookmarkFolder ;
             if (folder == null) throw new System.IO.FileNotFoundException(string.Format(Translation.Texts.strNotFound, parent.Label), parent.ParseName);
             folder.AddBookmarkFolder(dir);
-            // AddBookmarkFolder silently skips a duplicate label, but an existing entry with that
-            // label also passes this check.
-            if (folder[dir] == null)
+            // AddBookmarkFolder silently skips a duplicate label, so only a folder with that label
+            // passes this check.
+            if (!(folder[dir] is BookmarkFolder))
                 throw new Exception(string.Format(Translation.Texts.strCreationFailed, dir));
             Save();
             return new BookmarkDirectoryInfoExA(parent as BookmarkDirectoryInfoExA, dir);
@@ -567,6 +564,9 @@ namespace NorvaVia.IO.COFE
             string itemPath = item.ParseName;
             BookmarkBase bookmark = parseNameToBookmark(itemPath );
             if (bookmark == null) throw new System.IO.FileNotFoundException(string.Format(Translation.Texts.strNotFound, item.Label), itemPath);
+            // Labels are unique within a folder: a label another entry there has is refused.
+            BookmarkBase sibling = (parseNameToBookmark(PathEx.GetDirectoryName(itemPath)) as BookmarkFolder)[newName];
+            if (sibling != null && sibling != bookmark) throw new System.IO.IOException(string.Format(Translation.Texts.strCreationFailed, newName));
             if (bookmark is BookmarkFolder)
                 (bookmark as BookmarkFolder).Label = newName;
             else if (bookmark is BookmarkLink )
@@ -591,9 +591,11 @@ namespace NorvaVia.IO.COFE
             if ((item is BookmarkLinkInfoExA))
             {
                 string parseName = (item as BookmarkLinkInfoExA).embeddedItem.ParseName;
-                item.Delete();
                 // AddBookmarkLink ignores a label already present in this folder, so a name clash
-                // keeps the old entry.
+                // with another entry keeps that entry and fails before this bookmark is deleted.
+                if (folder[item.Label] != null && folder[item.Label] != parseNameToBookmark(item.ParseName))
+                    throw new System.IO.IOException(string.Format(Translation.Texts.strCreationFailed, item.Label));
+                item.Delete();
                 folder.AddBookmarkLink(item.Label, parseName);
             }
             else if (item is IDirectoryInfoExA)
@@ -787,7 +789,7 @@ namespace NorvaVia.IO.COFE
                 // indexer throws for an unknown item.
                 BookmarkBase child = SubItems[fromPos]; 
                 SubItems.RemoveAt(fromPos);
-                if (fromPos > toPos) SubItems.Insert(toPos, child);
+                if (fromPos >= toPos) SubItems.Insert(toPos, child);
                 else SubItems.Insert(toPos - 1, child);
             } 
 		}

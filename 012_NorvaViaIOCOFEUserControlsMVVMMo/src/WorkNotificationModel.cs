@@ -169,7 +169,7 @@ namespace NorvaVia.IO.COFE.UserControls.MVVM.Model {
                             string display = x.Title + (sourceTarget != null ? " - " + new IO.COFE.DataSources.COFEPathTranslator(sourceTarget.ToString()).Title : "");
                             yield return new GenericCommandModel(display) {
                                 Command = ApplicationCommands.New,
-                                CommandParameter = this.Target == null ? (x as IExAWork).Source : this.Target,
+                                CommandParameter = x.Target == null ? (x as IExAWork).Source : x.Target,
                                 CommandTarget = x.IsTransferWork ? (x as IExAWork).Target : (x as IExAWork).CurrentSource,
                                 Header = x.Title,
                             };

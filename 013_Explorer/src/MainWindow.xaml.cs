@@ -30,6 +30,7 @@ namespace Explorer
         /// </summary>
         public IDirectoryInfoExA InitialDirectory = DirectoryInfoExA.DesktopDirectory;
         private SimpleRoutedCommand _helpCommand;
+        private static bool toggleBookmarkClassRegistered;
         public SimpleRoutedCommand HelpCommand { get { return this._helpCommand; } }
         public IDirectoryInfoExA CurrentDirectory { get { return (IDirectoryInfoExA)this.GetValue(CurrentDirectoryProperty); } set { this.SetValue(CurrentDirectoryProperty, value); } }
         #endregion
@@ -110,7 +111,9 @@ namespace Explorer
             };
             //Title Changed
             System.ComponentModel.DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(NorvaVia.IO.COFE.UserControls.Explorer.CurrentDirectoryProperty, typeof(NorvaVia.IO.COFE.UserControls.Explorer));
-            dpd.AddValueChanged(this.explr, (s, arg) => { updateTitle(); });
+            EventHandler titleChanged = (s, arg) => { updateTitle(); };
+            dpd.AddValueChanged(this.explr, titleChanged);
+            Closed += delegate { dpd.RemoveValueChanged(this.explr, titleChanged); };
 
             explr.Navigator.EnableJumpList();
 
@@ -190,8 +193,9 @@ namespace Explorer
 
             SimpleRoutedCommand.Register(this, ToggleBookmarkCommand, new KeyGesture(Key.B, ModifierKeys.Control));        
             // Class-level registration makes the command available in every Window, not just this
-            // one.
-            SimpleRoutedCommand.RegisterClass(typeof(Window), ToggleBookmarkCommand);
+            // one; it cannot be undone, so only the first window makes it.
+            if (!toggleBookmarkClassRegistered) SimpleRoutedCommand.RegisterClass(typeof(Window), ToggleBookmarkCommand);
+            toggleBookmarkClassRegistered = true;
         }
         #endregion
 

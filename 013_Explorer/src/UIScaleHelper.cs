@@ -39,13 +39,13 @@ namespace Explorer
         }
         public static void ZoomIn()
         {
-            NorvaVia.Properties.Settings.Default.UIScale += 0.1;
+            Zoom(100);
 
         }
 
         public static void ZoomOut()
         {
-            NorvaVia.Properties.Settings.Default.UIScale -= 0.1;
+            Zoom(-100);
         }
 
         public static void ResetZoom()

@@ -65,6 +65,10 @@ namespace NorvaVia.Tests.COFE
             lister.Put(folder, FileSystemInfoExA.FromStringParse(@"Bookmarks\one"), true);
             Assert.Equal(new[] { "Folder" }, Labels(root));
             Assert.Equal(new[] { "one" }, Labels(folder));
+            // A move onto a label the folder already has fails and keeps the moved bookmark.
+            lister.Put(root, Target("one"), true);
+            Assert.ThrowsAny<Exception>(() => lister.Put(folder, FileSystemInfoExA.FromStringParse(@"Bookmarks\one"), true));
+            Assert.Equal(new[] { "Folder", "one" }, Labels(root));
 
             lister.Rename(folder, "Renamed");
             lister.Rename((IVirtualFileSystemInfoExA)FileSystemInfoExA.FromStringParse(@"Bookmarks\Renamed\one"), "uno");
@@ -74,7 +78,8 @@ namespace NorvaVia.Tests.COFE
             lister.Put(root, Target("three"), true);
             var three = FileSystemInfoExA.FromStringParse(@"Bookmarks\three");
             lister.SetPosition(three, 0);
-            Assert.Equal(new[] { "three", "Renamed", "two" }, Labels(root));
+            lister.SetPosition(three, 0); // first already: stays
+            Assert.Equal(new[] { "three", "Renamed", "one", "two" }, Labels(root));
             Assert.Equal(0, lister.GetPosition(three));
         }
 

@@ -31,6 +31,7 @@ namespace Explorer.Pages.Settings
             p.StartInfo = psi;
             bool success = p.Start();
             if (success) p.WaitForExit();
+            p.Dispose();
 
         }
 
