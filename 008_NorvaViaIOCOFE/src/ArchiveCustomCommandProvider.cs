@@ -35,13 +35,13 @@ namespace NorvaVia.IO.COFE
         }
 
         /// <summary>
-        /// Climbs parents until it reaches a VirtualFileSystemInfoExA; it returns null when there
-        /// is none.
+        /// Climbs parents past each VirtualFileSystemInfoExA to the first other one; it returns null
+        /// when there is none.
         /// </summary>
         static IDirectoryInfoExA getClosestNonVirtualParent(IFileSystemInfoExA item)
         {
             IDirectoryInfoExA parent = item.Parent;
-            while (parent != null && !(parent is VirtualFileSystemInfoExA)) parent = parent.Parent;
+            while (parent != null && parent is VirtualFileSystemInfoExA) parent = parent.Parent;
             return parent;
         }
 
@@ -60,7 +60,7 @@ namespace NorvaVia.IO.COFE
             List<CustomCommandExA> cmd = new List<CustomCommandExA>();
 
             // If any item is a link collection, an empty menu is returned right away.
-            foreach (IFileSystemInfoExA item in items)
+            foreach (IFileSystemInfoExA item in items ?? new IFileSystemInfoExA[0])
             {
                 if ((item.COFEAttributes & COFEAttributes.LinkCollections) != 0)
                     return cmd.ToArray();
@@ -126,7 +126,7 @@ namespace NorvaVia.IO.COFE
                                 string ext = PathEx.GetExtension(openedArchives[0].Name);
                                 if (ext != "")
                                 {
-                                    string folder = PathEx.Combine(openedArchives[0].Parent.ParseName , openedArchives[0].Name.Replace(ext, ""));
+                                    string folder = PathEx.Combine(openedArchives[0].Parent.ParseName , openedArchives[0].Name.Substring(0, openedArchives[0].Name.Length - ext.Length));
                                     cmd.Add(ArchiveCommands.GetCommand(ArchiveCommandType.DecompressSpecialDir, items, folder));
                                 }
                             

@@ -44,9 +44,9 @@ namespace NorvaVia.IO.COFE
 
             compress(srcList);
 
-            // Watchers are notified for every SourceEntries item, including ones the user chose to
-            // skip, so a skipped entry is still reported as added.
-            foreach (var entry in SourceEntries)
+            // Watchers are notified for the entries put into the archive; one the user chose to
+            // skip is not reported as added.
+            foreach (var entry in srcList)
             {
                 string relativePath = IOTools.GetRelativePath(entry, SourceEntriesBaseDirectory);
                 string destPath = PathEx.Combine(Destination.ParseName, relativePath);

@@ -57,7 +57,7 @@ namespace NorvaVia.IO.COFE
             IVirtualFileSystemInfoExA[] archiveItems = CAKETools.filterArchiveList(items, true, true, true);
             if (archives.Length <= 1 && archiveItems.Length > 0 && CAKETools.filterNonArchiveList(items).Length == 0)
                 description = PathEx.GetExtension(CAKETools.getArchiveRoot(archiveItems[0]).Name).TrimStart('.');
-            description = Char.ToUpper(description[0]) + description.Substring(1);
+            description = description == "" ? Texts.strArchive : Char.ToUpper(description[0]) + description.Substring(1);
             return string.Format(mask, description);
         }
 
@@ -137,10 +137,10 @@ namespace NorvaVia.IO.COFE
                 DoAddWork(items, filename);
         }
 
-        /// <summary>Extraction runs as a move work out of the archive; completeWork (if any) is called when it ends.</summary>
+        /// <summary>Extraction runs as a copy work out of the archive; completeWork (if any) is called when it ends.</summary>
         private static void DoExtractWork(IDirectoryInfoExA dest, IFileSystemInfoExA[] items, Action<int> completeWork)
         {
-            int id = WorkSpawnerExA.SpawnMoveWork(items, dest, true);
+            int id = WorkSpawnerExA.SpawnCopyWork(items, dest, true);
             if (completeWork != null)
                 WorkSpawner.Works[id].WorkFinished += (o, e) => completeWork(id);
             WorkSpawner.Start(id);

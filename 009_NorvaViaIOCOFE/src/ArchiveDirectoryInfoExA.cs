@@ -95,7 +95,7 @@ namespace NorvaVia.IO.COFE
             // the same folder.
             parseName = parseName.TrimEnd('\\');
             String parentPath = System.IO.Path.GetDirectoryName(parseName);
-            IVirtualDirectoryInfoExA parentTry = (IVirtualDirectoryInfoExA)FileSystemInfoExA.FromStringParse(parentPath);
+            IVirtualDirectoryInfoExA parentTry = FileSystemInfoExA.FromStringParse(parentPath) as IVirtualDirectoryInfoExA;
 
             // A folder inside an archive must sit under an archive or another archive folder.
             if (parentTry is ArchiveDirectoryInfoExA || parentTry is ArchiveInfoExA) return parentTry;

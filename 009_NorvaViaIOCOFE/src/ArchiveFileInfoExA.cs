@@ -73,10 +73,10 @@ namespace NorvaVia.IO.COFE
             {
                 // Resolves the real entry to copy its metadata; a missing entry becomes a new
                 // empty one backed by a temporary file.
-                ArchiveFileInfoExA result = (ArchiveFileInfoExA)FileSystemInfoExA.FromStringIterate(parentResult, ArchiveDirectoryInfoExA.getFileName(parseName));
+                ArchiveFileInfoExA result = FileSystemInfoExA.FromStringIterate(parentResult, ArchiveDirectoryInfoExA.getFileName(parseName)) as ArchiveFileInfoExA;
                 if (result == null)
                     throw new IOException("Not a file - " + parseName);
-                init(result.LastWriteTime, (uint)result.Length, System.IO.Helper.GetFileCRC(parseName));
+                init(result.LastWriteTime, (uint)result.Length, result.CRC);
 
                 base.init(result.embeddedItem);
             }
@@ -103,7 +103,7 @@ namespace NorvaVia.IO.COFE
             if (!tempEmbeddedItem.Exists)
                 throw new IOException(tempEmbeddedItem.FullName + " not exists!.");
 
-            init(tempEmbeddedItem.CreationTime, (uint)tempEmbeddedItem.Length, System.IO.Helper.GetFileCRC(tempEmbeddedItem.FullName));
+            init(tempEmbeddedItem.LastWriteTime, (uint)tempEmbeddedItem.Length, System.IO.Helper.GetFileCRC(tempEmbeddedItem.FullName));
         }
 
         internal ArchiveFileInfoExA(string parseName, string relativePath, DateTime fileTime, uint length, long crc)

@@ -43,6 +43,7 @@ namespace NorvaVia.Tests.Cake3
             Assert.IsType<ArchiveFileInfoExA>(inner);
             using (var reader = inner.OpenText()) Assert.Equal("bravo!", reader.ReadToEnd());
             Assert.Throws<FileNotFoundException>(() => FileSystemInfoExA.FromStringParse(Path.Combine(archive, "nothing.txt")));
+            Assert.Equal(((ArchiveFileInfoExA)items[0]).CRC, new ArchiveFileInfoExA(Path.Combine(archive, "a.txt")).CRC);
         }
 
         [Fact]
@@ -73,6 +74,7 @@ namespace NorvaVia.Tests.Cake3
             Assert.Equal(WorkResultType.Successful, run(ArchiveCommands.GetCommand(ArchiveCommandType.DecompressSpecialDir, items, dest), items).WorkResult);
             Assert.Equal("bravo!", File.ReadAllText(Path.Combine(dest, "docs", "b.txt")));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
+            Assert.NotNull(menu(items, "7z Operations\\Extract to...\\" + root.Replace("\\", "/")));
 
             string named = Path.Combine(root, "x");
             Assert.Equal(WorkResultType.Successful, run(menu(items, "7z Operations\\Extract to...\\" + named.Replace("\\", "/")), items).WorkResult);
@@ -125,6 +127,7 @@ namespace NorvaVia.Tests.Cake3
             var items = parse(make("co.zip"));
             var work = (IExAWork)run(menu(items, "Zip Operations\\Checkout"), items);
             Assert.Equal(WorkResultType.Successful, work.WorkResult);
+            Assert.Equal(WorkType.Copy, work.WorkType);
             Assert.StartsWith(COFETools.RootTempPath, work.Target.FullName);
             Assert.Equal("bravo!", File.ReadAllText(Path.Combine(work.Target.FullName, "docs", "b.txt")));
         }

@@ -28,8 +28,8 @@ namespace NorvaVia.IO.COFE.Command
                 description = System.IO.PathEx.GetExtension(COFETools.getDirectoryRoot(vitems[0], true).Name).TrimStart('.');
 
             // Only the first character is upper-cased, so a root named "backup.zip" gives "zip"
-            // and then "Zip".
-            description = Char.ToUpper(description[0]) + description.Substring(1);
+            // and then "Zip"; a root with no extension keeps Texts.strArchive.
+            description = description == "" ? Texts.strArchive : Char.ToUpper(description[0]) + description.Substring(1);
             return string.Format(mask, description);
         }
 
@@ -100,7 +100,7 @@ namespace NorvaVia.IO.COFE.Command
             disabledItems = new string[] { };
             customMenuOnly = false;
             // A single link-collection item suppresses every command for the whole selection.
-            foreach (IFileSystemInfoExA f in items)
+            foreach (IFileSystemInfoExA f in items ?? new IFileSystemInfoExA[0])
                 if ((f.COFEAttributes & COFEAttributes.LinkCollections) != 0)
                     return new CustomCommandExA[] { };
 

@@ -30,19 +30,19 @@ namespace NorvaVia.IO.COFE.SevenZip
             
             try 
             {
-                SevenZipFileInfoExA itemInfo = (SevenZipFileInfoExA)FromStringIterate(dirInfo, SevenZipDirectoryInfoExA.getFileName(parseName));
+                SevenZipFileInfoExA itemInfo = FromStringIterate(dirInfo, SevenZipDirectoryInfoExA.getFileName(parseName)) as SevenZipFileInfoExA;
                 // A null lookup is reported as IOException, unlike the FileNotFoundException
                 // handled below.
                 if (itemInfo == null)
                     throw new IOException("Not a file - " + parseName);                    
                 
 
-                // The checksum is recomputed from parseName rather than copied from the found
-                // item. The encrypted flag is always false on this path.
+                // The checksum is copied from the found item. The encrypted flag is always false
+                // on this path.
                 init(new FBFileData
                          (itemInfo.LastWriteTime,                          
                          itemInfo.Length,                                                  
-                         Helper.GetFileCRC(parseName),
+                         itemInfo.CRC,
                          false));
                 ((WrapFileSystemInfoEx)this).init(itemInfo.embeddedItem);
             }
@@ -67,8 +67,7 @@ namespace NorvaVia.IO.COFE.SevenZip
             if (!tempEmbeddedItem.Exists)
                 throw new IOException(tempEmbeddedItem.FullName + " not exists!.");
             
-            // Uses the temp file's creation time, not its last write time.
-            init(new FBFileData(tempEmbeddedItem.CreationTime, 
+            init(new FBFileData(tempEmbeddedItem.LastWriteTime, 
                 tempEmbeddedItem.Length,
                 Helper.GetFileCRC(tempEmbeddedItem.FullName),
                 false));            

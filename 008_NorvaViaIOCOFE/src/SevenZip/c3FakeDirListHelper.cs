@@ -7,7 +7,7 @@ namespace NorvaVia.IO.COFE.SevenZip
     static class c3FakeDirListHelper
     {
         /// <summary>
-        /// Rewrites a path and every entry that starts with it to the new prefix, e.g. "a\b\c"
+        /// Rewrites a path and every entry under it to the new prefix, e.g. "a\b\c"
         /// renamed from "a\b" to "x" becomes "x\c".
         /// </summary>
         public static void Rename(this List<string> c3FakeDirList, string fromPath, string toPath)
@@ -17,26 +17,24 @@ namespace NorvaVia.IO.COFE.SevenZip
             for (int i = c3FakeDirList.Count - 1; i >= 0; i--)
             {
                 string itemPath = c3FakeDirList[i];
-                // Culture-sensitive prefix test, so "ab" also matches fromPath "a" and is renamed
-                // to toPath + "b".
-                if (itemPath.IndexOf(fromPath) == 0)
+                // fromPath itself and the entries under it; a sibling "ab" is no entry of "a".
+                if (itemPath == fromPath || itemPath.IndexOf(fromPath + "\\") == 0)
                 {
                     string newPath = itemPath.Equals(fromPath, StringComparison.InvariantCultureIgnoreCase) ? toPath : toPath + itemPath.Substring(fromPath.Length);
                     c3FakeDirList.RemoveAt(i);                
-                    c3FakeDirList.Add(newPath);
+                    c3FakeDirList.AddPath(newPath);
                 }
             }
         }
         /// <summary>
-        /// Removes deletePath and every entry starting with it, which includes sibling names
-        /// sharing the prefix.
+        /// Removes deletePath and every entry under it; sibling names sharing the prefix stay.
         /// </summary>
         public static void Delete(this List<string> c3FakeDirList, string deletePath)
         {
             for (int i = c3FakeDirList.Count - 1; i >= 0; i--)
             {
                 string itemPath = c3FakeDirList[i];                
-                if (itemPath.IndexOf(deletePath) == 0)
+                if (itemPath == deletePath || itemPath.IndexOf(deletePath + "\\") == 0)
                 {                                        
                     c3FakeDirList.RemoveAt(i);      
                 }
@@ -46,7 +44,7 @@ namespace NorvaVia.IO.COFE.SevenZip
         /// <summary>
         /// Skips duplicates using exact, case-sensitive comparison.
         /// </summary>
-        public static void Add(this List<string> c3FakeDirList, string addPath)
+        public static void AddPath(this List<string> c3FakeDirList, string addPath)
         {
             if (!c3FakeDirList.Contains(addPath))
                 c3FakeDirList.Add(addPath);

@@ -12,7 +12,7 @@ namespace NorvaVia.IO.COFE
     /// in it) is read out first by the provider's discover work; a provider's folder as destination
     /// is written by its transfer work; otherwise entries are copied on disk, or put into a virtual
     /// folder by its lister, asking before an existing entry is replaced. A move removes the
-    /// sources it moved from disk; entries of a lister's folder stay there (extraction is a move).
+    /// sources it moved from disk; entries of a lister's folder stay there.
     /// </summary>
     public class TransferWorkExA : ExAWorkBase
     {

@@ -38,6 +38,7 @@ namespace NorvaVia.Tests.COFE
             var inner = FileSystemInfoExA.FromStringParse(Path.Combine(archive, "docs", "b.txt")) as IFileInfoExA;
             using (var reader = inner.OpenText()) Assert.Equal("bravo!", reader.ReadToEnd());
             Assert.Throws<FileNotFoundException>(() => FileSystemInfoExA.FromStringParse(Path.Combine(archive, "nothing.txt")));
+            Assert.Equal(((SevenZipFileInfoExA)items[0]).CRC, new SevenZipFileInfoExA(Path.Combine(archive, "a.txt")).CRC);
         }
 
         [Fact]
@@ -49,6 +50,11 @@ namespace NorvaVia.Tests.COFE
             Assert.Contains("Zip Operations\\Test", captions);
             Assert.Contains("Zip Operations\\Checkout", captions);
             Assert.Contains("Zip Operations\\Password...", captions);
+            Assert.Contains("Zip Operations\\Extract to...\\" + root.Replace("\\", "/"), captions);
+
+            File.WriteAllText(Path.Combine(root, "noext"), "");
+            var noext = new IFileSystemInfoExA[] { new SevenZipInfoExA(new FileInfoExA(Path.Combine(root, "noext"))) };
+            Assert.Equal("Archive Operations\\Test", SevenZipCommands.GetCommand(SevenZipCommandType.Test, noext).Caption);
         }
 
         [Fact]
@@ -85,6 +91,7 @@ namespace NorvaVia.Tests.COFE
             var items = parse(make("co.zip"));
             var work = (IExAWork)run(SevenZipCommands.GetCommand(SevenZipCommandType.Checkout, items), items);
             Assert.Equal(WorkResultType.Successful, work.WorkResult);
+            Assert.Equal(WorkType.Copy, work.WorkType);
             Assert.StartsWith(COFETools.RootTempPath, work.Target.FullName);
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(work.Target.FullName, "a.txt")));
         }

@@ -44,6 +44,7 @@ namespace NorvaVia.Tests.UserControls
                 vm.Source = null;
                 Assert.Equal(PlayerMode.pmNone, vm.PlayerMode);
                 Assert.Null(vm.InnerSource);
+                Assert.Null(vm.Thumbnail);
             }
             finally { Directory.Delete(dir, true); }
         }

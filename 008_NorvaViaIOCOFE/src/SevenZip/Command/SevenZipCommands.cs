@@ -119,7 +119,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
             IFileSystemInfoExA[] regularFiles = NorvaVia.IO.COFE.Command.FileBasedCustomCommandProvider.filterNonFileBasedList(items);
             if ((vfiles.Length <= 1) && (vitems.Length > 0) && (regularFiles.Length == 0))
                 description = PathEx.GetExtension(COFETools.getDirectoryRoot(vitems[0], true).Name).TrimStart('.');
-            description = Char.ToUpper(description[0]) + description.Substring(1);
+            description = description == "" ? Texts.strArchive : Char.ToUpper(description[0]) + description.Substring(1);
             return string.Format(mask, description);
         }
 
@@ -315,13 +315,13 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
 
 
         /// <summary>
-        /// Extraction is run as a move work from the archive to dest. The finish handler is
+        /// Extraction is run as a copy work from the archive to dest. The finish handler is
         /// attached before Start so it cannot miss the finish event.
         /// </summary>
         private static void DoExtractWork(IDirectoryInfoExA dest, IFileSystemInfoExA[] items, Action<int> completeWork)
         {
             int ID;
-            ID = WorkSpawnerExA.SpawnMoveWork(items, dest, true);
+            ID = WorkSpawnerExA.SpawnCopyWork(items, dest, true);
             if (completeWork != null)
                 WorkSpawner.Works[ID].WorkFinished += (object o, WorkFinishedEventArgs e) =>
                 {

@@ -56,7 +56,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
         static IDirectoryInfoExA getClosestNonVirtualParent(IFileSystemInfoExA item)
         {
             IDirectoryInfoExA par = item.Parent;
-            while (par != null && !(par is VirtualFileSystemInfoExA)) par = par.Parent;
+            while (par != null && par is VirtualFileSystemInfoExA) par = par.Parent;
             return par;
         }
 
@@ -69,8 +69,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
             disabledItems = new string[0];
             customMenuOnly = false; 
             List<CustomCommandExA> ll = new List<CustomCommandExA>();            
-            // The foreach runs before the null check below, so a null items array throws here.
-            foreach (IFileSystemInfoExA item in items)
+            foreach (IFileSystemInfoExA item in items ?? new IFileSystemInfoExA[0])
                 if ((item.COFEAttributes & COFEAttributes.LinkCollections) != 0) return ll.ToArray();
             if (items != null && items.Length > 0)
             {                               
@@ -122,8 +121,8 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                         // in the s3 group.
                         if (l7z.Length == 0 && l7zPlugin.Length == 0)
                         {
-                            // Walks up from the first item until it reaches a virtual parent; null
-                            // when no such ancestor exists.
+                            // Walks up from the first item past its virtual parents; null when no
+                            // other ancestor exists.
                             IDirectoryInfoExA closestParent = getClosestNonVirtualParent(items[0]);
                             if (closestParent != null)
                                 ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, closestParent));
@@ -134,9 +133,8 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                                 string ext = System.IO.PathEx.GetExtension(s3[0].Name);
                                 if (ext != "")
                                 {
-                                    // Replace removes every occurrence of the extension text, not
-                                    // just the suffix: "a.zip.zip" becomes "a".
-                                    string destDirectory = PathEx.Combine(s3[0].Parent.ParseName, s3[0].Name.Replace(ext, ""));
+                                    // Only the suffix is removed: "a.zip.zip" becomes "a.zip".
+                                    string destDirectory = PathEx.Combine(s3[0].Parent.ParseName, s3[0].Name.Substring(0, s3[0].Name.Length - ext.Length));
                                     ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, destDirectory));
                                 }
                             }

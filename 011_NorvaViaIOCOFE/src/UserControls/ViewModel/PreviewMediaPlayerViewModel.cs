@@ -80,6 +80,8 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
             get { return _thumbnail; }
             set
             {
+                // The replaced bitmap is released; the image shown was converted from it already.
+                if (_thumbnail != null && _thumbnail != value) _thumbnail.Dispose();
                 _thumbnail = value;
                 NotifyPropertyChanged(thumbnailChangeArgs);
             }
@@ -156,10 +158,10 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
             if (path != null)
                 switch (BasicMediaPlayer.GetMediaType(path))
                 {
-                    // Video and audio always go to the player, and IsMediaSupported keeps its
-                    // previous value on this path.
+                    // Video and audio always go to the player, and count as supported.
                     case BasicMediaPlayer.MediaType.VIDEO:
                     case BasicMediaPlayer.MediaType.AUDIO:
+                        this.IsMediaSupported = true;
                         this.LoadPlayer(path);
                         break;
                     default:
@@ -181,8 +183,9 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
                 }
             else
             {
-                // A null path, meaning no selection, clears the player and returns to the idle
-                // mode.
+                // A null path, meaning no selection, clears the player and the thumbnail and
+                // returns to the idle mode.
+                Thumbnail = null;
                 this.PlayerMode = PlayerMode.pmNone;
                 InnerSource = null;
             }
@@ -199,7 +202,9 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
             }
             else
             {
-                // Unsupported files load a placeholder source and leave the player idle.
+                // Unsupported files load a placeholder source, clear the thumbnail and leave the
+                // player idle.
+                Thumbnail = null;
                 this.InnerSource = BasicMediaPlayer.NotSupported;
                 this.PlayerMode = PlayerMode.pmNone;
             }
