@@ -126,7 +126,7 @@ namespace NorvaVia.IO.COFE
                                 string ext = PathEx.GetExtension(openedArchives[0].Name);
                                 if (ext != "")
                                 {
-                                    string folder = PathEx.Combine(openedArchives[0].Parent.ParseName , openedArchives[0].Name.Substring(0, openedArchives[0].Name.Length - ext.Length));
+                                    string folder = PathEx.Combine(openedArchives[0].Parent.ParseName , System.IO.Path.GetFileNameWithoutExtension(openedArchives[0].Name));
                                     cmd.Add(ArchiveCommands.GetCommand(ArchiveCommandType.DecompressSpecialDir, items, folder));
                                 }
                             

@@ -134,7 +134,7 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                                 if (ext != "")
                                 {
                                     // Only the suffix is removed: "a.zip.zip" becomes "a.zip".
-                                    string destDirectory = PathEx.Combine(s3[0].Parent.ParseName, s3[0].Name.Substring(0, s3[0].Name.Length - ext.Length));
+                                    string destDirectory = PathEx.Combine(s3[0].Parent.ParseName, System.IO.Path.GetFileNameWithoutExtension(s3[0].Name));
                                     ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, destDirectory));
                                 }
                             }
