@@ -10,7 +10,7 @@ namespace NorvaVia.Tests
     {
         static string Exe
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "003_RunAsAdmin", "bin", "Debug", "RunAsAdmin.exe"); }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "src", "RunAsAdmin", "bin", "Debug", "RunAsAdmin.exe"); }
         }
 
         static int Run(params string[] args)
