@@ -11,21 +11,21 @@ namespace RunAsAdmin
             if (args.Length == 0)
                 return;
 
-            ProcessStartInfo i = new ProcessStartInfo();
-            i.FileName = args[0];
+            ProcessStartInfo startInfo = new ProcessStartInfo();
+            startInfo.FileName = args[0];
 
             // Each argument is quoted, backslashes before a quote or the closing quote doubled and
             // a quote escaped, so an argument containing spaces stays one argument.
             for (int n=1; n<args.Length; n++)
-                i.Arguments += "\"" + Regex.Replace(Regex.Replace(args[n], @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\" ";
+                startInfo.Arguments += "\"" + Regex.Replace(Regex.Replace(args[n], @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\" ";
         
             // Verb "runas" only takes effect through the shell, so UseShellExecute must stay true
             // for the elevation prompt.
-            i.UseShellExecute = true;
-            i.Verb = "runas";
+            startInfo.UseShellExecute = true;
+            startInfo.Verb = "runas";
 
             // A declined elevation prompt (ERROR_CANCELLED) starts nothing.
-            try { System.Diagnostics.Process.Start(i); }
+            try { System.Diagnostics.Process.Start(startInfo); }
             catch (Win32Exception e) when (e.NativeErrorCode == 1223) { }
         }
     }
