@@ -26,7 +26,7 @@ namespace NorvaVia.InstallBuilder {
             // Loops by position, but each line prints the entry's DirID, which other sections use
             // to refer to it.
             for (int i=0;i<Data.Dirs.Count;i++) {
-                DirEntry dir = (DirEntry)Data.Dirs.Dir((short)i);
+                DirEntry dir = Data.Dirs.Dir((short)i);
                 // A folder's Value is a short[] that is resolved through the string table, not
                 // read as text.
                 String target = Data.Strings.ParseString(dir.Value);
@@ -37,10 +37,10 @@ namespace NorvaVia.InstallBuilder {
             Debug.WriteLine("");
             Debug.WriteLine("----- File Section -----");
             for (int i=0;i<Data.Files.Count;i++) {
-                FileEntry file = (FileEntry)Data.Files.File((short)i);
+                FileEntry file = Data.Files.File((short)i);
                 // Looked up by DirID rather than by position, because files refer to folders by
                 // ID.
-                DirEntry dir = (DirEntry)Data.Dirs.ID(file.DirID);
+                DirEntry dir = Data.Dirs.ID(file.DirID);
                 String target = Data.Strings.ParseString(dir.Value);
                 String filename = file.Value;
                 Debug.Write(String.Format("{0} --> {1} ({2}) ", filename,
@@ -53,7 +53,7 @@ namespace NorvaVia.InstallBuilder {
             Debug.WriteLine("");
             Debug.WriteLine("--- Registry Section ---");
             for (int i=0;i<Data.RegKeys.Count;i++) {
-                RegKeyEntry key = (RegKeyEntry)Data.RegKeys.RegKey((short)i);
+                RegKeyEntry key = Data.RegKeys.RegKey((short)i);
                 // Keys refer to their hive by HiveID, so the hive supplies the root and base path.
                 RegHiveEntry hive = Data.RegHives.ID(key.HiveID);
                 String rootkey = Convert.ToString(hive.HiveRoot);
@@ -67,7 +67,7 @@ namespace NorvaVia.InstallBuilder {
             Debug.WriteLine("");
             Debug.WriteLine("----- Link Section -----");
             for (int i=0;i<Data.Links.Count;i++) {
-                LinkEntry link = (LinkEntry)Data.Links.Link((short)i);
+                LinkEntry link = Data.Links.Link((short)i);
                 // LinkTargetID is a FileID, so the shortcut target is found through the file's own
                 // folder.
                 FileEntry target = Data.Files.ID(link.LinkTargetID);                
