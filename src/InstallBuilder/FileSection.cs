@@ -124,7 +124,7 @@ namespace NorvaVia.InstallBuilder
 			EntriesCount++;
 			// The caller's filename is replaced with the short name built from the file number, so
 			// it must be used after this call.
-			filename = Tools.GetDosFilename(filename, (short)fil.FileNumber);
+			filename = Tools.GetDosFilename(filename, fil.FileNumber);
 
 			return fil.FileID;
 		}
@@ -137,7 +137,7 @@ namespace NorvaVia.InstallBuilder
 			FileEntry fil= new FileEntry((short)(MaxID+1), key, (short)(MaxFileNumber+1),flags,filename);
 			Add(fil);
 			EntriesCount++;
-			filename = Tools.GetDosFilename(filename, (short)fil.FileNumber);
+			filename = Tools.GetDosFilename(filename, fil.FileNumber);
 
 			return fil.FileID;
 		}
@@ -148,7 +148,7 @@ namespace NorvaVia.InstallBuilder
 			FileEntry fil = new FileEntry((short)(MaxID+1), key, (short)(MaxFileNumber+1),flags,filename, source);
 			Add(fil);
 			EntriesCount++;
-			filename = Tools.GetDosFilename(filename, (short)fil.FileNumber);
+			filename = Tools.GetDosFilename(filename, fil.FileNumber);
 			return fil.FileID;
 		}
 
