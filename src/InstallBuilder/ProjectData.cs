@@ -218,17 +218,17 @@ namespace NorvaVia.InstallBuilder
 			{
                 // The folder is encoded relative to the application folder, then any trailing
                 // backslash is removed before encoding a second time.
-                string i = DirEntry.EncodeDirectory(value, @"%CE1%\" + AppName.Value);
-                if (i.EndsWith(@"\")) i = i.Substring(0, i.Length - 1);
-                i = DirEntry.EncodeDirectory(i);
+                string dir = DirEntry.EncodeDirectory(value, @"%CE1%\" + AppName.Value);
+                if (dir.EndsWith(@"\")) dir = dir.Substring(0, dir.Length - 1);
+                dir = DirEntry.EncodeDirectory(dir);
 
 				if (Strings.ID(1) != null) 
 				{
-					Strings.ID(1).Value = i; 
+					Strings.ID(1).Value = dir; 
 				}
 				else
 				{
-					StringEntry o = new StringEntry(1, i);
+					StringEntry o = new StringEntry(1, dir);
 					Strings.Add(o);
 					// EntriesCount is raised by hand next to Add here, so both must stay in step.
 					Strings.EntriesCount ++;
