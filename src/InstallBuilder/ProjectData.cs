@@ -228,8 +228,7 @@ namespace NorvaVia.InstallBuilder
 				}
 				else
 				{
-					StringEntry o = new StringEntry(1, dir);
-					Strings.Add(o);
+					Strings.Add(new StringEntry(1, dir));
 					// EntriesCount is raised by hand next to Add here, so both must stay in step.
 					Strings.EntriesCount ++;
 				}
