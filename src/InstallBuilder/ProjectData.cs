@@ -159,10 +159,10 @@ namespace NorvaVia.InstallBuilder
 		{			
 			BinaryReader objBr; 			
 			objBr = new BinaryReader(new FileStream(@"C:\PPC\NightLake VGA\KMIPAQ~1.000", System.IO.FileMode.Open));				
-			Encoded_INF o = new Encoded_INF();
-			o.Read(objBr);			
-			Describe_INF o2 = new Describe_INF(o.Data);
-			o2.DebugClass();
+			Encoded_INF inf = new Encoded_INF();
+			inf.Read(objBr);			
+			Describe_INF describe = new Describe_INF(inf.Data);
+			describe.DebugClass();
 			objBr.Close();			
 		}
     }
