@@ -63,13 +63,13 @@ namespace NorvaVia.InstallBuilder
 			string val = DirEntry.EncodeDirectory(value, Data.InstallDir);
 			// first, we must add the strings
 			short[] strings = Data.Strings.AddStrings(val);
-			short[] strings2;
+			short[] entryStrings;
 
 			// now for this entry
 			for(int i=0;i<Count;i++)
 			{
-				strings2 = Dir((short)i).Value;
-				if (Data.Strings.ParseString(strings2) == Data.Strings.ParseString(strings))
+				entryStrings = Dir((short)i).Value;
+				if (Data.Strings.ParseString(entryStrings) == Data.Strings.ParseString(strings))
 				{
 					return Dir((short)i).DirID;
 				}

@@ -59,18 +59,18 @@ namespace NorvaVia.InstallBuilder
 		{
 			// first, we must add the strings
 			short[] strings = Data.Strings.AddStrings(path);
-			short[] strings2;
-			RegistryRoot root2;
+			short[] entryStrings;
+			RegistryRoot entryRoot;
 
 			// now for this entry
 			for(int i=0;i<Items.Count;i++)
 			{
-				strings2 = RegHive((short)i).Value;
-				root2=RegHive((short)i).HiveRoot;
+				entryStrings = RegHive((short)i).Value;
+				entryRoot=RegHive((short)i).HiveRoot;
 
-				if (Data.Strings.ParseString(strings2) == Data.Strings.ParseString(strings))
+				if (Data.Strings.ParseString(entryStrings) == Data.Strings.ParseString(strings))
 				{
-					if (root2==root)
+					if (entryRoot==root)
 					{
 						return RegHive((short)i).HiveID;
 					}
