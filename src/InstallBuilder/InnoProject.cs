@@ -469,11 +469,11 @@ namespace NorvaVia.InstallBuilder
                     // "{app}" is rewritten to the %InstallDir% token so it can be resolved at
                     // install time.
                     ValueValue = ValueValue.Replace("{app}", "%InstallDir%");
-                    int ai = 0;
+                    int ValueDword = 0;
                     // These one-element placeholder arrays are passed whenever the value type does
                     // not use them.
-                    string[] ams = new string[1];
-                    byte[] ab = new byte[1];
+                    string[] ValueMultiString = new string[1];
+                    byte[] ValueBinary = new byte[1];
 
                     // set values
                     switch (ValueType)
@@ -481,18 +481,18 @@ namespace NorvaVia.InstallBuilder
                         case (int)KeyDataType.REG_DWORD:
                             // Convert.ToInt32 throws FormatException on non-numeric DWORD data and
                             // OverflowException on values outside the Int32 range.
-                            ai = Convert.ToInt32(ValueValue);
+                            ValueDword = Convert.ToInt32(ValueValue);
                             break;
                         case (int)KeyDataType._UNDEFINED:
                             break;
                         case (int)KeyDataType.REG_MULTI_SZ:
-                            ams = FileTools.String2MultiString(ValueValue);
+                            ValueMultiString = FileTools.String2MultiString(ValueValue);
                             break;
                         case (int)KeyDataType.REG_BINARY:
-                            ab = FileTools.String2ByteArray(ValueValue);
+                            ValueBinary = FileTools.String2ByteArray(ValueValue);
                             break;
                     }
-                    Data.RegKeys.AddRegKey(Root, SubKey, ValueName, ValueType, ai, ValueValue, ams, ab);
+                    Data.RegKeys.AddRegKey(Root, SubKey, ValueName, ValueType, ValueDword, ValueValue, ValueMultiString, ValueBinary);
                 }
             }
         }
