@@ -341,12 +341,10 @@ namespace NorvaVia.InstallBuilder
                                 WriteParam(writer, k.KeyName, k.Value_String, "datatype", "string");
                             break;
                         case (int)KeyDataType.REG_MULTI_SZ:
-                            string value_ms = FileTools.MultiString2String(k.Value_Multi_String);
-                            WriteParam(writer, k.KeyName, value_ms, "datatype", "multiplestring");
+                            WriteParam(writer, k.KeyName, FileTools.MultiString2String(k.Value_Multi_String), "datatype", "multiplestring");
                             break;
                         case (int)KeyDataType.REG_BINARY:
-                            string value_b = Convert.ToBase64String(k.Value_Binary);
-                            WriteParam(writer, k.KeyName, value_b, "datatype", "binary");
+                            WriteParam(writer, k.KeyName, Convert.ToBase64String(k.Value_Binary), "datatype", "binary");
                             break;
                     }
                 }
