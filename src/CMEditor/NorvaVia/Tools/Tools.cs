@@ -84,8 +84,8 @@ namespace NorvaVia.Tools
             ParameterExpression valueA = Expression.Parameter(typeof(T), "a");
             ParameterExpression valueB = Expression.Parameter(typeof(T), "b");
             BinaryExpression body = Expression.Subtract(valueA, valueB);
-            Func<T, T, T> add = Expression.Lambda<Func<T, T, T>>(body, valueA, valueB).Compile();
-            return add(a, b);
+            Func<T, T, T> subtract = Expression.Lambda<Func<T, T, T>>(body, valueA, valueB).Compile();
+            return subtract(a, b);
         }
 
         #endregion
