@@ -45,8 +45,8 @@ namespace CMEditor
             this.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent,
             new RoutedEventHandler((sender, e) =>
             {
-                System.Windows.Controls.Button b = e.OriginalSource as System.Windows.Controls.Button;
-                if (b != null) if (b.IsDefault) DialogResult = true; else if (b.IsCancel) DialogResult = false;
+                System.Windows.Controls.Button button = e.OriginalSource as System.Windows.Controls.Button;
+                if (button != null) if (button.IsDefault) DialogResult = true; else if (button.IsCancel) DialogResult = false;
             }));
             combo.ItemsSource = getFlatContextMenuStructureList();
             // Preselects the first entry so SelectedItem is not null after OK unless the list is
