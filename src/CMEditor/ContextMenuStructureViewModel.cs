@@ -90,10 +90,10 @@ namespace CMEditor
         {
             Dictionary<uint, CustomMenuStructure> settings;
             // Expects at least two root menus; the order is kept through Save.
-            CustomMenuStructure[] csa = CustomMenuStructureTools.Load(fileName, out settings);
+            CustomMenuStructure[] roots = CustomMenuStructureTools.Load(fileName, out settings);
             return new ContextMenuStructureViewModel[]{
-                    new ContextMenuStructureViewModel(csa[0]),
-                    new ContextMenuStructureViewModel(csa[1]) };
+                    new ContextMenuStructureViewModel(roots[0]),
+                    new ContextMenuStructureViewModel(roots[1]) };
 
         }
 
