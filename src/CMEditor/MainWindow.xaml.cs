@@ -65,11 +65,11 @@ namespace CMEditor
 
         private void Add(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
-            AddCMS cms = new AddCMS();
-            if (cms.ShowDialog() == true) {
-                if (cms.SelectedItem != null)
+            AddCMS dialog = new AddCMS();
+            if (dialog.ShowDialog() == true) {
+                if (dialog.SelectedItem != null)
                 {
-                    ((tview.SelectedValue as ContextMenuStructureViewModel)).AddChild(cms.SelectedItem);
+                    ((tview.SelectedValue as ContextMenuStructureViewModel)).AddChild(dialog.SelectedItem);
                 }
             }
         }
