@@ -20,11 +20,11 @@ namespace MediaPlayer
         public static string PrintException(Exception ex)
         {
             if (ex == null) return "";
-            StringBuilder b = new StringBuilder();
-            b.AppendLine(ex.Message);
-            b.AppendLine(ex.StackTrace);
-            if (ex.InnerException != null) b.AppendLine(PrintException(ex.InnerException));
-            return b.ToString();
+            StringBuilder builder = new StringBuilder();
+            builder.AppendLine(ex.Message);
+            builder.AppendLine(ex.StackTrace);
+            if (ex.InnerException != null) builder.AppendLine(PrintException(ex.InnerException));
+            return builder.ToString();
         }
     }
 }
