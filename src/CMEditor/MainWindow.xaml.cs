@@ -69,7 +69,7 @@ namespace CMEditor
             if (dialog.ShowDialog() == true) {
                 if (dialog.SelectedItem != null)
                 {
-                    ((tview.SelectedValue as ContextMenuStructureViewModel)).AddChild(dialog.SelectedItem);
+                    (tview.SelectedValue as ContextMenuStructureViewModel).AddChild(dialog.SelectedItem);
                 }
             }
         }
