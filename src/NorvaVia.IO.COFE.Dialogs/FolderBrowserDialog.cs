@@ -88,7 +88,7 @@ namespace NorvaVia.IO.COFE.Dialogs
                 {
                     if (e.OriginalSource is TextBox)
                     {
-                        TextBox tb = (TextBox)(e.OriginalSource as TextBox);
+                        TextBox tb = e.OriginalSource as TextBox;
                         if (tb.Name == "tbxFolder" && e.Key == Key.Return)
                         {
                             BindingExpression be = tb.GetBindingExpression(TextBox.TextProperty);
