@@ -103,10 +103,10 @@ namespace NorvaVia.IO.COFE.Dialogs
             // These go the other way: browsing in the explorer updates the model and, through it,
             // the path box.
             this.AddHandler(Explorer.CurrentDirectoryChangedEvent, new RoutedEventHandler(
-                (object e, RoutedEventArgs o) => { RootModel.CurrentDirectory = explr.CurrentDirectory; }
+                (object sender, RoutedEventArgs e) => { RootModel.CurrentDirectory = explr.CurrentDirectory; }
                 ));
             this.AddHandler(Explorer.SelectedEntriesChangedEvent, new RoutedEventHandler(
-                (object e, RoutedEventArgs o) => { RootModel.SelectedEntries = explr.SelectedEntries; }
+                (object sender, RoutedEventArgs e) => { RootModel.SelectedEntries = explr.SelectedEntries; }
                 ));
 
             // Turns off polling for custom commands and offers a single temporary "New Folder"
