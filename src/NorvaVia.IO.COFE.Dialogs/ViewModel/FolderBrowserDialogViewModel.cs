@@ -51,10 +51,10 @@ namespace NorvaVia.IO.COFE.Dialogs.ViewModel
                 // Text that does not parse to a directory leaves CurrentDirectory as it was.
                 // Raising the notice makes the bound box reread the old string, which undoes the
                 // typed text.
-                IDirectoryInfoExA v = null;
-                try { v = FileSystemInfoExA.FromStringParse(value) as IDirectoryInfoExA; }
+                IDirectoryInfoExA dir = null;
+                try { dir = FileSystemInfoExA.FromStringParse(value) as IDirectoryInfoExA; }
                 catch (FileNotFoundException) { }
-                if (v != null) CurrentDirectory = v;
+                if (dir != null) CurrentDirectory = dir;
                 else
                     //set back
                     NotifyPropertyChanged(currentDirectoryStringChangeArgs);
