@@ -161,17 +161,17 @@ namespace NorvaVia.IO.COFE.UserControls.MVVM.Model {
                 // Per-item commands appear only for a composite with more than one detail; a
                 // single detail relies on the generic open command below.
                 if (ccws != null && ccws.Length > 1)
-                    foreach (var x in ccws)
-                        if ((x.IsExWork && ((x as IExAWork).Source != null || (x as IExAWork).CurrentSource != null)) ||
-                            (x.IsTransferWork && ((x as IExAWork).Source != null || (x as IExAWork).Target != null))
+                    foreach (var detail in ccws)
+                        if ((detail.IsExWork && ((detail as IExAWork).Source != null || (detail as IExAWork).CurrentSource != null)) ||
+                            (detail.IsTransferWork && ((detail as IExAWork).Source != null || (detail as IExAWork).Target != null))
                             ) {
-                            object sourceTarget = x.IsExWork ? (x as IExAWork).CurrentSource : x.Target == null ? (x as IExAWork).Source : x.Target;
-                            string display = x.Title + (sourceTarget != null ? " - " + new IO.COFE.DataSources.COFEPathTranslator(sourceTarget.ToString()).Title : "");
+                            object sourceTarget = detail.IsExWork ? (detail as IExAWork).CurrentSource : detail.Target == null ? (detail as IExAWork).Source : detail.Target;
+                            string display = detail.Title + (sourceTarget != null ? " - " + new IO.COFE.DataSources.COFEPathTranslator(sourceTarget.ToString()).Title : "");
                             yield return new GenericCommandModel(display) {
                                 Command = ApplicationCommands.New,
-                                CommandParameter = x.Target == null ? (x as IExAWork).Source : x.Target,
-                                CommandTarget = x.IsTransferWork ? (x as IExAWork).Target : (x as IExAWork).CurrentSource,
-                                Header = x.Title,
+                                CommandParameter = detail.Target == null ? (detail as IExAWork).Source : detail.Target,
+                                CommandTarget = detail.IsTransferWork ? (detail as IExAWork).Target : (detail as IExAWork).CurrentSource,
+                                Header = detail.Title,
                             };
                         }
             }
