@@ -26,7 +26,7 @@ namespace NorvaVia.IO.COFE
         public override IDirectoryLister directoryLister { get { return ArchiveDirectoryLister.Instance; } }
 
         private DateTime _creationTime;
-        private DateTime _lastWriteTIme;
+        private DateTime _lastWriteTime;
         /// <summary>
         /// Creation time is the earliest child creation time and write time the latest child write
         /// time; with no children they stay at MaxValue and MinValue.
@@ -34,11 +34,11 @@ namespace NorvaVia.IO.COFE
         private void getTime()
         {
             _creationTime = DateTime.MaxValue;
-            _lastWriteTIme = DateTime.MinValue;
+            _lastWriteTime = DateTime.MinValue;
             foreach (IFileSystemInfoExA item in GetFileSystemInfos())
             {
                 if (item.CreationTime < _creationTime) _creationTime = item.CreationTime;
-                if (item.LastWriteTime > _lastWriteTIme) _lastWriteTIme = item.LastWriteTime;
+                if (item.LastWriteTime > _lastWriteTime) _lastWriteTime = item.LastWriteTime;
             }
         }
 
@@ -66,13 +66,13 @@ namespace NorvaVia.IO.COFE
         {
             // Last access reuses the latest write time since no access time is derived.
             getTime();
-            return _lastWriteTIme;
+            return _lastWriteTime;
         }
 
         protected override System.DateTime getLastWriteTime()
         {
             getTime();
-            return _lastWriteTIme;
+            return _lastWriteTime;
         }
 
         protected override IDirectoryInfoExA initParent()
