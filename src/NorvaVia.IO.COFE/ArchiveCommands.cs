@@ -78,8 +78,8 @@ namespace NorvaVia.IO.COFE
                         case ArchiveCommandType.CustomCompress:
                             if (!(param is CustomCompressType) && !(param is string))
                                 throw new ArgumentException("Invalid argument for Compress command.");
-                            string type1 = !(param is CustomCompressType) ? (string)param : (CustomCompressType)param == CustomCompressType.Zip ? "Zip" : "7z";
-                            return new CustomCommandExA(new CommandInfo(string.Format(info.Caption, operation, type1), string.Format(info.Hint, type1), info.Icon), action);
+                            string typeName = !(param is CustomCompressType) ? (string)param : (CustomCompressType)param == CustomCompressType.Zip ? "Zip" : "7z";
+                            return new CustomCommandExA(new CommandInfo(string.Format(info.Caption, operation, typeName), string.Format(info.Hint, typeName), info.Icon), action);
                         case ArchiveCommandType.DecompressSpecialDir:
                             // Backslash separates menu levels in Caption, so the path's backslashes become slashes.
                             if (param is IDirectoryInfoExA)
