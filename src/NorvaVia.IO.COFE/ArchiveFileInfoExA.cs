@@ -63,7 +63,7 @@ namespace NorvaVia.IO.COFE
         /// </summary>
         public ArchiveFileInfoExA(IDirectoryInfoExA parent, ContentType ct) : base(parent, System.IO.Path.GetFileName(ct.fileName), false)
         {
-            init(ct.fileTime, ct.fileSize, System.IO.Helper.ConvertToHex((uint)ct.fileCRC));
+            init(ct.fileTime, ct.fileSize, System.IO.Helper.ConvertToHex(ct.fileCRC));
         }
 
         public ArchiveFileInfoExA(string parseName) : base(ArchiveDirectoryInfoExA.constructParent(parseName), ArchiveDirectoryInfoExA.getFileName(parseName), false)
