@@ -20,9 +20,9 @@ namespace NorvaVia.IO.COFE
                 if (item is ArchiveInfoExA) archiveList.Add(item as ArchiveInfoExA);
                 else if (item is ArchiveDirectoryInfoExA) 
                 {
-                    ArchiveInfoExA ar = CAKETools.getArchiveRoot(item as IVirtualDirectoryInfoExA);
+                    ArchiveInfoExA archive = CAKETools.getArchiveRoot(item as IVirtualDirectoryInfoExA);
                     // Several folders from one archive test that archive only once.
-                    if (!archiveList.Contains(ar)) archiveList.Add(ar);
+                    if (!archiveList.Contains(archive)) archiveList.Add(archive);
                 }
             }
             this.archives = archiveList.ToArray();
@@ -59,13 +59,13 @@ namespace NorvaVia.IO.COFE
                         if (string.IsNullOrEmpty(e.Filename)) ReportProgress(totalProgress, currentBaseProgress + e.Percent);
                         else ReportProgress(totalProgress, currentBaseProgress + e.Percent, e.Filename);
                     };
-                    List<String> strMessage = new List<String>();
+                    List<String> messages = new List<String>();
                     
                     MessageEventHandler messengerHandler = (sender, e) =>
-                    { strMessage.Add(e.Message); };
+                    { messages.Add(e.Message); };
                     ErrorEventHandler errorHandler = (o, e) =>
                     {
-                        strMessage.Add(e.Error.ErrorDescription);
+                        messages.Add(e.Error.ErrorDescription);
                     };
                     cakdir.OnMessage += messengerHandler;
                     cakdir.OnError += errorHandler;
@@ -77,7 +77,7 @@ namespace NorvaVia.IO.COFE
                         { 
                             // The last message or error collected is shown; otherwise a generic
                             // message naming the archive.
-                            ReportFailed(strMessage.Count > 0 ? strMessage[strMessage.Count - 1] : "Error when testing " + archive.Name); 
+                            ReportFailed(messages.Count > 0 ? messages[messages.Count - 1] : "Error when testing " + archive.Name); 
                             // Stops at the first failed archive; the rest are not tested.
                             return; 
                         }
