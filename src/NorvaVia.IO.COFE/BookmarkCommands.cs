@@ -39,11 +39,11 @@ namespace NorvaVia.IO.COFE {
         }
 
         private static void NewFolder(IFileSystemInfoExA[] items) {
-            BookmarkDirectoryInfoExA bm = items[0] as BookmarkDirectoryInfoExA;
-            string str = Microsoft.VisualBasic.Interaction.InputBox(Texts.strEnterFolderName, Texts.strNewFolder, "Folder", -1, -1);
+            BookmarkDirectoryInfoExA folder = items[0] as BookmarkDirectoryInfoExA;
+            string name = Microsoft.VisualBasic.Interaction.InputBox(Texts.strEnterFolderName, Texts.strNewFolder, "Folder", -1, -1);
             // A cancelled or empty input box creates nothing.
-            if (!String.IsNullOrEmpty(str))
-                bm.CreateDirectory(str);
+            if (!String.IsNullOrEmpty(name))
+                folder.CreateDirectory(name);
         }
     }
 }
