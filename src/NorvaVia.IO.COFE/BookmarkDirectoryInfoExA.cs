@@ -228,9 +228,9 @@ namespace NorvaVia.IO.COFE
         {
             if (obj is string)
             {
-                string str = (obj as String);
-                return string.Equals(ParseName, str, StringComparison.InvariantCultureIgnoreCase)
-                    || string.Equals(BookmarkParseName, str, StringComparison.InvariantCultureIgnoreCase);
+                string path = (obj as String);
+                return string.Equals(ParseName, path, StringComparison.InvariantCultureIgnoreCase)
+                    || string.Equals(BookmarkParseName, path, StringComparison.InvariantCultureIgnoreCase);
             }
             else
                 return base.Equals(obj);
@@ -678,10 +678,10 @@ namespace NorvaVia.IO.COFE
         {
             // The parent is derived from the item's parse name here, but from item.Parent in
             // GetPosition, so both must resolve to the same folder.
-            BookmarkBase bb = parseNameToBookmark(PathEx.GetDirectoryName(item.ParseName));
+            BookmarkBase parent = parseNameToBookmark(PathEx.GetDirectoryName(item.ParseName));
             int oldIdx  = GetPosition( item);
-            if (bb is BookmarkFolder)
-                (bb as BookmarkFolder).ChangePosition(oldIdx , position);
+            if (parent is BookmarkFolder)
+                (parent as BookmarkFolder).ChangePosition(oldIdx , position);
             Save();
             FileSystemWatcherLibrary.notifyChanged(this, item.Parent);
         }
@@ -732,9 +732,9 @@ namespace NorvaVia.IO.COFE
         {
             get
             {
-                foreach (BookmarkBase b in SubItems)
-                    if (string.Equals(b.Label, label, StringComparison.InvariantCultureIgnoreCase))
-                        return b;
+                foreach (BookmarkBase bookmark in SubItems)
+                    if (string.Equals(bookmark.Label, label, StringComparison.InvariantCultureIgnoreCase))
+                        return bookmark;
                 return null;
             }
         }
@@ -753,8 +753,8 @@ namespace NorvaVia.IO.COFE
 
         public void Remove(string label)
         {
-            BookmarkBase bb = this[label];
-            if (bb != null) SubItems.Remove(bb);
+            BookmarkBase bookmark = this[label];
+            if (bookmark != null) SubItems.Remove(bookmark);
         }
 
         public void AddBookmarkFolder(string label)
