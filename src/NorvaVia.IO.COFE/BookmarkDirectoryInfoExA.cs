@@ -405,8 +405,7 @@ namespace NorvaVia.IO.COFE
             string path = (new BookmarkInfoExA()).ParseName;
             if (parseName.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
             {
-                string str = parseName.Substring(path.Length);
-                return str.Trim(new char[] { '\\', '/' }).Replace('/', '\\');
+                return parseName.Substring(path.Length).Trim(new char[] { '\\', '/' }).Replace('/', '\\');
             }
             return parseName;
 
@@ -630,8 +629,7 @@ namespace NorvaVia.IO.COFE
             {
                 if (item is VirtualFileSystemInfoExA)
                 {
-                    VirtualFileSystemInfoExA litem = (VirtualFileSystemInfoExA)item;
-                    litem.AlertModified(ModiifiedAction.Closed);
+                    ((VirtualFileSystemInfoExA)item).AlertModified(ModiifiedAction.Closed);
                 }
                 else
                     FileSystemWatcherLibrary.notifyDeleted(this, item);
