@@ -258,7 +258,7 @@ namespace NorvaVia.IO.COFE
 
         public override void Delete()
         {
-            BookmarkDirectoryLister.Instance.Delete((IVirtualFileSystemInfoExA)this, true);
+            BookmarkDirectoryLister.Instance.Delete(this, true);
         }
         protected override COFEAttributes getCOFEAttributes()
         {
@@ -467,7 +467,7 @@ namespace NorvaVia.IO.COFE
                 {
                     if (item is BookmarkFolder)
                     {
-                        yield return new BookmarkDirectoryInfoExA(parent as BookmarkDirectoryInfoExA, item.Label) as FileSystemInfoExA;
+                        yield return new BookmarkDirectoryInfoExA(parent as BookmarkDirectoryInfoExA, item.Label);
                     }
                     else if (item is BookmarkLink)
                     {
