@@ -228,9 +228,9 @@ namespace NorvaVia.IO.COFE
         {
             if (obj is string)
             {
-                string str = (obj as String);
-                return string.Equals(ParseName, str, StringComparison.InvariantCultureIgnoreCase)
-                    || string.Equals(BookmarkParseName, str, StringComparison.InvariantCultureIgnoreCase);
+                string path = (obj as String);
+                return string.Equals(ParseName, path, StringComparison.InvariantCultureIgnoreCase)
+                    || string.Equals(BookmarkParseName, path, StringComparison.InvariantCultureIgnoreCase);
             }
             else
                 return base.Equals(obj);
@@ -258,7 +258,7 @@ namespace NorvaVia.IO.COFE
 
         public override void Delete()
         {
-            BookmarkDirectoryLister.Instance.Delete((IVirtualFileSystemInfoExA)this, true);
+            BookmarkDirectoryLister.Instance.Delete(this, true);
         }
         protected override COFEAttributes getCOFEAttributes()
         {
@@ -405,8 +405,7 @@ namespace NorvaVia.IO.COFE
             string path = (new BookmarkInfoExA()).ParseName;
             if (parseName.StartsWith(path, StringComparison.InvariantCultureIgnoreCase))
             {
-                string str = parseName.Substring(path.Length);
-                return str.Trim(new char[] { '\\', '/' }).Replace('/', '\\');
+                return parseName.Substring(path.Length).Trim(new char[] { '\\', '/' }).Replace('/', '\\');
             }
             return parseName;
 
@@ -468,7 +467,7 @@ namespace NorvaVia.IO.COFE
                 {
                     if (item is BookmarkFolder)
                     {
-                        yield return new BookmarkDirectoryInfoExA(parent as BookmarkDirectoryInfoExA, item.Label) as FileSystemInfoExA;
+                        yield return new BookmarkDirectoryInfoExA(parent as BookmarkDirectoryInfoExA, item.Label);
                     }
                     else if (item is BookmarkLink)
                     {
@@ -630,8 +629,7 @@ namespace NorvaVia.IO.COFE
             {
                 if (item is VirtualFileSystemInfoExA)
                 {
-                    VirtualFileSystemInfoExA litem = (VirtualFileSystemInfoExA)item;
-                    litem.AlertModified(ModiifiedAction.Closed);
+                    ((VirtualFileSystemInfoExA)item).AlertModified(ModiifiedAction.Closed);
                 }
                 else
                     FileSystemWatcherLibrary.notifyDeleted(this, item);
@@ -678,10 +676,10 @@ namespace NorvaVia.IO.COFE
         {
             // The parent is derived from the item's parse name here, but from item.Parent in
             // GetPosition, so both must resolve to the same folder.
-            BookmarkBase bb = parseNameToBookmark(PathEx.GetDirectoryName(item.ParseName));
+            BookmarkBase parent = parseNameToBookmark(PathEx.GetDirectoryName(item.ParseName));
             int oldIdx  = GetPosition( item);
-            if (bb is BookmarkFolder)
-                (bb as BookmarkFolder).ChangePosition(oldIdx , position);
+            if (parent is BookmarkFolder)
+                (parent as BookmarkFolder).ChangePosition(oldIdx , position);
             Save();
             FileSystemWatcherLibrary.notifyChanged(this, item.Parent);
         }
@@ -732,9 +730,9 @@ namespace NorvaVia.IO.COFE
         {
             get
             {
-                foreach (BookmarkBase b in SubItems)
-                    if (string.Equals(b.Label, label, StringComparison.InvariantCultureIgnoreCase))
-                        return b;
+                foreach (BookmarkBase bookmark in SubItems)
+                    if (string.Equals(bookmark.Label, label, StringComparison.InvariantCultureIgnoreCase))
+                        return bookmark;
                 return null;
             }
         }
@@ -753,8 +751,8 @@ namespace NorvaVia.IO.COFE
 
         public void Remove(string label)
         {
-            BookmarkBase bb = this[label];
-            if (bb != null) SubItems.Remove(bb);
+            BookmarkBase bookmark = this[label];
+            if (bookmark != null) SubItems.Remove(bookmark);
         }
 
         public void AddBookmarkFolder(string label)
