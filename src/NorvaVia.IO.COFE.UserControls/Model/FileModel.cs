@@ -30,13 +30,13 @@ namespace NorvaVia.IO.COFE.UserControls.Model
 
         static PropertyChangedEventArgs lengthChangeArgs = ObservableHelper.CreateArgs<FileModel>(x => x.Length);
 
-        public FileModel(IFileInfoExA file) : base((IFileSystemInfoExA)file)
+        public FileModel(IFileInfoExA file) : base(file)
         {
             // Sets the field rather than the property, so construction raises no change
             // notification.
             this.length = file.Length;
             // Case is ignored, so "A.LNK" also counts as a shortcut.
-            if (((IFileSystemInfoExA)file).Name.EndsWith(".lnk", StringComparison.CurrentCultureIgnoreCase))
+            if (file.Name.EndsWith(".lnk", StringComparison.CurrentCultureIgnoreCase))
                 this.EntryType = EntryType.File | EntryType.Link;
             else
                 this.EntryType = EntryType.File;
