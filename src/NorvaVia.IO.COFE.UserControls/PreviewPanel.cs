@@ -34,9 +34,7 @@ namespace NorvaVia.IO.COFE.UserControls
         /// </summary>
         protected override DependencyObject GetContainerForItemOverride()
         {
-            PreviewPanelItem item = new PreviewPanelItem() { Background = this.ChildBackground, Foreground = this.ChildForeground };
-
-            return item;
+            return new PreviewPanelItem() { Background = this.ChildBackground, Foreground = this.ChildForeground };
         }
 
 
