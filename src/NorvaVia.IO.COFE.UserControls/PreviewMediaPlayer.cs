@@ -61,8 +61,7 @@ namespace NorvaVia.IO.COFE.UserControls
 
         private void SetBindingToRootModel(DependencyProperty property, BindingMode mode, string RootModelPropertyName)
         {
-            Binding b = new Binding(RootModelPropertyName) { Source = RootModel, Mode = mode };
-            SetBinding(property, b);
+            SetBinding(property, new Binding(RootModelPropertyName) { Source = RootModel, Mode = mode });
         }
 
         public static void OnSourceChanged(object sender, DependencyPropertyChangedEventArgs args)
