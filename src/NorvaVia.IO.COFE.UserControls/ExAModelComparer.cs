@@ -45,10 +45,10 @@ namespace NorvaVia.IO.COFE.UserControls
                         return x.OverridePosition.CompareTo(y.OverridePosition);
                     break;
             }
-            int l = 0;
+            int result = 0;
             // true sorts after false, so negating puts directories ahead of files.
             if (IsFolderFirst && ((x is DirectoryModel) != (y is DirectoryModel)))
-                l = (x is DirectoryModel).CompareTo(y is DirectoryModel) * -1;
+                result = (x is DirectoryModel).CompareTo(y is DirectoryModel) * -1;
             else if ((ExAComparer.SpecialPriorityList.Contains(x.ParseName) ||
                     ExAComparer.SpecialPriorityList.Contains(y.ParseName)) &&
                     ((SortBy == ExAComparer.SortCriteria.Path) ||
@@ -60,42 +60,42 @@ namespace NorvaVia.IO.COFE.UserControls
                 // 0.CompareTo(2) * -1 = 1.
                 int i = ExAComparer.SpecialPriorityList.IndexOf(x.ParseName);
                 int j = ExAComparer.SpecialPriorityList.IndexOf(y.ParseName); ;
-                l = i.CompareTo(j) * -1;
+                result = i.CompareTo(j) * -1;
             }
             else
                 switch (SortBy)
                 {
                     case ExAComparer.SortCriteria.Name:
-                        l = nc.Compare(x.Name, y.Name);
+                        result = nc.Compare(x.Name, y.Name);
                         break;
                     case ExAComparer.SortCriteria.Type:
-                        l = nc.Compare(PathEx.GetExtension(x.Name).ToLower(), PathEx.GetExtension(y.Name).ToLower());
+                        result = nc.Compare(PathEx.GetExtension(x.Name).ToLower(), PathEx.GetExtension(y.Name).ToLower());
                         break;
                     case ExAComparer.SortCriteria.Path:
-                        l = nc.Compare(x.ParseName, y.ParseName);
+                        result = nc.Compare(x.ParseName, y.ParseName);
                         break;
                     case ExAComparer.SortCriteria.Label:
-                        l = nc.Compare(x.Label, y.Label);
+                        result = nc.Compare(x.Label, y.Label);
                         break;
                     case ExAComparer.SortCriteria.Size:
                         // Non-files count as size 0.
                         long xl = x is FileModel? (x as FileModel).Length : 0;
                         long yl = y is FileModel ? (y as FileModel).Length : 0;
-                        l = xl.CompareTo(yl);
+                        result = xl.CompareTo(yl);
                         break;
                     case ExAComparer.SortCriteria.CreationTime:
-                        l = x.CreationTime.CompareTo(y.CreationTime);
+                        result = x.CreationTime.CompareTo(y.CreationTime);
                         break;
                     case ExAComparer.SortCriteria.LastWriteTime:
-                        l = x.LastWriteTime.CompareTo(y.LastWriteTime);
+                        result = x.LastWriteTime.CompareTo(y.LastWriteTime);
                         break;
                     case ExAComparer.SortCriteria.LastAccessTime:
-                        l = x.LastAccessTime.CompareTo(y.LastAccessTime);
+                        result = x.LastAccessTime.CompareTo(y.LastAccessTime);
                         break;
                     
                 }
-            // A criterion with no matching case leaves l at 0, so those entries compare equal.
-            return SortDirection == ExAComparer.SortDirectionType.Ascending ? l : -l;
+            // A criterion with no matching case leaves result at 0, so those entries compare equal.
+            return SortDirection == ExAComparer.SortDirectionType.Ascending ? result : -result;
 
         }
 
