@@ -21,7 +21,7 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
         private static PropertyChangedEventArgs valueChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.Value);
         private static PropertyChangedEventArgs headerChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.Header);
         private static PropertyChangedEventArgs isLoadingChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.IsLoading);
-        private static PropertyChangedEventArgs occpyFullLineChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.OccpyFullLine);
+        private static PropertyChangedEventArgs occupyFullLineChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.OccupyFullLine);
         private static PropertyChangedEventArgs isVisibleChangeArgs = ObservableHelper.CreateArgs<StatusbarItemViewModel>(x => x.IsVisible);
 
         public StatusbarItemViewModel(string header, object value, bool fullLine)
@@ -73,10 +73,10 @@ namespace NorvaVia.IO.COFE.UserControls.ViewModel
             set { _isLoading = value; NotifyPropertyChanged(isLoadingChangeArgs); }
         }
 
-        public bool OccpyFullLine
+        public bool OccupyFullLine
         {
             get { return _fullLine; }
-            set { _fullLine = value; NotifyPropertyChanged(occpyFullLineChangeArgs); }
+            set { _fullLine = value; NotifyPropertyChanged(occupyFullLineChangeArgs); }
         }
         public bool IsVisible
         {
