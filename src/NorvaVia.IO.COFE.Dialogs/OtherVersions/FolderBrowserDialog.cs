@@ -94,8 +94,7 @@ new FrameworkPropertyMetadata(null));
             {
                 // A path that does not parse to a directory gives null, which is assigned as the
                 // current directory.
-                IDirectoryInfoExA directory = FileSystemInfoExA.FromStringParse(SelectedPath) as IDirectoryInfoExA;
-                explr.CurrentDirectory = directory;
+                explr.CurrentDirectory = FileSystemInfoExA.FromStringParse(SelectedPath) as IDirectoryInfoExA;
             }
 
 
@@ -128,8 +127,7 @@ new FrameworkPropertyMetadata(null));
                         // back to the Explorer.
                         if (te.Name == "tbxFolder" && e.Key == Key.Return)
                         {
-                            System.Windows.Data.BindingExpression bex = te.GetBindingExpression(TextBox.TextProperty);
-                            bex.UpdateSource();
+                            te.GetBindingExpression(TextBox.TextProperty).UpdateSource();
                             e.Handled = true;
                             FocusManager.SetFocusedElement(this, explr);
                         }
