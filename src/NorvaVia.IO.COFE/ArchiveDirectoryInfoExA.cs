@@ -118,9 +118,9 @@ namespace NorvaVia.IO.COFE
         public ArchiveDirectoryInfoExA(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
 #pragma warning restore 612, 618
-        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModiifiedAction action)
+        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModifiedAction action)
         {
-            if (action != ModiifiedAction.None)
+            if (action != ModifiedAction.None)
             {
                 // File is modified
                 IDirectoryInfoExA rootArchive = COFETools.getDirectoryRoot(originalSender, true);

@@ -165,11 +165,11 @@ namespace NorvaVia.IO.COFE
             }
         }
 
-        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModiifiedAction action)
+        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModifiedAction action)
         {
             // Only a child whose direct parent is this archive and that lives under a different
             // root is written back into this archive.
-            if (action != ModiifiedAction.None)
+            if (action != ModifiedAction.None)
             {
                 // File is modified
                 IDirectoryInfoExA rootArchive = COFETools.getDirectoryRoot(originalSender, true);
@@ -182,7 +182,7 @@ namespace NorvaVia.IO.COFE
 
             // Always passes this as sender with Contents, so listeners above see the archive
             // itself as changed whatever the child did.
-            base.AlertChildIsModified(this, this, ModiifiedAction.Contents);
+            base.AlertChildIsModified(this, this, ModifiedAction.Contents);
         }
 
         // Expand all children

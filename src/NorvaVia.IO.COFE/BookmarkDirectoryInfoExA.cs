@@ -631,7 +631,7 @@ namespace NorvaVia.IO.COFE
                 if (item is VirtualFileSystemInfoExA)
                 {
                     VirtualFileSystemInfoExA litem = (VirtualFileSystemInfoExA)item;
-                    litem.AlertModified(ModiifiedAction.Closed);
+                    litem.AlertModified(ModifiedAction.Closed);
                 }
                 else
                     FileSystemWatcherLibrary.notifyDeleted(this, item);

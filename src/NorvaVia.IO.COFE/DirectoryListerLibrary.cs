@@ -71,11 +71,11 @@ namespace NorvaVia.IO.COFE
 
     public class FileSystemChangedEventArgs : EventArgs
     {
-        public ModiifiedAction Action { get; private set; }
+        public ModifiedAction Action { get; private set; }
         public IFileSystemInfoExA Entry { get; private set; }
         public string OldParseName { get; private set; }
 
-        public FileSystemChangedEventArgs(ModiifiedAction action, IFileSystemInfoExA entry, string oldParseName)
+        public FileSystemChangedEventArgs(ModifiedAction action, IFileSystemInfoExA entry, string oldParseName)
         {
             Action = action; Entry = entry; OldParseName = oldParseName;
         }
@@ -86,16 +86,16 @@ namespace NorvaVia.IO.COFE
     {
         public static event EventHandler<FileSystemChangedEventArgs> Changed;
 
-        static void raise(object sender, ModiifiedAction action, IFileSystemInfoExA entry, string oldParseName)
+        static void raise(object sender, ModifiedAction action, IFileSystemInfoExA entry, string oldParseName)
         {
             EventHandler<FileSystemChangedEventArgs> handler = Changed;
             if (handler != null) handler(sender, new FileSystemChangedEventArgs(action, entry, oldParseName));
         }
 
-        public static void notify(object sender, ModiifiedAction action, IFileSystemInfoExA entry) { raise(sender, action, entry, null); }
-        public static void notifyCreated(object sender, IFileSystemInfoExA entry) { raise(sender, ModiifiedAction.maAdded, entry, null); }
-        public static void notifyDeleted(object sender, IFileSystemInfoExA entry) { raise(sender, ModiifiedAction.maRemoved, entry, null); }
-        public static void notifyChanged(object sender, IFileSystemInfoExA entry) { raise(sender, ModiifiedAction.maChanged, entry, null); }
-        public static void notifyRenamed(object sender, IFileSystemInfoExA entry, string oldParseName) { raise(sender, ModiifiedAction.maChanged, entry, oldParseName); }
+        public static void notify(object sender, ModifiedAction action, IFileSystemInfoExA entry) { raise(sender, action, entry, null); }
+        public static void notifyCreated(object sender, IFileSystemInfoExA entry) { raise(sender, ModifiedAction.maAdded, entry, null); }
+        public static void notifyDeleted(object sender, IFileSystemInfoExA entry) { raise(sender, ModifiedAction.maRemoved, entry, null); }
+        public static void notifyChanged(object sender, IFileSystemInfoExA entry) { raise(sender, ModifiedAction.maChanged, entry, null); }
+        public static void notifyRenamed(object sender, IFileSystemInfoExA entry, string oldParseName) { raise(sender, ModifiedAction.maChanged, entry, oldParseName); }
     }
 }

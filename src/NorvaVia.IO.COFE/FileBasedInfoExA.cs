@@ -194,10 +194,10 @@ namespace NorvaVia.IO.COFE
         /// <summary>
         /// A modification inside this archive triggers a repack; removals are not repacked here.
         /// </summary>
-        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModiifiedAction action)
+        public override void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModifiedAction action)
         {
 
-            if (action != ModiifiedAction.maRemoved)
+            if (action != ModifiedAction.maRemoved)
             {
                 //this check back up to ensure an extracted item isnt packed back again
                 IDirectoryInfoExA originalRoot = COFETools.getDirectoryRoot(originalSender, true);
@@ -215,7 +215,7 @@ namespace NorvaVia.IO.COFE
 
             // The change is always passed upward as this archive being changed, whatever the
             // original action was.
-            base.AlertChildIsModified(this,this, ModiifiedAction.maChanged);
+            base.AlertChildIsModified(this,this, ModifiedAction.maChanged);
 
         }
 

@@ -51,7 +51,7 @@ namespace NorvaVia.IO.COFE
                 string relativePath = IOTools.GetRelativePath(entry, SourceEntriesBaseDirectory);
                 string destPath = PathEx.Combine(Destination.ParseName, relativePath);
                 var item = FileSystemInfoExA.FromStringParse(destPath);
-                FileSystemWatcherLibrary.notify(this, ModiifiedAction.maAdded, item);
+                FileSystemWatcherLibrary.notify(this, ModifiedAction.maAdded, item);
             }
         }
 
@@ -149,7 +149,7 @@ namespace NorvaVia.IO.COFE
             else if (workItem.Success)
             {
                 // Only a successful add marks the archive root as changed.
-                root.AlertModified(ModiifiedAction.maChanged);
+                root.AlertModified(ModifiedAction.maChanged);
                 SevenZip.SevenZipDirectoryLister.removeExpanded(root);
                 TransferWorkExA.removeSources(TransferMode, srcList);
                 ReportMessage("Success.");

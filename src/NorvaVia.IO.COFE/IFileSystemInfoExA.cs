@@ -80,7 +80,7 @@ namespace NorvaVia.IO.COFE
 
     public interface IInternalDirectoryInfoExA : IDirectoryInfoExA { }
 
-    public enum ModiifiedAction { None, maAdded, maChanged, maRemoved, Contents, Closed }
+    public enum ModifiedAction { None, maAdded, maChanged, maRemoved, Contents, Closed }
 
     public static class Constants
     {

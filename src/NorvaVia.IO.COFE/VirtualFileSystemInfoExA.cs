@@ -139,7 +139,7 @@ namespace NorvaVia.IO.COFE
         public virtual void Create() { }
 
         /// <summary>Tells the parents, then the watchers, that this entry changed.</summary>
-        public void AlertModified(ModiifiedAction action)
+        public void AlertModified(ModifiedAction action)
         {
             VirtualFileSystemInfoExA parent = Parent as VirtualFileSystemInfoExA;
             if (parent != null)
@@ -148,7 +148,7 @@ namespace NorvaVia.IO.COFE
                 FileSystemWatcherLibrary.notify(this, action, this);
         }
 
-        public virtual void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModiifiedAction action)
+        public virtual void AlertChildIsModified(VirtualFileSystemInfoExA sender, VirtualFileSystemInfoExA originalSender, ModifiedAction action)
         {
             VirtualFileSystemInfoExA parent = Parent as VirtualFileSystemInfoExA;
             if (parent != null)
