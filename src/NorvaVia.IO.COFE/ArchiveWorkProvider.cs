@@ -39,8 +39,7 @@ namespace NorvaVia.IO.COFE
         {
             // Work names are matched case-insensitively, so "Test" and "TEST" both yield an
             // ArchiveTestWork.
-            string workNameLower = workName.ToLower();
-            switch (workNameLower) 
+            switch (workName.ToLower()) 
             {
                 case "test":
                     return new ArchiveTestWork(id, items);
