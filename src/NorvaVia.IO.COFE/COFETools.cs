@@ -66,7 +66,7 @@ namespace NorvaVia.IO.COFE
         /// <summary>Copies a file into a folder: on disk, or put into a virtual folder by its lister.</summary>
         public static void Copy(IFileInfoExA file, IDirectoryInfoExA toDir)
         {
-            Copy((IFileSystemInfoExA)file, toDir, true);
+            Copy(file, toDir, true);
         }
 
         /// <summary>Copies a file or a folder tree into toDir, under its own name.</summary>
