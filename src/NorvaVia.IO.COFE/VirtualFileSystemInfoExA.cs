@@ -134,7 +134,7 @@ namespace NorvaVia.IO.COFE
         protected override FileAttributes getAttributes() { return _isDirectory ? FileAttributes.Directory : FileAttributes.Normal; }
         protected override bool getExists() { return directoryLister.Exists(this); }
 
-        public override void Delete() { directoryLister.Delete((IVirtualFileSystemInfoExA)this, true); }
+        public override void Delete() { directoryLister.Delete(this, true); }
 
         public virtual void Create() { }
 
