@@ -44,7 +44,7 @@ namespace NorvaVia.IO.COFE.SevenZip
                          itemInfo.Length,                                                  
                          itemInfo.CRC,
                          false));
-                ((WrapFileSystemInfoEx)this).init(itemInfo.embeddedItem);
+                init(itemInfo.embeddedItem);
             }
             catch (FileNotFoundException)
             {
@@ -55,7 +55,7 @@ namespace NorvaVia.IO.COFE.SevenZip
                          0,                                                
                          "",
                          false));
-                ((WrapFileSystemInfoEx)this).init(new FileInfoEx(TempPath));
+                init(new FileInfoEx(TempPath));
             };
         }
 
