@@ -55,9 +55,9 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
 
         static IDirectoryInfoExA getClosestNonVirtualParent(IFileSystemInfoExA item)
         {
-            IDirectoryInfoExA par = item.Parent;
-            while (par != null && par is VirtualFileSystemInfoExA) par = par.Parent;
-            return par;
+            IDirectoryInfoExA parent = item.Parent;
+            while (parent != null && parent is VirtualFileSystemInfoExA) parent = parent.Parent;
+            return parent;
         }
 
         /// <summary>
@@ -68,23 +68,23 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
         {
             disabledItems = new string[0];
             customMenuOnly = false; 
-            List<CustomCommandExA> ll = new List<CustomCommandExA>();            
+            List<CustomCommandExA> commands = new List<CustomCommandExA>();            
             foreach (IFileSystemInfoExA item in items ?? new IFileSystemInfoExA[0])
-                if ((item.COFEAttributes & COFEAttributes.LinkCollections) != 0) return ll.ToArray();
+                if ((item.COFEAttributes & COFEAttributes.LinkCollections) != 0) return commands.ToArray();
             if (items != null && items.Length > 0)
             {                               
 
-                // s3, l7z and l7zPlugin are the three file-based filters, selected by which of the
-                // boolean flags is set.
-                IVirtualFileSystemInfoExA[] s3 = FileBasedCustomCommandProvider.filterList(items, true, false, false);
-                IVirtualFileSystemInfoExA[] l7z = FileBasedCustomCommandProvider.filterList(items, false, true, false);
-                IVirtualFileSystemInfoExA[] l7zPlugin = FileBasedCustomCommandProvider.filterList(items, false, false, true);
+                // archives, foldersInArchives and filesInArchives are the three file-based filters,
+                // selected by which of the boolean flags is set.
+                IVirtualFileSystemInfoExA[] archives = FileBasedCustomCommandProvider.filterList(items, true, false, false);
+                IVirtualFileSystemInfoExA[] foldersInArchives = FileBasedCustomCommandProvider.filterList(items, false, true, false);
+                IVirtualFileSystemInfoExA[] filesInArchives = FileBasedCustomCommandProvider.filterList(items, false, false, true);
 
-                IFileSystemInfoExA[] lNon7z = FileBasedCustomCommandProvider.filterNonFileBasedList(items);
+                IFileSystemInfoExA[] nonArchiveItems = FileBasedCustomCommandProvider.filterNonFileBasedList(items);
                 bool hasFolder = false;
                 // A Desktop, WebFolder, Workstation or Special directory among the plain items
                 // suppresses every command, including Password.
-                foreach (IFileSystemInfoExA item in lNon7z)
+                foreach (IFileSystemInfoExA item in nonArchiveItems)
                     if (!hasFolder && item is DirectoryInfoExA)
                         switch ((item as DirectoryInfoExA).DirectoryType)
                         {
@@ -98,64 +98,64 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                 if (!hasFolder)
                 {
 
-                    if (lNon7z.Length > 0)
+                    if (nonArchiveItems.Length > 0)
                     {
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Compress, items));
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, items, CustomCompressType.SevenZip));
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, items, CustomCompressType.Zip));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Compress, items));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, items, CustomCompressType.SevenZip));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.CustomCompress, items, CustomCompressType.Zip));
                     }
 
                     // Extract, Test and Checkout appear only when some selected item is
                     // file-based; a separator divides them from the compress group when plain
                     // items are also selected.
-                    if (s3.Length > 0 || l7z.Length > 0 || l7zPlugin.Length > 0)
+                    if (archives.Length > 0 || foldersInArchives.Length > 0 || filesInArchives.Length > 0)
                     {
-                        if (lNon7z.Length > 0)
+                        if (nonArchiveItems.Length > 0)
                         {
-                            ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Separator, items));
+                            commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Separator, items));
                         }
 
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Decompress, items));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Decompress, items));
 
                         // Extract-to-folder targets are offered only when every file-based item is
-                        // in the s3 group.
-                        if (l7z.Length == 0 && l7zPlugin.Length == 0)
+                        // an archive itself.
+                        if (foldersInArchives.Length == 0 && filesInArchives.Length == 0)
                         {
                             // Walks up from the first item past its virtual parents; null when no
                             // other ancestor exists.
                             IDirectoryInfoExA closestParent = getClosestNonVirtualParent(items[0]);
                             if (closestParent != null)
-                                ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, closestParent));
-                            // The cast assumes the single s3 entry is a SevenZipInfoExA; any other
+                                commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, closestParent));
+                            // The cast assumes the single archive is a SevenZipInfoExA; any other
                             // type gives null and throws.
-                            if (s3.Length == 1 && (s3[0] as SevenZipInfoExA).RootFile is FileInfoExA)
+                            if (archives.Length == 1 && (archives[0] as SevenZipInfoExA).RootFile is FileInfoExA)
                             {
-                                string ext = System.IO.PathEx.GetExtension(s3[0].Name);
+                                string ext = System.IO.PathEx.GetExtension(archives[0].Name);
                                 if (ext != "")
                                 {
                                     // Only the suffix is removed: "a.zip.zip" becomes "a.zip".
-                                    string destDirectory = PathEx.Combine(s3[0].Parent.ParseName, System.IO.Path.GetFileNameWithoutExtension(s3[0].Name));
-                                    ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, destDirectory));
+                                    string destDirectory = PathEx.Combine(archives[0].Parent.ParseName, System.IO.Path.GetFileNameWithoutExtension(archives[0].Name));
+                                    commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, destDirectory));
                                 }
                             }
 
-                            ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, MyDocumentsDirectory));
+                            commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.DecompressSpecialDir, items, MyDocumentsDirectory));
                         }
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Test, items));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Test, items));
 
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Checkout, items));
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Checkout, items));
                     }                                         
 
 
 
                     
                     // Password is offered for one selected archive, or when more than one
-                    // l7zPlugin entry is selected.
-                    if ((items.Length == 1 && (s3.Length == 1 || l7z.Length == 1)) || l7zPlugin.Length > 1)
-                        ll.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Password, items));
+                    // file inside an archive is selected.
+                    if ((items.Length == 1 && (archives.Length == 1 || foldersInArchives.Length == 1)) || filesInArchives.Length > 1)
+                        commands.Add(SevenZipCommands.GetCommand(SevenZipCommandType.Password, items));
                 }
             }
-            return ll.ToArray();
+            return commands.ToArray();
         }
 
         public NorvaVia.IO.COFE.Command.CustomCommandWork[] QueryCustomCommand(IWork work) { return new NorvaVia.IO.COFE.Command.CustomCommandWork[0]; }
