@@ -81,21 +81,21 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                 IVirtualFileSystemInfoExA[] filesInArchives = FileBasedCustomCommandProvider.filterList(items, false, false, true);
 
                 IFileSystemInfoExA[] nonArchiveItems = FileBasedCustomCommandProvider.filterNonFileBasedList(items);
-                bool hasFolder = false;
+                bool hasSpecialDirectory = false;
                 // A Desktop, WebFolder, Workstation or Special directory among the plain items
                 // suppresses every command, including Password.
                 foreach (IFileSystemInfoExA item in nonArchiveItems)
-                    if (!hasFolder && item is DirectoryInfoExA)
+                    if (!hasSpecialDirectory && item is DirectoryInfoExA)
                         switch ((item as DirectoryInfoExA).DirectoryType)
                         {
                             case DirectoryInfoEx.DirectoryTypeEnum.Desktop:
                             case DirectoryInfoEx.DirectoryTypeEnum.WebFolder:
                             case DirectoryInfoEx.DirectoryTypeEnum.Workstation:
                             case DirectoryInfoEx.DirectoryTypeEnum.Special:
-                                hasFolder = true;
+                                hasSpecialDirectory = true;
                                 break;                            
                         }
-                if (!hasFolder)
+                if (!hasSpecialDirectory)
                 {
 
                     if (nonArchiveItems.Length > 0)
