@@ -65,7 +65,7 @@ namespace NorvaVia.IO.COFE
                 if ((item.COFEAttributes & COFEAttributes.LinkCollections) != 0)
                     return cmd.ToArray();
             }
-            bool anyopenedfolder;
+            bool hasSpecialDirectory;
 
             if (items != null && items.Length > 0)
             {
@@ -79,20 +79,20 @@ namespace NorvaVia.IO.COFE
 
                 // Selecting a root, special, collection or virtual folder suppresses every archive
                 // command.
-                anyopenedfolder = false;
-                foreach (IFileSystemInfoExA item in notcontained) if (!anyopenedfolder && item is DirectoryInfoExA)
+                hasSpecialDirectory = false;
+                foreach (IFileSystemInfoExA item in notcontained) if (!hasSpecialDirectory && item is DirectoryInfoExA)
                         switch ((item as DirectoryInfoExA).DirectoryType)
                         {
                             case DirectoryInfoEx.DirectoryTypeEnum.Root:
                             case DirectoryInfoEx.DirectoryTypeEnum.Special:
                             case DirectoryInfoEx.DirectoryTypeEnum.Collection:
                             case DirectoryInfoEx.DirectoryTypeEnum.Virtual:
-                                anyopenedfolder = true;
+                                hasSpecialDirectory = true;
                                 break;
 
                         }
 
-                if (!anyopenedfolder)
+                if (!hasSpecialDirectory)
                 {
                     // Compress commands appear only when at least one item lies outside archives.
                     if (notcontained.Length > 0)
