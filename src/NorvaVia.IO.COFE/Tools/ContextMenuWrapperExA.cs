@@ -38,15 +38,15 @@ namespace NorvaVia.IO.COFE.Tools
                 if (OnQueryMenuItems != null)
                 {
                     var list = new List<IFileSystemInfoExA>(_lookupList.Keys);
-                    var oqmiea = new QueryMenuItemsEventArgsExA(list.ToArray());
-                    OnQueryMenuItems(this, oqmiea);
+                    var queryArgs = new QueryMenuItemsEventArgsExA(list.ToArray());
+                    OnQueryMenuItems(this, queryArgs);
 
-                    e.GrayedItems = oqmiea.GrayedItems;
-                    e.HiddenItems = oqmiea.HiddenItems;
-                    e.ExtraMenuItems = oqmiea.ExtraMenuItems;
-                    e.QueryContextMenu = oqmiea.QueryContextMenu;
-                    e.QueryContextMenu2 = oqmiea.QueryContextMenu2;
-                    e.QueryContextMenu3 = oqmiea.QueryContextMenu3;
+                    e.GrayedItems = queryArgs.GrayedItems;
+                    e.HiddenItems = queryArgs.HiddenItems;
+                    e.ExtraMenuItems = queryArgs.ExtraMenuItems;
+                    e.QueryContextMenu = queryArgs.QueryContextMenu;
+                    e.QueryContextMenu2 = queryArgs.QueryContextMenu2;
+                    e.QueryContextMenu3 = queryArgs.QueryContextMenu3;
                 }
 
                 // Build custom command list
@@ -61,9 +61,9 @@ namespace NorvaVia.IO.COFE.Tools
 
                 // Disabled custom commands are appended to whatever the caller greyed out. A null
                 // list from the caller counts as empty.
-                List<string> gi = new List<string>(e.GrayedItems ?? new string[0]);
-                gi.AddRange(disabledItems);
-                e.GrayedItems = gi.ToArray();
+                List<string> grayedItems = new List<string>(e.GrayedItems ?? new string[0]);
+                grayedItems.AddRange(disabledItems);
+                e.GrayedItems = grayedItems.ToArray();
 
                 // When a provider asks for its own menu only, no shell menu entries are queried.
                 if (customMenuOnly)
@@ -78,11 +78,11 @@ namespace NorvaVia.IO.COFE.Tools
                     // Only commands flagged ctContextMenu are listed. They are matched back by
                     // caption here, on hover and in Popup, so a caption that equals another
                     // command or a shell entry resolves to the first custom match.
-                    List<string> emi = new List<string>(e.ExtraMenuItems);
+                    List<string> extraMenuItems = new List<string>(e.ExtraMenuItems);
                     foreach (CustomCommandExA cmd in _customCommandList)
                         if ((cmd.CommandType & CustomCommandType.ctContextMenu) != 0)
-                            emi.Add(cmd.Caption);
-                    e.ExtraMenuItems = emi.ToArray();
+                            extraMenuItems.Add(cmd.Caption);
+                    e.ExtraMenuItems = extraMenuItems.ToArray();
                 }
             };
 
@@ -117,9 +117,9 @@ namespace NorvaVia.IO.COFE.Tools
                 if (e.ContinueInvoke && OnBeforeInvokeCommand != null)
                 {
                     var list = new List<IFileSystemInfoExA>(_lookupList.Keys);
-                    var oicea = new InvokeCommandEventArgsExA(e.Command, e.Info, e.CmdID, list.ToArray());
-                    OnBeforeInvokeCommand(this, oicea);
-                    e.ContinueInvoke = oicea.ContinueInvoke;
+                    var invokeArgs = new InvokeCommandEventArgsExA(e.Command, e.Info, e.CmdID, list.ToArray());
+                    OnBeforeInvokeCommand(this, invokeArgs);
+                    e.ContinueInvoke = invokeArgs.ContinueInvoke;
                 }
 
                 if (e.ContinueInvoke)
