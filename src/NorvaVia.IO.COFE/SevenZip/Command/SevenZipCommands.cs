@@ -140,20 +140,20 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                         case SevenZipCommandType.CustomCompress:
                             if (param is CustomCompressType)
                             {
-                                // A CustomCompressType value not listed below leaves type1 empty
+                                // A CustomCompressType value not listed below leaves typeName empty
                                 // in the caption and hint.
-                                string type1 = "";
+                                string typeName = "";
                                 switch ((CustomCompressType)param)
                                 {
                                     case CustomCompressType.SevenZip:
-                                        type1 = "7z"; break;
+                                        typeName = "7z"; break;
                                     case CustomCompressType.Zip:
-                                        type1 = "Zip"; break;
+                                        typeName = "Zip"; break;
 
                                 }
                                 return new CustomCommandExA(
-                                    new CommandInfo(string.Format(info.Caption, operation, type1),
-                                        string.Format(info.Hint, type1), info.Icon),
+                                    new CommandInfo(string.Format(info.Caption, operation, typeName),
+                                        string.Format(info.Hint, typeName), info.Icon),
                                     action);
                             }
                             if (param is string)
@@ -433,17 +433,17 @@ namespace NorvaVia.IO.COFE.SevenZip.Command
                         SevenZipInfoExA archive = (COFETools.getDirectoryRoot(items[0], true) as SevenZipInfoExA);
                         if (archive != null)
                         {
-                            ICustomInputDialog id = DialogFactoryLibrary.NewInputDialog();
-                            id.IsInputMasked = true;
-                            id.Message = string.Format("Please enter the password for {0}", archive.Name);
+                            ICustomInputDialog dialog = DialogFactoryLibrary.NewInputDialog();
+                            dialog.IsInputMasked = true;
+                            dialog.Message = string.Format("Please enter the password for {0}", archive.Name);
                             string password = SevenZipDirectoryLister.getPassword(archive);
-                            id.Input = password;
+                            dialog.Input = password;
                             // Cancelling writes back the password read before the dialog, so the
                             // stored value is unchanged.
-                            id.IsRememberInputEnabled = false;
-                            if (id.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                            dialog.IsRememberInputEnabled = false;
+                            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                             {
-                                SevenZipDirectoryLister.setPassword(archive, id.Input);
+                                SevenZipDirectoryLister.setPassword(archive, dialog.Input);
                             }
                             else
                                 SevenZipDirectoryLister.setPassword(archive, password);
