@@ -24,9 +24,9 @@ namespace NorvaVia.IO.COFE
         {
             IFileInfoExA fSource = getFile(source);
             String toPath = Path.GetDirectoryName(dest);
-            String fName = Path.GetFileName(source);
-            String fName2 = Path.GetFileName(dest);
-            if (fName != fName2)
+            String sourceName = Path.GetFileName(source);
+            String destName = Path.GetFileName(dest);
+            if (sourceName != destName)
                 throw new NotImplementedException("Rename while copy is not supported yet.");
 
             IDirectoryInfoExA toDir = (IDirectoryInfoExA)FileSystemInfoExA.FromStringParse(toPath);
