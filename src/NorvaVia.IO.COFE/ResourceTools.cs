@@ -14,8 +14,8 @@ namespace NorvaVia.IO.COFE
         {
             try
             {
-                Assembly callingAssem = Assembly.Load(assemblyName);
-                Stream returnValue = callingAssem.GetManifestResourceStream(assemblyName + "." + fileName);
+                Assembly assembly = Assembly.Load(assemblyName);
+                Stream returnValue = assembly.GetManifestResourceStream(assemblyName + "." + fileName);
                 if (returnValue == null)
                     throw new Exception("Could not locate embedded resource '" + fileName + "' in assembly '" + assemblyName + "'");
                 return returnValue;
