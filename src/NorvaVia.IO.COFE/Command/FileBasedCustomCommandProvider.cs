@@ -85,13 +85,13 @@ namespace NorvaVia.IO.COFE.Command
         /// </summary>
         public static IFileSystemInfoExA[] filterNonFileBasedList(IFileSystemInfoExA[] items)
         {
-            List<IFileSystemInfoExA> test = new List<IFileSystemInfoExA>();
+            List<IFileSystemInfoExA> nonFileBased = new List<IFileSystemInfoExA>();
             foreach (IFileSystemInfoExA f in items)
                 if (!((f is FileBasedInfoExA) ||
                 (f is FileBasedDirectoryInfoExA) ||
                 (f is FileBasedFileInfoExA)))
-                    test.Add(f);
-            return test.ToArray();
+                    nonFileBased.Add(f);
+            return nonFileBased.ToArray();
         }
 
         public CustomCommandExA[] QueryCustomCommand(IFileSystemInfoExA[] items, out bool customMenuOnly, out string[] disabledItems)
