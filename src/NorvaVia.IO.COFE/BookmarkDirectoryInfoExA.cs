@@ -629,7 +629,7 @@ namespace NorvaVia.IO.COFE
             {
                 if (item is VirtualFileSystemInfoExA)
                 {
-                    ((VirtualFileSystemInfoExA)item).AlertModified(ModiifiedAction.Closed);
+                    ((VirtualFileSystemInfoExA)item).AlertModified(ModifiedAction.Closed);
                 }
                 else
                     FileSystemWatcherLibrary.notifyDeleted(this, item);
