@@ -187,7 +187,7 @@ namespace Explorer
 
         public static void NewMainWindow()
         {
-            NewMainWindow((IDirectoryInfoExA)null,false);
+            NewMainWindow(null,false);
         }
 
         /// <summary>
