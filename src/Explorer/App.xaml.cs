@@ -75,7 +75,7 @@ namespace Explorer
                 NewMainWindow();
             else if (safeArgs.Count == 1)
                 NewMainWindow(FileSystemInfoExA.FromStringParse(safeArgs[0]) as IDirectoryInfoExA, true);
-            else if (!CommandLineParser.Parse(new List<string>(safeArgs).ToArray()))
+            else if (!CommandLineParser.Parse(safeArgs.ToArray()))
             {
                 for (int i = 0; i < safeArgs.Count; i++)
                 {
@@ -113,8 +113,7 @@ namespace Explorer
             // Settings are saved on every exit, including the window size recorded by MainWindow's
             // SizeChanged handler.
             NorvaVia.Properties.Settings.Default.Save();
-            bool explicitTempCleanUp = (NorvaVia.Properties.Settings.Default.CacheMode == (int)QzCacheMode.ClearCacheOnExit);
-            if (explicitTempCleanUp) ClearCache();
+            if (NorvaVia.Properties.Settings.Default.CacheMode == (int)QzCacheMode.ClearCacheOnExit) ClearCache();
             base.OnExit(e);
         }
 
