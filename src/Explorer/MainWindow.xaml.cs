@@ -239,8 +239,7 @@ namespace Explorer
 
         private void Settings_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            SettingsWindow formSettings = new SettingsWindow();
-            formSettings.ShowDialog();
+            new SettingsWindow().ShowDialog();
         }
     }
 }
