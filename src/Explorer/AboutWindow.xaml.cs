@@ -37,11 +37,9 @@ namespace Explorer
                 case "autoupdate": NorvaVia.Properties.Settings.Default.AutoUpdate = !NorvaVia.Properties.Settings.Default.AutoUpdate;
                     return;
                 case "defaultLang":
-                    string path = System.IO.Path.Combine(App.AppDirectory, @"Languages\defaultLanguage.xml");
-                    Process.Start(path);
+                    Process.Start(System.IO.Path.Combine(App.AppDirectory, @"Languages\defaultLanguage.xml"));
                     return;
-                case "translator": string translator = System.IO.Path.Combine(App.AppDirectory, "Translator.exe");
-                    Process.Start(translator);
+                case "translator": Process.Start(System.IO.Path.Combine(App.AppDirectory, "Translator.exe"));
                     return;
                 case "langdir":
                     Process.Start(System.IO.Path.Combine(App.AppDirectory, @"Languages\"));
@@ -101,15 +99,13 @@ namespace Explorer
                         // change storyboard can blend from old to new.
                         sourceImage.Source = targetImage.Source;
                         targetImage.Source = image;
-                        Storyboard StoryBoard_ChangeImage = FindResource("StoryBoard_ChangeImage") as Storyboard;
-                        StoryBoard_ChangeImage.Begin();
+                        (FindResource("StoryBoard_ChangeImage") as Storyboard).Begin();
                     }
 
                     // Runs even when no image matched, so unlisted pages still get the default
                     // layout.
                     string storyBoard = orentation == Orientation.Horizontal ? "StoryBoard_Horiziontal" : "StoryBoard_Vertical";
-                    Storyboard sb = FindResource(storyBoard) as Storyboard;
-                    sb.Begin();
+                    (FindResource(storyBoard) as Storyboard).Begin();
                     Canvas.SetTop(this.frame, top);
                     // The same value serves as the right offset and the frame width. On the About
                     // page both are 250.
