@@ -29,8 +29,7 @@ namespace Explorer.Pages.Settings
             ProcessStartInfo psi = new ProcessStartInfo(fileName.Trim(), param.Trim());
             System.Diagnostics.Process p = new System.Diagnostics.Process();
             p.StartInfo = psi;
-            bool success = p.Start();
-            if (success) p.WaitForExit();
+            if (p.Start()) p.WaitForExit();
             p.Dispose();
 
         }
@@ -43,8 +42,7 @@ namespace Explorer.Pages.Settings
             // files it produced.
             RunAndWait(autoTranslate, cultureCode+" auto");
 
-            ObjectDataProvider odp = (ObjectDataProvider)FindResource("LanguagesInfo");
-            odp.Refresh();
+            ((ObjectDataProvider)FindResource("LanguagesInfo")).Refresh();
 
             // Reloads the current culture so new translations show without a restart.
             App.loadTranslation(cultureCode);
