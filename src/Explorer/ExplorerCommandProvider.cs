@@ -46,7 +46,6 @@ namespace Explorer
         /// </summary>
         static Action<IFileSystemInfoExA[]> browseMedia = (entries) =>
         {
-            bool filexxxx = File.Exists(mediaPlayerPath);
             Process.Start(mediaPlayerPath, String.Format("\"{0}\"",entries[0].ParseName));
         };
         #endregion
