@@ -62,7 +62,6 @@ namespace Explorer
             // args are therefore in place when the event returns to the spawner.
             WorkSpawner.WorkOverwrite += new WorkOverwriteEventHandler((sender, args) =>
             {
-                IWork work = sender as IWork;
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal,
                                 new ThreadStart(delegate
                                 {
@@ -85,7 +84,6 @@ namespace Explorer
             // Same prompt for the ExA spawner, where the displayed path comes from ParseName.
             WorkSpawnerExA.WorkOverwriteExA += new WorkOverwriteEventHandlerExA((sender, args) =>
             {
-                IWork work = sender as IWork;
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal,
                                 new ThreadStart(delegate
                                 {
