@@ -65,7 +65,7 @@ namespace Explorer
                 if (!firstImage)
                 {
                    BitmapImage image = null;
-                    Orientation orentation = System.Windows.Controls.Orientation.Vertical;
+                    Orientation orientation = System.Windows.Controls.Orientation.Vertical;
                     // Defaults for pages not listed below: top 18, right and width set to
                     // LongerDimension (400). The About page instead uses top 250 and
                     // ShorterDimension (250).
@@ -75,21 +75,21 @@ namespace Explorer
                     {
                         case "NorvaVia;component/Pages/About/About.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9145.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Vertical;
+                            orientation = System.Windows.Controls.Orientation.Vertical;
                             top = 250f;
                             right = (double)FindResource("ShorterDimension");
                             break;
                         case "NorvaVia;component/Pages/About/Components.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9147.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Horizontal;
+                            orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         case "NorvaVia;component/Pages/About/Translations.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9135.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Horizontal;
+                            orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         case "NorvaVia;component/Pages/About/ThirdParty.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9160.JPG"));
-                             orentation = System.Windows.Controls.Orientation.Horizontal;
+                             orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         default: break;
                     }
@@ -104,7 +104,7 @@ namespace Explorer
 
                     // Runs even when no image matched, so unlisted pages still get the default
                     // layout.
-                    string storyBoard = orentation == Orientation.Horizontal ? "StoryBoard_Horiziontal" : "StoryBoard_Vertical";
+                    string storyBoard = orientation == Orientation.Horizontal ? "StoryBoard_Horiziontal" : "StoryBoard_Vertical";
                     (FindResource(storyBoard) as Storyboard).Begin();
                     Canvas.SetTop(this.frame, top);
                     // The same value serves as the right offset and the frame width. On the About
