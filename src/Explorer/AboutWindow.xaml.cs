@@ -104,7 +104,7 @@ namespace Explorer
 
                     // Runs even when no image matched, so unlisted pages still get the default
                     // layout.
-                    string storyBoard = orientation == Orientation.Horizontal ? "StoryBoard_Horiziontal" : "StoryBoard_Vertical";
+                    string storyBoard = orientation == Orientation.Horizontal ? "StoryBoard_Horizontal" : "StoryBoard_Vertical";
                     (FindResource(storyBoard) as Storyboard).Begin();
                     Canvas.SetTop(this.frame, top);
                     // The same value serves as the right offset and the frame width. On the About
