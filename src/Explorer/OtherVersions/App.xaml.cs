@@ -78,7 +78,7 @@ namespace Explorer
             {
                 App.NewMainWindow(NorvaVia.IO.COFE.FileSystemInfoExA.FromStringParse(strArgList[0]) as NorvaVia.IO.COFE.IDirectoryInfoExA, true);
             }
-            else if (!CommandLineParser.Parse(new List<string>(strArgList).ToArray()))
+            else if (!CommandLineParser.Parse(strArgList.ToArray()))
             { //command line doesn't contain command. Each arg is a path to open.
                 // Index 0 was already removed above, so the loop starts at the first real
                 // argument, as the single-argument case above opens index 0.
@@ -116,9 +116,7 @@ namespace Explorer
                 // them.
                 NorvaVia.Properties.Settings.Default.Save();
 
-                bool clearCache = NorvaVia.Properties.Settings.Default.CacheMode == NorvaVia.Properties.CacheMode.ClearOnExit;
-
-                if (clearCache)
+                if (NorvaVia.Properties.Settings.Default.CacheMode == NorvaVia.Properties.CacheMode.ClearOnExit)
                     ClearCache();
             }
             base.OnExit(e);
@@ -210,8 +208,7 @@ namespace Explorer
 
         public static void NewAboutWindow()
         {
-            AboutWindow abtWin = new AboutWindow();
-            abtWin.ShowDialog();
+            new AboutWindow().ShowDialog();
         }
 
         public static void NewMainWindow()
