@@ -22,7 +22,6 @@ namespace Explorer
         /// </summary>
         private static Action<IFileSystemInfoExA[]> browseMedia = (IFileSystemInfoExA[] entries) =>
         {
-            bool isPlayerPath = System.IO.File.Exists(mediaPlayerPath);
             Process.Start(mediaPlayerPath, string.Format("\"{0}\"", entries[0].ParseName));
         };
 
