@@ -37,11 +37,9 @@ namespace Explorer
                 case "autoupdate": NorvaVia.Properties.Settings.Default.AutoUpdate = !NorvaVia.Properties.Settings.Default.AutoUpdate;
                     return;
                 case "defaultLang":
-                    string path = System.IO.Path.Combine(App.AppDirectory, @"Languages\defaultLanguage.xml");
-                    Process.Start(path);
+                    Process.Start(System.IO.Path.Combine(App.AppDirectory, @"Languages\defaultLanguage.xml"));
                     return;
-                case "translator": string translator = System.IO.Path.Combine(App.AppDirectory, "Translator.exe");
-                    Process.Start(translator);
+                case "translator": Process.Start(System.IO.Path.Combine(App.AppDirectory, "Translator.exe"));
                     return;
                 case "langdir":
                     Process.Start(System.IO.Path.Combine(App.AppDirectory, @"Languages\"));
@@ -67,7 +65,7 @@ namespace Explorer
                 if (!firstImage)
                 {
                    BitmapImage image = null;
-                    Orientation orentation = System.Windows.Controls.Orientation.Vertical;
+                    Orientation orientation = System.Windows.Controls.Orientation.Vertical;
                     // Defaults for pages not listed below: top 18, right and width set to
                     // LongerDimension (400). The About page instead uses top 250 and
                     // ShorterDimension (250).
@@ -77,21 +75,21 @@ namespace Explorer
                     {
                         case "NorvaVia;component/Pages/About/About.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9145.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Vertical;
+                            orientation = System.Windows.Controls.Orientation.Vertical;
                             top = 250f;
                             right = (double)FindResource("ShorterDimension");
                             break;
                         case "NorvaVia;component/Pages/About/Components.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9147.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Horizontal;
+                            orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         case "NorvaVia;component/Pages/About/Translations.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9135.JPG"));
-                            orentation = System.Windows.Controls.Orientation.Horizontal;
+                            orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         case "NorvaVia;component/Pages/About/ThirdParty.xaml":
                             image = new BitmapImage(new Uri("pack://application:,,,/Images/IMG_9160.JPG"));
-                             orentation = System.Windows.Controls.Orientation.Horizontal;
+                             orientation = System.Windows.Controls.Orientation.Horizontal;
                             break;
                         default: break;
                     }
@@ -101,15 +99,13 @@ namespace Explorer
                         // change storyboard can blend from old to new.
                         sourceImage.Source = targetImage.Source;
                         targetImage.Source = image;
-                        Storyboard StoryBoard_ChangeImage = FindResource("StoryBoard_ChangeImage") as Storyboard;
-                        StoryBoard_ChangeImage.Begin();
+                        (FindResource("StoryBoard_ChangeImage") as Storyboard).Begin();
                     }
 
                     // Runs even when no image matched, so unlisted pages still get the default
                     // layout.
-                    string storyBoard = orentation == Orientation.Horizontal ? "StoryBoard_Horiziontal" : "StoryBoard_Vertical";
-                    Storyboard sb = FindResource(storyBoard) as Storyboard;
-                    sb.Begin();
+                    string storyBoard = orientation == Orientation.Horizontal ? "StoryBoard_Horizontal" : "StoryBoard_Vertical";
+                    (FindResource(storyBoard) as Storyboard).Begin();
                     Canvas.SetTop(this.frame, top);
                     // The same value serves as the right offset and the frame width. On the About
                     // page both are 250.
